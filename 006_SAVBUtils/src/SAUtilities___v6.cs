@@ -1,0 +1,236 @@
+#pragma warning disable 1591
+
+namespace SAVBUtils
+{
+    using System.Runtime.InteropServices;
+
+    [ComImport]
+    [Guid("BC77F0D7-33CA-43AC-99EC-74A640483353")]
+    [TypeLibType(TypeLibTypeFlags.FDispatchable)]
+    public interface SAUtilities___v6
+    {
+        // Methods:
+
+        [DispId(1610809344)]
+        [return: MarshalAs(UnmanagedType.Struct)]
+        object SAMax([In, Out, MarshalAs(UnmanagedType.Struct)] ref object vValue1, [In, Out, MarshalAs(UnmanagedType.Struct)] ref object vValue2);
+
+        [DispId(1610809345)]
+        [return: MarshalAs(UnmanagedType.Struct)]
+        object SAMin([In, Out, MarshalAs(UnmanagedType.Struct)] ref object vValue1, [In, Out, MarshalAs(UnmanagedType.Struct)] ref object vValue2);
+
+        [DispId(1610809346)]
+        void SASetFont([In, Out] ref int lngDC, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string strFontName, [In, Out] ref short intFontSize);
+
+        [DispId(1610809347)]
+        void SARemoveFont([In, Out] ref int lngDC);
+
+        [DispId(1610809348)]
+        void SADrawText([In, Out, MarshalAs(UnmanagedType.BStr)] ref string strText, [In, Out] ref short intX, [In, Out] ref short intY, [In, Out] ref int lngDC, [In, Out] ref int lngColour, [In, Out, Optional, DefaultParameterValue("")] [MarshalAs(UnmanagedType.BStr)] ref string strFontName, [In, Out, Optional, DefaultParameterValue((short)-1)] ref short intFontSize, [In, Out, Optional] ref int lngBackColour, [In, Out, Optional] ref bool blnOpaque);
+
+        [DispId(1610809349)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SAGuidGen();
+
+        [DispId(1610809350)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SAGetWindowsUserName();
+
+        [DispId(1610809351)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SAGetWindowsUserNameEx([In] enuSA_Extended_Name_Format v_enuExtendedFormat = enuSA_Extended_Name_Format.SA_NF_NameSamCompatible);
+
+        [DispId(1610809352)]
+        bool SAGetSetting([In, Out, MarshalAs(UnmanagedType.BStr)] ref string itemName, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string Value, [In, Out] ref int lenValue, [In, Out, Optional, DefaultParameterValue("Wizard")] [MarshalAs(UnmanagedType.BStr)] ref string SectionName);
+
+        [DispId(1610809353)]
+        bool SASetSetting([In, Out, MarshalAs(UnmanagedType.BStr)] ref string settingName, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string Value, [In, Out, Optional, DefaultParameterValue("Wizard")] [MarshalAs(UnmanagedType.BStr)] ref string SectionName);
+
+        [DispId(1610809354)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SACStringToVBString([In, MarshalAs(UnmanagedType.BStr)] string cstring);
+
+        [DispId(1610809355)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SAQuoteIfNeeded([In, Out, MarshalAs(UnmanagedType.BStr)] ref string Str, [In, Out, Optional, DefaultParameterValue(false)] ref bool bQuoteBlank);
+
+        [DispId(1610809356)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SAUnQuote([In, Out, MarshalAs(UnmanagedType.BStr)] ref string Str);
+
+        [DispId(1610809358)]
+        void SAShowToolTip([In] int v_lngHwnd, [In, MarshalAs(UnmanagedType.BStr)] string v_strTipText, [In] bool v_blnShow);
+
+        [DispId(1610809359)]
+        void SAFormLanguageSetUp([In, Out, MarshalAs(UnmanagedType.IDispatch)] ref object obj);
+
+        [DispId(1610809360)]
+        enuSA_VersionCompare SACompareVersionStrings([In, MarshalAs(UnmanagedType.BStr)] string v_strVersionA, [In, MarshalAs(UnmanagedType.BStr)] string v_strVersionB, [In, MarshalAs(UnmanagedType.BStr)] string v_strSeperator = ".");
+
+        [DispId(1610809362)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SATrimLeftWhiteSpace([In, MarshalAs(UnmanagedType.BStr)] string s);
+
+        [DispId(1610809363)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SATrimRightWhiteSpace([In, MarshalAs(UnmanagedType.BStr)] string s);
+
+        [DispId(1610809364)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SATrimWhiteSpace([In, MarshalAs(UnmanagedType.BStr)] string s);
+
+        [DispId(1610809365)]
+        SAErrInfo SASaveErrInfo([In] int v_lngNumber, [In, MarshalAs(UnmanagedType.BStr)] string v_strSource, [In, MarshalAs(UnmanagedType.BStr)] string v_strDescription, [In, Optional, DefaultParameterValue("")] [MarshalAs(UnmanagedType.BStr)] string v_strHelpFile, [In, Optional, DefaultParameterValue("")] [MarshalAs(UnmanagedType.Struct)] object v_varHelpContextID);
+
+        [DispId(1610809366)]
+        SAErrInfo SASaveErrInfoFromErr([In, MarshalAs(UnmanagedType.Interface)] VBA.ErrObject v_objErr);
+
+        [DispId(1610809367)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SAGetLocalValueForMSOffice([In, MarshalAs(UnmanagedType.BStr)] string v_strDefaultEnglishSettingValue);
+
+        [DispId(1610809368)]
+        [return: MarshalAs(UnmanagedType.Struct)]
+        object SA_FindWindowByPrefixPostFix([In] int v_lngParenthWnd = 0, [In] int v_lngChildHwnd = 0, [In, MarshalAs(UnmanagedType.BStr)] string v_strClassNamePrefix = "", [In, MarshalAs(UnmanagedType.BStr)] string v_strClassNamePostFix = "", [In, MarshalAs(UnmanagedType.BStr)] string v_strWindowNamePrefix = "", [In] int v_lngWindowUserData = -1);
+
+        [DispId(1610809369)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SA_ReadWindowText([In] int window_hwnd);
+
+        [DispId(1610809370)]
+        int SA_WriteWindowText([In] int v_lngHwnd, [In, MarshalAs(UnmanagedType.BStr)] string v_strText);
+
+        [DispId(1610809371)]
+        void SA_SetWindowUserData([In] int v_lngHwnd, [In] int v_lngValue);
+
+        [DispId(1610809372)]
+        int SA_GetWindowUserData(
+          [In, MarshalAs(UnmanagedType.Struct)] object v_lngHwnd);
+
+        [DispId(1610809373)]
+        bool SA_ShellAndWaitForTermination([In, Out, MarshalAs(UnmanagedType.BStr)] ref string sShell, [In, Optional, DefaultParameterValue(VBA.VbAppWinStyle.vbNormalFocus)] VBA.VbAppWinStyle eWindowStyle, [In, Out, Optional, MarshalAs(UnmanagedType.BStr)] ref string sError, [In] int lTimeOut = 2000000000);
+
+        [DispId(1610809377)]
+        VBA.VbMsgBoxResult SA_MsgBox([In, Out, MarshalAs(UnmanagedType.BStr)] ref string Prompt, [In, Out, Optional, DefaultParameterValue(VBA.VbMsgBoxStyle.vbOKOnly)] ref VBA.VbMsgBoxStyle Buttons, [In, Out, Optional, MarshalAs(UnmanagedType.Struct)] ref object Title, [In, Out, Optional, MarshalAs(UnmanagedType.Struct)] ref object hWnd);
+
+        [DispId(1610809378)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SAGetTextForSize([In] int v_hdc, [In, MarshalAs(UnmanagedType.BStr)] string v_strText, [In] int v_lngMaxLen, [In] bool v_blnEllipsisSuffix);
+
+        [DispId(1610809381)]
+        void SA_RemoveFormStyleButtons([In, Out] ref int v_lngHwnd, [In] bool v_blnRemoveMinButton, [In] bool v_blnRemoveMaxButton, [In] bool v_blnRemoveSysMenu);
+
+        [DispId(1610809382)]
+        void SA_RemoveFormSysMenus([In] int v_lngHwnd, [In] bool v_blnRemoveRestore, [In] bool v_blnRemoveMove, [In] bool v_blnRemoveSize, [In] bool v_blnRemoveMinimize, [In] bool v_blnRemoveMaximize, [In] bool v_blnRemoveSeperator, [In] bool v_blnRemoveClose);
+
+        [DispId(1610809385)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SA_Util_FixAuditID([In, MarshalAs(UnmanagedType.BStr)] string v_strAuditID);
+
+        [DispId(1610809386)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SA_Util_AutidIDFromString([In, MarshalAs(UnmanagedType.BStr)] string v_strString);
+
+        [DispId(1610809387)]
+        bool SA_Util_IsPermittedAuditId([In, MarshalAs(UnmanagedType.Struct)] object strAuditID);
+
+        [DispId(1610809388)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SA_Util_GetLabelForPropertyInType([In] short v_intMajor, [In] short v_intMinor, [In, MarshalAs(UnmanagedType.BStr)] string v_strProperty);
+
+        [DispId(1610809391)]
+        int SA_Util_GetMaximumItemNameLength();
+
+        [DispId(1610809392)]
+        bool SA_Util_IsValidItemName([In, MarshalAs(UnmanagedType.BStr)] string v_strName);
+
+        [DispId(1610809393)]
+        bool SA_Util_IsAlphaBetical([In, MarshalAs(UnmanagedType.BStr)] string v_strString);
+
+        [DispId(1610809394)]
+        bool SA_Util_IsAlphaNumeric([In, MarshalAs(UnmanagedType.BStr)] string v_strString);
+
+        [DispId(1610809395)]
+        bool SA_Util_IsNumericOnly([In, MarshalAs(UnmanagedType.BStr)] string v_strString);
+
+        [DispId(1610809398)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        stdole.IPicture SA_Util_PictureFromByteArray([In, Out] ref System.Array b);
+
+        [DispId(1610809399)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SA_Util_EncodeBase64([In, Out] ref System.Array arrData);
+
+        [DispId(1610809400)]
+        System.Array SA_Util_DecodeBase64([In, MarshalAs(UnmanagedType.BStr)] string strData);
+
+        [DispId(1610809401)]
+        int SA_Util_PictureToByteArray([In, Out] ref System.Array bBitmap, [In, MarshalAs(UnmanagedType.Interface)] stdole.IPicture pic);
+
+        [DispId(1610809409)]
+        int SA_DiagramToBitmap([In] int v_lngDDID, [In, MarshalAs(UnmanagedType.BStr)] string v_strFileName, [In, Out, Optional] ref int r_lngWidth, [In, Out, Optional] ref int r_lngHeight, [In] int v_lngMaxPixelWidth = 1024);
+
+        [DispId(1610809410)]
+        int SA_DiagramToBitmap2([In] int v_lngDDID, [In, MarshalAs(UnmanagedType.BStr)] string v_strFileName, [In, Out, Optional] ref int r_lngWidth, [In, Out, Optional] ref int r_lngHeight, [In] int v_lngMaxPixelWidth = 1024, [In] bool v_blnGenHotspotmap = true);
+
+        [DispId(1610809411)]
+        int SA_DiagramToBitmap3([In] int v_lngDDID, [In, MarshalAs(UnmanagedType.BStr)] string v_strFileName, [In, Out, Optional] ref int r_lngWidth, [In, Out, Optional] ref int r_lngHeight, [In, Optional, DefaultParameterValue(1024)] int v_lngMaxPixelWidth, [In, Optional, DefaultParameterValue(true)] bool v_blnGenHotspotmap, [In, Out, Optional] ref int r_lngLeft, [In, Out, Optional] ref int r_lngTop, [In, Out, Optional] ref int r_lngRight, [In, Out, Optional] ref int r_lngBottom, [In, Out, Optional] ref double r_dblScale);
+
+        [DispId(1610809412)]
+        int SA_DiagramToJPEGNoErrStr([In] int v_lngDDID, [In, MarshalAs(UnmanagedType.BStr)] string v_strFileName, [In, Out] ref int r_lngWidth, [In, Out] ref int r_lngHeight, [In] int v_lngMaxPixelWidth = 1024);
+
+        [DispId(1610809413)]
+        int SA_DiagramToJPEG([In] int v_lngDDID, [In, MarshalAs(UnmanagedType.BStr)] string v_strFileName, [In, Out, Optional] ref int r_lngWidth, [In, Out, Optional] ref int r_lngHeight, [In, Optional, DefaultParameterValue(1024)] int v_lngMaxPixelWidth, [In, Out, Optional, MarshalAs(UnmanagedType.BStr)] ref string r_strErrorMsg);
+
+        [DispId(1610809414)]
+        int SA_DiagramToPNGNoErrStr([In] int v_lngDDID, [In, MarshalAs(UnmanagedType.BStr)] string v_strFileName, [In, Out] ref int r_lngWidth, [In, Out] ref int r_lngHeight, [In] int v_lngMaxPixelWidth = 1024);
+
+        [DispId(1610809415)]
+        int SA_DiagramToPNG([In] int v_lngDDID, [In, MarshalAs(UnmanagedType.BStr)] string v_strFileName, [In, Out, Optional] ref int r_lngWidth, [In, Out, Optional] ref int r_lngHeight, [In, Optional, DefaultParameterValue(1024)] int v_lngMaxPixelWidth, [In, Out, Optional, MarshalAs(UnmanagedType.BStr)] ref string r_strErrorMsg);
+
+        [DispId(1610809416)]
+        int SA_DiagramToSVGNoErrStr([In] int v_lngDDID, [In, MarshalAs(UnmanagedType.BStr)] string v_strFileName);
+
+        [DispId(1610809417)]
+        int SA_DiagramToSVG([In] int v_lngDDID, [In, MarshalAs(UnmanagedType.BStr)] string v_strFileName, [In, Out, Optional, MarshalAs(UnmanagedType.BStr)] ref string r_strErrorMsg);
+
+        [DispId(1610809427)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string SA_GetConnectStringFromSA([In, MarshalAs(UnmanagedType.BStr)] string strCon);
+
+        [DispId(1610809428)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        stdole.StdPicture SA_GetUserSuppliedIconForExplorer([In, Out] ref int lngMajorKey, [In, Out] ref int lngMinorKey, [In, Out] ref bool booUserSuppliedExplorerIconsExist);
+
+        [DispId(1610809429)]
+        [return: MarshalAs(UnmanagedType.Struct)]
+        object SA_ResetExplorerIconsForNewEncy();
+
+        [DispId(1610809430)]
+        [return: MarshalAs(UnmanagedType.Struct)]
+        object SA_GetLastIconForExplorerErrorMsg([In, Out, MarshalAs(UnmanagedType.BStr)] ref string strLastIconForExplorerErrorMsg);
+
+        [DispId(1610809433)]
+        bool SAUtil_IsSAActive();
+
+        [DispId(1610809434)]
+        [return: MarshalAs(UnmanagedType.Struct)]
+        object SAUtil_CheckForNull([In, Out, MarshalAs(UnmanagedType.Struct)] ref object oObj);
+
+        [DispId(1610809435)]
+        bool SAUtil_GetNextProperty([In, MarshalAs(UnmanagedType.BStr)] string strMemo, [In, Out] ref int r_lngPos, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string r_strProperty, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string r_strValue);
+
+        [DispId(1610809436)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string ShowListSelector([In, MarshalAs(UnmanagedType.BStr)] string v_strCaption, [In, Out, MarshalAs(UnmanagedType.Interface)] ref VBA.Collection r_colList, [In, MarshalAs(UnmanagedType.BStr)] string v_strInitialSelectedValue, [In] bool v_blnMultipleRowSelect = false, [In] bool v_blnPositionNextToMouse = false);
+
+        [DispId(1610809448)]
+        bool SA_Util_Help([In, Out, Optional, DefaultParameterValue(eHelpModes.Help_Mode_TOC)] ref eHelpModes eHelpMode, [In, Out, Optional, DefaultParameterValue("")] [MarshalAs(UnmanagedType.BStr)] ref string szHelpID, [In, Out, Optional, DefaultParameterValue(0)] ref int lParentWnd);
+
+        [DispId(1610809449)]
+        [return: MarshalAs(UnmanagedType.Struct)]
+        object SA_Util_CloseHelp();
+    }
+}
+
+#pragma warning restore 1591
