@@ -7,6 +7,41 @@ namespace VisioViewer {
     [System.Runtime.InteropServices.ComImportAttribute()]
     public interface IViewer {
         
+        [System.Runtime.InteropServices.DispIdAttribute(-501)]
+        [System.Runtime.InteropServices.ComAliasNameAttribute("stdole.OLE_COLOR")]
+        uint BackColor {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(1)]
+        bool AlertsEnabled {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(2)]
+        int BuildNumber {
+            get;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(3)]
+        bool ContextMenuEnabled {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(4)]
+        int CurrentPageIndex {
+            get;
+            set;
+        }
+        
+        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [System.Runtime.InteropServices.DispIdAttribute(5)]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        int get_CustomPropertyCount([System.Runtime.InteropServices.InAttribute()] int ShapeIndex);
+        
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(6)]
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
@@ -19,6 +54,23 @@ namespace VisioViewer {
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_CustomPropertyValue([System.Runtime.InteropServices.InAttribute()] int ShapeIndex, [System.Runtime.InteropServices.InAttribute()] int PropertyIndex);
         
+        [System.Runtime.InteropServices.DispIdAttribute(8)]
+        bool DocumentLoaded {
+            get;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(9)]
+        bool GridVisible {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(10)]
+        bool HighQualityRender {
+            get;
+            set;
+        }
+        
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(11)]
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
@@ -30,22 +82,101 @@ namespace VisioViewer {
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
         int get_HyperlinkCount([System.Runtime.InteropServices.InAttribute()] int ShapeIndex);
         
+        [System.Runtime.InteropServices.DispIdAttribute(13)]
+        int LastErrorCode {
+            get;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(14)]
+        int MajorVersionNumber {
+            get;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(15)]
+        int MinorVersionNumber {
+            get;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(16)]
+        [System.Runtime.InteropServices.ComAliasNameAttribute("stdole.OLE_COLOR")]
+        uint PageColor {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(17)]
+        int PageCount {
+            get;
+        }
+        
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(18)]
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_PageName([System.Runtime.InteropServices.InAttribute()] int PageIndex);
         
+        [System.Runtime.InteropServices.DispIdAttribute(19)]
+        bool PageVisible {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(20)]
+        bool PropertyDialogEnabled {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(21)]
+        bool ScrollbarsVisible {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(22)]
+        int SelectedShapeIndex {
+            get;
+        }
+        
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(23)]
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
         int get_ShapeAtPoint([System.Runtime.InteropServices.InAttribute()] int X, [System.Runtime.InteropServices.InAttribute()] int Y);
+        
+        [System.Runtime.InteropServices.DispIdAttribute(24)]
+        int ShapeCount {
+            get;
+        }
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(25)]
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_ShapeName([System.Runtime.InteropServices.InAttribute()] int ShapeIndex);
+        
+        [System.Runtime.InteropServices.DispIdAttribute(26)]
+        bool SizeGripVisible {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(27)]
+        string SRC {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(28)]
+        bool ToolbarVisible {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(29)]
+        double Zoom {
+            get;
+            set;
+        }
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(1610743852)]
@@ -119,6 +250,24 @@ namespace VisioViewer {
         [System.Runtime.InteropServices.DispIdAttribute(1610743868)]
         void ZoomToRect([System.Runtime.InteropServices.InAttribute()] int Left, [System.Runtime.InteropServices.InAttribute()] int Top, [System.Runtime.InteropServices.InAttribute()] int Right, [System.Runtime.InteropServices.InAttribute()] int Bottom);
         
+        [System.Runtime.InteropServices.DispIdAttribute(30)]
+        bool PageTabsVisible {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(31)]
+        string ToolbarButtons {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(32)]
+        bool ToolbarCustomizable {
+            get;
+            set;
+        }
+        
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(33)]
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
@@ -143,6 +292,11 @@ namespace VisioViewer {
         [System.Runtime.InteropServices.DispIdAttribute(37)]
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
         int get_ParentShape([System.Runtime.InteropServices.InAttribute()] int ShapeIndex);
+        
+        [System.Runtime.InteropServices.DispIdAttribute(38)]
+        int LayerCount {
+            get;
+        }
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(39)]
@@ -201,6 +355,17 @@ namespace VisioViewer {
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
         int get_SubShapeAtPoint([System.Runtime.InteropServices.InAttribute()] int X, [System.Runtime.InteropServices.InAttribute()] int Y);
         
+        [System.Runtime.InteropServices.DispIdAttribute(46)]
+        bool MarkupOverlaysVisible {
+            get;
+            set;
+        }
+        
+        [System.Runtime.InteropServices.DispIdAttribute(47)]
+        int ReviewerCount {
+            get;
+        }
+        
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(48)]
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
@@ -233,5 +398,11 @@ namespace VisioViewer {
         [System.Runtime.InteropServices.DispIdAttribute(52)]
         [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
         void set_ReviewerMarkupVisible([System.Runtime.InteropServices.InAttribute()] int ReviewerIndex, [System.Runtime.InteropServices.InAttribute()] bool pVisible);
+        
+        [System.Runtime.InteropServices.DispIdAttribute(53)]
+        bool PreviewMode {
+            get;
+            set;
+        }
     }
 }

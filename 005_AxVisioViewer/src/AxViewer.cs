@@ -1130,7 +1130,7 @@ namespace AxVisioViewer
             pageXAtViewCenter = 0;
             pageYAtViewCenter = 0;
             zoomFactor = 0;
-            ocx.GetPageView(ref pageXAtViewCenter, ref pageYAtViewCenter, ref zoomFactor);
+            ocx.GetPageView(out pageXAtViewCenter, out pageYAtViewCenter, out zoomFactor);
         }
 
         public virtual void GetScrollbarInfo(bool horizontalBar, out int min, out int max, out int page, out int position, out int lineDelta, out int pageDelta)
@@ -1145,7 +1145,7 @@ namespace AxVisioViewer
             position = 0;
             lineDelta = 0;
             pageDelta = 0;
-            ocx.GetScrollbarInfo(horizontalBar, ref min, ref max, ref page, ref position, ref lineDelta, ref pageDelta);
+            ocx.GetScrollbarInfo(horizontalBar, out min, out max, out page, out position, out lineDelta, out pageDelta);
         }
 
         public virtual bool Load(string urlOrFilename)
