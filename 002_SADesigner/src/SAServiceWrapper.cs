@@ -6,7 +6,6 @@ using SAElements;
 using System.Runtime.Remoting;
 using System.Windows.Forms;
 using System.Resources;
-using SAGenericListPickerForm;
 using System.Xml;
 
 namespace SADesigner
@@ -826,7 +825,7 @@ namespace SADesigner
                 if (_networkManager.IsSAAvailable)
                 {
                     byte[] metafile= new byte[10000];
-                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.GetFile(aDigID, MAINTENANCE.WMFType, out metafile);
+                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.GetFile(aDigID, MAINTENANCE.WMFType, ref metafile);
                     if (_networkManager.RemoteSAErrorInfo.iError == IME_OK)
                     {
                         retstatus = bool.Parse(_networkManager.RemoteSAErrorInfo.strOutput);
@@ -868,7 +867,7 @@ namespace SADesigner
                 if (_networkManager.IsSAAvailable)
                 {
                     byte[] svgfile = new byte[10000];
-                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.GetSVG(aDigID,out svgfile);
+                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.GetSVG(aDigID,ref svgfile);
                     if (_networkManager.RemoteSAErrorInfo.iError == IME_OK)
                     {
                         retstatus = bool.Parse(_networkManager.RemoteSAErrorInfo.strOutput);
