@@ -213,7 +213,7 @@ namespace Tests
             Assert.Equal("True", Ok(session.CheckDiagramAlreadyExists(name, 142)).strOutput);
             Assert.Equal("False", Ok(session.CheckDiagramAlreadyExists(name, 143)).strOutput);
             Assert.Contains("_" + id, Select(Ok(session.GetAllDiagrams()).strOutput, "//SADiagram/@SAObjId"));
-            Assert.Equal(new[] { name }, Select(Ok(session.GetFilteredDiagrams(name.Substring(0, 6) + "*", 142)).strOutput, "//@SAObjName"));
+            Assert.Equal(new[] { name }, Select(Ok(session.GetFilteredDiagrams(name.Substring(0, name.Length - 1) + "*", 142)).strOutput, "//@SAObjName"));
             Assert.Empty(Select(Ok(session.GetFilteredDiagrams(name, 143)).strOutput, "//SADiagram"));
         }
 
