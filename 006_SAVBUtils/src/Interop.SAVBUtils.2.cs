@@ -4,6 +4,21 @@ namespace SAVBUtils
     using System.Runtime.InteropServices;
     
     
+    public enum eHelpModes
+    {
+        Help_Mode_TOC = 0,
+    }
+
+    public enum enuDateStamp
+    {
+        DS_Modified = 0,
+    }
+
+    // The members of enuSASpecialFolders are named nowhere in the repository.
+    public enum enuSASpecialFolders
+    {
+    }
+
     [Guid("9C5A03B9-9E65-4FAD-AA5C-93C1D09B61E7")]
     public enum enuSA_Extended_Name_Format
     {
@@ -69,6 +84,10 @@ namespace SAVBUtils
         SA_BIF_BROWSEFORCOMPUTER = 4096,
         SA_BIF_BROWSEFORPRINTER = 8192,
         SA_BIF_BROWSEINCLUDEFILES = 16384,
+        shdirtvReturnOnlyFSDirs = 1,
+        shdirtvNewText = 4,
+        shdirtvEditBox = 16,
+        shdirtvBrowseForComputer = 4096,
     }
     
     [Guid("B539AA99-A635-4FCC-A3CB-1D508E84E9C5")]
