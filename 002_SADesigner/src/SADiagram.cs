@@ -704,10 +704,8 @@ using Microsoft.Office.Interop.Visio;
 using System.Collections;
 using SAService;
 using System.Diagnostics;
-using SADesigner.NewACBPMN;
 
 
-using SADesigner.CustomDashboardService;
     public partial class SADiagram : SABase
     {
         public bool ResizePoolIWidthfNeeded(SASymbol aSym, Utilities.VisioEventType anEventType)
@@ -1840,7 +1838,6 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Diagnostics;
 using System.Xml;
-using Microsoft.VisualStudio.Tools.Applications;
 using Visio=Microsoft.Office.Interop.Visio;
 using Microsoft.Office.Interop.Visio;
     /// <summary>
@@ -4258,8 +4255,6 @@ namespace SADesigner
     using System.Windows.Forms;
     using System.Xml;
     using Microsoft.Office.Interop.Visio;
-    using Microsoft.Office.Tools.Ribbon;
-    using Microsoft.VisualStudio.Tools.Applications.Runtime;
 
     public partial class SADiagram : SABase
     {
@@ -4298,7 +4293,7 @@ namespace SADesigner
                     && localChildNode.Attributes["SAPrpName"].Value == "Stereotype")
                 {
                     // Analysis disable once UnusedVariable
-                    GenericMasterData.SAGnrltnPropValueList typeList = aTempSym.saMaster.TypeList;
+                    string[] typeList = aTempSym.saMaster.TypeList;
 
                     switch (localChildNode.Attributes["SAPrpValue"].Value)
                     {
@@ -4379,7 +4374,7 @@ namespace SADesigner
                     && localChildNode.Attributes["SAPrpName"].Value == "Stereotype")
                 {
                     // Analysis disable once UnusedVariable
-                    GenericMasterData.SAGnrltnPropValueList typeList = aTempSym.saMaster.TypeList;
+                    string[] typeList = aTempSym.saMaster.TypeList;
                     switch (localChildNode.Attributes["SAPrpValue"].Value)
                     {
                         case "":
@@ -4840,8 +4835,8 @@ namespace SADesigner
                         {
                             var iChild = (DictionaryEntry)childEnum.Current;
                             var iChildKey = (string)iChild.Key;
-                            var SASymbol = (SASymbol)_docSink.SASymbols[iChildKey];
-                            if (SASymbol.MinorTypeNumber == (long)Utilities.SATypeNumbers.Lane)
+                            var childSymbol = (SASymbol)_docSink.SASymbols[iChildKey];
+                            if (childSymbol.MinorTypeNumber == (long)Utilities.SATypeNumbers.Lane)
                             {
                                 return false;
                             }
@@ -5548,5 +5543,101 @@ namespace SADesigner
 			return false;
 		}
 
+	}
+}
+
+namespace SADesigner
+{
+	using System;
+	using System.Collections;
+	using Visio = Microsoft.Office.Interop.Visio;
+
+	/*
+	 * The diagram's state: the application, service, offline folders and encyclopedia it is saved
+	 * through, its DocEventSink and DDID, the tables ConvertToXMLAndSave and ConvertToVSD fill, and
+	 * whether it is written to or read from an exchange XML file.
+	 */
+	public partial class SADiagram : SABase
+	{
+		private DocEventSink _docSink;
+		private Visio.Application _visioApplication;
+		private SAApplication _SAApplication;
+		private SAServiceWrapper _servicewrapper;
+		private VisioFolderManager _folderManager;
+		private SAEncyclopedia _encyclopedia;
+		private long _ddid;
+		private Hashtable _droppedSymHash, _droppedDefinitionHash, _incompleteConHash, _containerHash, _subContainerHash,
+			_symbolHash, _attachedDefinitionInfo, _symbolsequencenum;
+		private ArrayList _connectorArray;
+		private bool _xmlexport, _xmlimport, _xmlvisiorouting;
+		private string _xmlimpexpfile;
+
+		public SADiagram(SAApplication saApplication)
+		{
+			_SAApplication = saApplication;
+			_encyclopedia = saApplication.saEncylcopedia;
+			_servicewrapper = SAServiceWrapper.Initialize();
+			_folderManager = new VisioFolderManager();
+		}
+
+		/// <summary>A diagram exported to (ConvertToXMLAndSave) or imported from (ConvertToVSD) the XML file.</summary>
+		public SADiagram(SAApplication saApplication, Utilities.ImpExpFlag impExp, string xmlFile) : this(saApplication)
+		{
+			_xmlexport = impExp == Utilities.ImpExpFlag.Export;
+			_xmlimport = impExp == Utilities.ImpExpFlag.Import;
+			_xmlimpexpfile = xmlFile;
+		}
+
+		public DocEventSink DocSink
+		{
+			get { return _docSink; }
+			set { _docSink = value; }
+		}
+
+		public Visio.Application VisioApplication
+		{
+			get { return _visioApplication; }
+			set { _visioApplication = value; }
+		}
+
+		public long DDiD
+		{
+			get { return _ddid; }
+			set { _ddid = value; }
+		}
+
+		/// <summary>
+		/// Saves the diagram XML to SA (not for an unassigned or offline save), keeps a copy in the
+		/// encyclopedia's folder when asked and records the diagram in its offline XML. Null on success.
+		/// </summary>
+		private SADesignerError SaveDiagramXML_SA(string fileName, long ddid, string diagramXml, bool keepCopy, bool unlabelled,
+			bool isOpenedFromSA, bool isNewDocument)
+		{
+			if (!unlabelled && _servicewrapper.SaveDiagram(ddid, diagramXml) == null)
+			{
+				SADesignerError error = new SADesignerError();
+				error.ErrorDescription = "Can not save diagram to SA!";
+				return error;
+			}
+			string encyclopediaName = _encyclopedia == null ? Utilities.UNASSIGNED : _encyclopedia.EncyclopediaName;
+			string server = _encyclopedia == null ? _SAApplication.Server : _encyclopedia.ConnectionName;
+			if (keepCopy)
+			{
+				_folderManager.SaveFile(fileName, encyclopediaName, server, Utilities.SA_DIAGRAM_BPMN_ID, diagramXml);
+			}
+			_folderManager.UpdateEncyclopediaXML_Offline(encyclopediaName, server, diagramXml, Utilities.SA_DIAGRAM_BPMN_ID,
+				DiagramItems.Diagram, 0, isOpenedFromSA || !unlabelled, isNewDocument);
+			return null;
+		}
+
+		/// <summary>The definition check XML with SA's answer for each definition; unchanged when not checked in SA.</summary>
+		private string CheckDefinitionXML_SA(string definitionXml, bool checkInSA, bool unlabelled)
+		{
+			if (!checkInSA || unlabelled)
+			{
+				return definitionXml;
+			}
+			return _servicewrapper.CheckDefintionXML(definitionXml);
+		}
 	}
 }
