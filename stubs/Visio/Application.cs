@@ -33,6 +33,7 @@ namespace Microsoft.Office.Interop.Visio
         Document ActiveDocument { get; }
         bool get_IsInScope(int nCmdID);
         int QueueMarkerEvent(string ContextString);
+        bool UndoEnabled { get; set; }
     }
 
     public class ApplicationClass : Application
@@ -41,7 +42,7 @@ namespace Microsoft.Office.Interop.Visio
         internal const int EvtDocCreate = 1, EvtDocOpen = 2, EvtDocSave = 3, EvtDocSaveAs = 4, EvtBefDocSave = 7,
             EvtBefDocSaveAs = 8, EvtBefDocClose = 0x4002, EvtShapeAdd = 0x8040, EvtBefShapeDel = 0x4040,
             EvtCellChanged = 0x2800, EvtFormulaChanged = 0x3000, EvtTextChanged = 0x2080, EvtConnAdd = 0x8100,
-            EvtConnDel = 0x4100, EvtSelChanged = 701, EvtMarker = 0x1100;
+            EvtConnDel = 0x4100, EvtSelChanged = 701, EvtMarker = 0x1100, EvtBefWinClosed = 0x4001;
 
         internal readonly List<Window> windows = new List<Window>();
         private Window activeWindow;
@@ -62,6 +63,8 @@ namespace Microsoft.Office.Interop.Visio
         public short EventsEnabled { get; set; } = -1;
         /// <summary>0 lets Visio show alerts; another value answers them without showing.</summary>
         public short AlertResponse { get; set; }
+        /// <summary>Whether Visio keeps undo information; the stand-in keeps none either way.</summary>
+        public bool UndoEnabled { get; set; } = true;
         public Window ActiveWindow => activeWindow;
         public Page ActivePage => activeWindow?.Page;
         public Document ActiveDocument => activeWindow?.Document;
@@ -301,9 +304,15 @@ namespace Microsoft.Office.Interop.Visio
         private double[] viewRect;
 
         private readonly ApplicationClass app;
-        internal Window(Document doc) { Document = doc; app = doc.App; }
+        internal Window(Document doc) { Document = doc; app = doc.App; Windows = new Windows(app); }
+        /// <summary>An anchor bar window: it shows no document.</summary>
+        internal Window(ApplicationClass app, string caption) { this.app = app; Caption = caption; }
+        public Application Application => app;
         public Document Document { get; }
-        internal Page Page => Document.PageList.FirstOrDefault();
+        public string Caption { get; }
+        /// <summary>The anchor bar windows added to this window.</summary>
+        public Windows Windows { get; }
+        internal Page Page => Document?.PageList.FirstOrDefault();
         public bool Visible { get; private set; } = true;
         public string MergeID { get; set; }
         public string MergeClass { get; set; }
@@ -350,8 +359,29 @@ namespace Microsoft.Office.Interop.Visio
 
         public void Close()
         {
+            app.Fire(ApplicationClass.EvtBefWinClosed, Document, this);
             Visible = false;
             app.CloseWindow(this);
         }
+    }
+
+    public class Windows
+    {
+        private readonly ApplicationClass app;
+        internal Windows(ApplicationClass app) { this.app = app; }
+
+        /// <summary>Adds an anchor bar window; the stand-in keeps its caption and places it nowhere.</summary>
+        public Window Add(object bstrCaption, object nFlags, object nType, object nLeft, object nTop, object nWidth, object nHeight,
+            object bstrMergeID, object bstrMergeClass, object nMergePosition) => new Window(app, (string)bstrCaption);
+    }
+
+    /// <summary>What a mouse event tells: the button, the keys held and the point on the page.</summary>
+    public class MouseEvent
+    {
+        internal MouseEvent(int button, int keyButtonState, double x, double y) { Button = button; KeyButtonState = keyButtonState; this.x = x; this.y = y; }
+        public int Button { get; }
+        public int KeyButtonState { get; }
+        public double x { get; }
+        public double y { get; }
     }
 }

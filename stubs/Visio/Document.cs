@@ -294,7 +294,7 @@ namespace Microsoft.Office.Interop.Visio
         }
     }
 
-    public class Masters
+    public class Masters : IEnumerable
     {
         private readonly Document doc;
         internal Masters(Document doc) { this.doc = doc; }
@@ -314,6 +314,8 @@ namespace Microsoft.Office.Interop.Visio
         public Master get_ItemU(object NameUOrIndex) => NameUOrIndex is string name
             ? doc.MasterList.FirstOrDefault(m => m.Name == name) ?? throw new COMException("No master is named " + name)
             : this[NameUOrIndex];
+
+        public IEnumerator GetEnumerator() => doc.MasterList.ToList().GetEnumerator();
     }
 
     public class Master

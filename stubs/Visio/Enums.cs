@@ -10,6 +10,7 @@ namespace Microsoft.Office.Interop.Visio
     public enum VisWinTypes { visAnchorBarAddon = 10 }
     /// <summary>Window state flags; the add-in casts whole numbers to it and names no member.</summary>
     public enum VisWindowStates { }
+    public enum VisSectionIndices { visSectionUser = 242, visSectionProp = 243 }
     public enum VisBoundingBoxArgs { visBBoxExtents = 4 }
     public enum VisSpatialRelationCodes { visSpatialOverlap = 1, visSpatialContain = 2, visSpatialContainedIn = 4, visSpatialTouching = 8 }
     public enum VisSpatialRelationFlags { visSpatialIgnoreVisible = 0x20 }

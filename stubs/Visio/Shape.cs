@@ -92,6 +92,16 @@ namespace Microsoft.Office.Interop.Visio
         public Cell get_CellsSRC(short Section, short Row, short Column) =>
             Section == 1 && Row == 3 && Column == 0 ? Cell("FillForegnd") : throw new COMException("The stand-in knows no cell at this index");
 
+        /// <summary>Adds a row to the User (242) or Prop (243) section; its cells start empty.</summary>
+        public short AddNamedRow(short Section, string RowName, short RowTag)
+        {
+            if (Section != (short)VisSectionIndices.visSectionUser && Section != (short)VisSectionIndices.visSectionProp)
+                throw new COMException("The stand-in adds rows to the User and Prop sections only");
+            string section = Section == (short)VisSectionIndices.visSectionUser ? "User." : "Prop.";
+            AddCell(section + RowName, "");
+            return (short)(CellList.Count(c => c.Name.StartsWith(section) && c.Name.IndexOf('.', section.Length) < 0) - 1);
+        }
+
         internal Cell Cell(string cellName) => FindCell(cellName) ?? throw new COMException("No cell " + cellName + " on " + Name);
 
         internal Cell FindCell(string cellName)
