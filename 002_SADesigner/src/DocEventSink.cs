@@ -5482,7 +5482,7 @@ using Visio = Microsoft.Office.Interop.Visio;
         private Visio.Document visioDocument;
         private SAApplication _saApplication;
         private SADiagram _saDiagram;
-        private RuleEngine myRuleEngine = new RuleEngine();
+        private SARuleEngine myRuleEngine = new SARuleEngine();
         private ExplorerAnchorBarForm explorerForm;
         private ErrorsAnchorBarForm errorsForm;
         private readonly List<Visio.Event> advisedEvents = new List<Visio.Event>();
@@ -5523,7 +5523,7 @@ using Visio = Microsoft.Office.Interop.Visio;
         }
 
         /// <summary>
-        /// The SA document served. Setting it takes the diagram type from the document, then the SA
+        /// The SA document served, the diagram's. Setting it takes the diagram type from the document, then the SA
         /// types from SADefinitionData.xml, the masters of the add-in's stencil and the sample definitions.
         /// </summary>
         public Visio.Document Document
@@ -5532,6 +5532,7 @@ using Visio = Microsoft.Office.Interop.Visio;
             set
             {
                 visioDocument = value;
+                _saDiagram.Document = value;
                 _saDiagram.MinorTypeNumber = (long)getDiagramType(value);
                 getTypes();
                 Visio.Document stencil = Utilities.GetStencil(visioApplication.Documents, Resources.StencilName);
@@ -5570,7 +5571,7 @@ using Visio = Microsoft.Office.Interop.Visio;
         /// <summary>SADefinition by id, of the definitions read with the diagram.</summary>
         public Hashtable SADefSymbols { get; } = new Hashtable();
 
-        public RuleEngine RuleEngine
+        public SARuleEngine RuleEngine
         {
             get { return myRuleEngine; }
         }
