@@ -210,7 +210,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                             }
                             else
                             {
-                                StringToFormulaString cc = new StringToFormulaString();
+                                StringValueInCell cc = new StringValueInCell();
                                 saSymbol.Id = (long)newShp.get_Cells("User.SAObjId").ResultIU;
                             }
 
@@ -2524,7 +2524,7 @@ using Microsoft.Office.Interop.Visio;
             getConnectorGuids(connector, ref strConnector, ref strStart, ref strEnd);
 
             SASymbol aSymbol = (SASymbol)_saSymbols[strConnector];
-            StringToFormulaString fnconversion = new StringToFormulaString();
+            StringValueInCell fnconversion = new StringValueInCell();
 
             suspendEvents = true;
             //Disable events
@@ -2670,7 +2670,7 @@ using Microsoft.Office.Interop.Visio;
 
          try
          {
-            StringToFormulaString fnconversion = new StringToFormulaString();
+            StringValueInCell fnconversion = new StringValueInCell();
 
             SASymbol connector = (SASymbol)_saSymbols[conGuid];
 
@@ -3893,6 +3893,16 @@ using System.Diagnostics;
             }
         }
 
+        /// <summary>What happened to a symbol, as the explorer window is told of it.</summary>
+        public enum ChangeActionType
+        {
+            SymbolAdded,
+            SymbolChanged,
+            SymbolDeleted,
+            SymbolMoved,
+            SymbolSelected
+        }
+
         public bool IsValidShape(Visio.Shape shpIn)
         {
             if (shpIn == null)
@@ -4114,7 +4124,7 @@ using System.Diagnostics;
                 {
                     pCount++;
                     DictionaryEntry de = (DictionaryEntry)en.Current;
-                    StringToFormulaString strConverter = new StringToFormulaString();
+                    StringValueInCell strConverter = new StringValueInCell();
                     string shapeId = (string)de.Key;
                     Visio.Shape shape = (Visio.Shape)de.Value;
 
@@ -4129,7 +4139,7 @@ using System.Diagnostics;
                         {
                             if (aNewShape.get_Cells("User.ParentShapeId").get_ResultStr("") != shapeId)
                             {
-                                aNewSymbol.SetShapeProperty("User.ParentShapeId", strConverter.StringToFormulaForString(shapeId), true, true);
+                                aNewSymbol.SetShapeProperty("User.ParentShapeId", StringValueInCell.StringToFormulaForString(shapeId), true, true);
                                 aNewShape.BringToFront();
                                 bringContainedShapesToFront(aNewShape);
                             }
@@ -5014,7 +5024,7 @@ using Microsoft.Office.Interop.Visio;
                             double currentParentArea = 0.0;
                             numShapes++;
 
-                            StringToFormulaString fmlCvt = new StringToFormulaString();
+                            StringValueInCell fmlCvt = new StringValueInCell();
                             string parShpID = (string)dictEntry.Key;
                             Shape parShp = (Shape)dictEntry.Value;
                             currentParentArea = parShp.AreaIU;
@@ -5032,7 +5042,7 @@ using Microsoft.Office.Interop.Visio;
 
                                 if (canBeEmbedded(shpIn)) {
                                     if (shpIn.Cells["User.ParentShapeId"].get_ResultStr("") != parShpID) {
-                                        aSymIn.SetShapeProperty("User.ParentShapeId", fmlCvt.StringToFormulaForString(parShpID), true, true);
+                                        aSymIn.SetShapeProperty("User.ParentShapeId", StringValueInCell.StringToFormulaForString(parShpID), true, true);
                                         shpIn.BringToFront();
                                         bringContainedShapesToFront(shpIn);
                                     }

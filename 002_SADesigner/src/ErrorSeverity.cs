@@ -7,10 +7,13 @@ namespace SADesigner
 {
     /// <summary>
     /// None means no error: the rule checks return an error object either way and the callers
-    /// keep only those whose severity is not None.
+    /// keep only those whose severity is not None. The values are the codes Prop.ErrorSeverity
+    /// holds (Utilities.SA_ERRORSEVERITY_*).
     /// </summary>
     public enum ErrorSeverity
     {
-        None
+        None = Utilities.SA_ERRORSEVERITY_SUCCESS,
+        Warning = Utilities.SA_ERRORSEVERITY_WARNING,
+        Error = Utilities.SA_ERRORSEVERITY_ERROR
     }
 }

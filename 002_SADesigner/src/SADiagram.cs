@@ -4906,9 +4906,9 @@ namespace SADesigner
                                     sASymbolParent.RemoveChild(ichild);
                                     aSymIn.AddChild(ichild);
                                     var pchild = (SASymbol)_docSink.SASymbols[ichild];
-                                    var stringToFormulaString = new StringToFormulaString();
+                                    var stringToFormulaString = new StringValueInCell();
                                     pchild.SetShapeProperty("User.ParentShapeId",
-                                        stringToFormulaString.StringToFormulaForString(aSymIn.Guid),
+                                        StringValueInCell.StringToFormulaForString(aSymIn.Guid),
                                         true,
                                         false);
                                 }

@@ -325,6 +325,13 @@ namespace SADesigner
             ShapeResized
         }
 
+        // The swimlane minor types, where the containment code compares them as SATypeNumbers.
+        public enum SATypeNumbers : long
+        {
+            Pool = SA_POOL_MINORTYPENUM,
+            Lane = SA_LANE_MINORTYPENUM
+        }
+
         public enum DiagramType
         {
             /// <summary>
