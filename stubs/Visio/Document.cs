@@ -322,6 +322,8 @@ namespace Microsoft.Office.Interop.Visio
         public string Name { get; }
         /// <summary>The shape a drop copies, with the master's cells.</summary>
         internal Shape Shape { get; set; }
+        /// <summary>The master's shapes: its one shape.</summary>
+        public Shapes Shapes => new Shapes(new List<Shape> { Shape });
     }
 
     /// <summary>A shortcut to a master in another stencil; the add-in only names the type.</summary>
