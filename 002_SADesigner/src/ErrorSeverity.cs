@@ -12,8 +12,8 @@ namespace SADesigner
     /// </summary>
     public enum ErrorSeverity
     {
-        None = Utilities.SA_ERRORSEVERITY_SUCCESS,
-        Warning = Utilities.SA_ERRORSEVERITY_WARNING,
-        Error = Utilities.SA_ERRORSEVERITY_ERROR
+        None = 0,
+        Warning = 1,
+        Error = 2
     }
 }
