@@ -41,7 +41,7 @@ namespace Microsoft.Office.Interop.Visio
         internal ApplicationClass App { get; }
         public Application Application => App;
         public int ID { get; }
-        internal string Name { get; set; }
+        public string Name { get; internal set; }
         internal string FullName { get; set; }
         public string Template { get; internal set; } = "";
         public DateTime TimeEdited { get; internal set; }
