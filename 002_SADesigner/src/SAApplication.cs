@@ -17,7 +17,7 @@ namespace SADesigner
         public AppEventSink _appSink = new AppEventSink();
 
         /// <summary>Written when paste logging is switched on in SAPIAppConfig.xml; emptied at each paste.</summary>
-        public static readonly string PasteLogFile = Path.Combine(Path.GetTempPath(), "SAPIPaste.log");
+        private static readonly string PasteLogFile = Path.Combine(Path.GetTempPath(), "SAPIPaste.log");
 
         public SAApplication()
         {
