@@ -90,7 +90,8 @@ namespace SADesigner
         {
             if (start == null || end == null || connector == null || connector.DocSink == null)
                 return new SADesignerError();
-            SASymbol startPool = PoolOf(start), endPool = PoolOf(end);
+            System.Collections.Hashtable symbols = connector.DocSink.SASymbols;
+            SASymbol startPool = PoolOf(start, symbols), endPool = PoolOf(end, symbols);
             if (connector.MinorTypeNumber == Utilities.SA_SEQUENCEFLOW_MINORTYPENUM && startPool != endPool)
                 return Error(PoolRule, SA_SEQUENCEFLOW_ACROSS_POOLS);
             if (connector.MinorTypeNumber == Utilities.SA_MESSAGEFLOW_MINORTYPENUM && startPool != null && startPool == endPool)
@@ -137,13 +138,13 @@ namespace SADesigner
         }
 
         // The pool a symbol lies in (a pool is its own), following the parents; null outside pools.
-        private static SASymbol PoolOf(SASymbol symbol)
+        private static SASymbol PoolOf(SASymbol symbol, System.Collections.Hashtable symbols)
         {
             for (int depth = 0; symbol != null && depth < 64; depth++)
             {
                 if (symbol.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM)
                     return symbol;
-                symbol = string.IsNullOrEmpty(symbol.ParentGuid) ? null : (SASymbol)symbol.DocSink.SASymbols[symbol.ParentGuid];
+                symbol = string.IsNullOrEmpty(symbol.ParentGuid) ? null : (SASymbol)symbols[symbol.ParentGuid];
             }
             return null;
         }
