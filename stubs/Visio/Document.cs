@@ -41,7 +41,7 @@ namespace Microsoft.Office.Interop.Visio
         internal ApplicationClass App { get; }
         public Application Application => App;
         public int ID { get; }
-        internal string Name { get; set; }
+        public string Name { get; internal set; }
         internal string FullName { get; set; }
         public string Template { get; internal set; } = "";
         public DateTime TimeEdited { get; internal set; }
@@ -294,7 +294,7 @@ namespace Microsoft.Office.Interop.Visio
         }
     }
 
-    public class Masters
+    public class Masters : IEnumerable
     {
         private readonly Document doc;
         internal Masters(Document doc) { this.doc = doc; }
@@ -314,6 +314,8 @@ namespace Microsoft.Office.Interop.Visio
         public Master get_ItemU(object NameUOrIndex) => NameUOrIndex is string name
             ? doc.MasterList.FirstOrDefault(m => m.Name == name) ?? throw new COMException("No master is named " + name)
             : this[NameUOrIndex];
+
+        public IEnumerator GetEnumerator() => doc.MasterList.ToList().GetEnumerator();
     }
 
     public class Master
@@ -322,6 +324,8 @@ namespace Microsoft.Office.Interop.Visio
         public string Name { get; }
         /// <summary>The shape a drop copies, with the master's cells.</summary>
         internal Shape Shape { get; set; }
+        /// <summary>The master's shapes: its one shape.</summary>
+        public Shapes Shapes => new Shapes(new List<Shape> { Shape });
     }
 
     /// <summary>A shortcut to a master in another stencil; the add-in only names the type.</summary>
