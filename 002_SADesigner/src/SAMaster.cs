@@ -7,7 +7,6 @@
  * from the paired User cell. A master whose types follow one another (the connector: message flow,
  * sequence flow, association) stands for each of them in turn, given the type index.
  */
-using System;
 using System.Collections;
 using Microsoft.Office.Interop.Visio;
 

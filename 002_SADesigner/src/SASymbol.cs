@@ -13,7 +13,6 @@
  * kept in User.StartShapeId and User.EndShapeId; another symbol's connectors in User.Precedents and
  * User.Dependents.
  */
-using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Visio;
