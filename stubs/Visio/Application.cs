@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Visio
 {
-    /// <summary>An event sink. The stand-in sends no query events, so the return value is not read.</summary>
+    /// <summary>An event sink. For a query event (QueryCancel...) true cancels the operation.</summary>
     public interface IVisEventProc
     {
         object VisEventProc(short nEventCode, object pSourceObj, int nEventID, int nEventSeqNum, object pSubjectObj, object vMoreInfo);
@@ -42,12 +42,18 @@ namespace Microsoft.Office.Interop.Visio
         internal const int EvtDocCreate = 1, EvtDocOpen = 2, EvtDocSave = 3, EvtDocSaveAs = 4, EvtBefDocSave = 7,
             EvtBefDocSaveAs = 8, EvtBefDocClose = 0x4002, EvtShapeAdd = 0x8040, EvtBefShapeDel = 0x4040,
             EvtCellChanged = 0x2800, EvtFormulaChanged = 0x3000, EvtTextChanged = 0x2080, EvtConnAdd = 0x8100,
-            EvtConnDel = 0x4100, EvtSelChanged = 701, EvtMarker = 0x1100, EvtBefWinClosed = 0x4001;
+            EvtConnDel = 0x4100, EvtSelChanged = 701, EvtMarker = 0x1100, EvtBefWinClosed = 0x4001, EvtEnterScope = 202,
+            EvtExitScope = 203, EvtMouseUp = 711, EvtBefTextEdit = 803, EvtExitTextEdit = 804, EvtBefSelDel = 901, EvtQuerySelDel = 903;
 
         internal readonly List<Window> windows = new List<Window>();
         private Window activeWindow;
         private int seqNum, delivering, busy;
         private readonly Queue<KeyValuePair<int, string>> markers = new Queue<KeyValuePair<int, string>>();
+        private readonly List<int> scopes = new List<int>();
+        private List<Action> held;
+        /// <summary>Copies of the shapes last cut or copied, and the glue between them.</summary>
+        internal List<Shape> Clipboard = new List<Shape>();
+        internal List<Tuple<int, string, int>> ClipboardGlue = new List<Tuple<int, string, int>>();
         internal int lastDocId, drawingCount;
 
         public ApplicationClass()
@@ -69,9 +75,35 @@ namespace Microsoft.Office.Interop.Visio
         public Page ActivePage => activeWindow?.Page;
         public Document ActiveDocument => activeWindow?.Document;
 
-        /// <summary>Whether a command of the user interface is running; the stand-in has no user interface,
-        /// so no command scope is ever open.</summary>
-        public bool get_IsInScope(int nCmdID) => false;
+        /// <summary>Whether the event being handled comes from the command nCmdID (a visCmd id) of the user interface.</summary>
+        public bool get_IsInScope(int nCmdID) => scopes.Contains(nCmdID);
+
+        /// <summary>Runs a command of the user interface: IsInScope(id) is true meanwhile, and EnterScope and ExitScope
+        /// (vMoreInfo "[id;0;description;0]") go to the application's sinks before and after it. Visio queues a command's
+        /// events and sends them once it can take calls again; with queued the events of the work wait until it is done.</summary>
+        internal void Command(int id, string description, bool queued, Action work)
+        {
+            string info = "[" + id + ";0;" + description + ";0]";
+            using (Operation())
+            {
+                scopes.Add(id);
+                try
+                {
+                    if (queued) held = new List<Action>();
+                    Fire(EvtEnterScope, null, this, info);
+                    work();
+                    var events = held;
+                    held = null;
+                    events?.ForEach(e => e());
+                    Fire(EvtExitScope, null, this, info);
+                }
+                finally
+                {
+                    held = null;
+                    scopes.Remove(id);
+                }
+            }
+        }
 
         public double ConvertResult(object StringOrNumber, object UnitsIn, object UnitsOut)
         {
@@ -137,32 +169,41 @@ namespace Microsoft.Office.Interop.Visio
 
         /// <summary>Sends an event to the sinks advised for its code on the application and on the document
         /// (every change of a document also stamps its TimeEdited).</summary>
-        internal void Fire(int code, Document doc, object subject)
+        /// <summary>Returns true when a sink answers true, which cancels the operation of a query event.</summary>
+        internal bool Fire(int code, Document doc, object subject, object moreInfo = null)
         {
+            if (held != null)
+            {
+                held.Add(() => Fire(code, doc, subject, moreInfo));
+                return false;
+            }
             if (doc != null && (code & 0xE000) != 0) doc.TimeEdited = DateTime.Now;
             int seq = ++seqNum;
-            if (EventsEnabled == 0) return;
+            if (EventsEnabled == 0) return false;
             var targets = EventList.Advised(code).ToList();
             if (doc != null) targets.AddRange(doc.EventList.Advised(code));
+            bool cancel = false;
             delivering++;
             try
             {
-                foreach (Event e in targets) Deliver(e, code, seq, subject, null);
+                foreach (Event e in targets) cancel |= Deliver(e, code, seq, subject, moreInfo) is bool b && b;
             }
             finally { delivering--; }
             if (delivering == 0 && busy == 0) DeliverMarkers();
+            return cancel;
         }
 
-        private static void Deliver(Event e, int code, int seq, object subject, object moreInfo)
+        private static object Deliver(Event e, int code, int seq, object subject, object moreInfo)
         {
             try
             {
-                e.Sink.VisEventProc(unchecked((short)code), e.Source, e.ID, seq, subject, moreInfo);
+                return e.Sink.VisEventProc(unchecked((short)code), e.Source, e.ID, seq, subject, moreInfo);
             }
             catch (Exception ex)
             {
                 // Visio ignores a sink that fails.
                 Trace.WriteLine("Visio event sink failed: " + ex);
+                return null;
             }
         }
 
@@ -356,6 +397,61 @@ namespace Microsoft.Office.Interop.Visio
 
         public void SetViewRect(double dLeft, double dTop, double dWidth, double dHeight) =>
             viewRect = new[] { dLeft, dTop, dWidth, dHeight };
+
+        // What the user does in the window. Visio's own methods for cut, copy, paste and delete raise no query
+        // events; these play the user's commands (visCmdUFEditCut 1020, Copy 1021, Paste 1022, Clear 1023).
+
+        /// <summary>The user lets go of a mouse button (1 left, 2 right) at x, y on the page: MouseUp (711) with a MouseEvent.</summary>
+        public void MouseUp(int button, int keyButtonState, double x, double y) =>
+            app.Fire(ApplicationClass.EvtMouseUp, Document, new MouseEvent(button, keyButtonState, x, y));
+
+        /// <summary>The user types a shape's text: BeforeShapeTextEdit (803), the text, then ShapeExitedTextEdit (804).</summary>
+        public void EditText(Shape shape, string text)
+        {
+            using (app.Operation())
+            {
+                app.Fire(ApplicationClass.EvtBefTextEdit, Document, shape);
+                shape.Text = text;
+                app.Fire(ApplicationClass.EvtExitTextEdit, Document, shape);
+            }
+        }
+
+        /// <summary>Deletes the selected shapes, unless a sink cancels QueryCancelSelectionDelete (903); the shapes
+        /// selected once it is answered get BeforeSelectionDelete (901) and are deleted.</summary>
+        public void Delete() => app.Command(1023, "Delete", false, () => DeleteSelection(false));
+
+        /// <summary>Copies the selected shapes to the clipboard and deletes them, as Delete does; the first paste
+        /// gives the shapes their unique IDs back.</summary>
+        public void Cut() => app.Command(1020, "Cut", false, () => DeleteSelection(true));
+
+        public void Copy() => app.Command(1021, "Copy", false, () => ToClipboard(Selection.Items, false));
+
+        /// <summary>Drops the clipboard's shapes where they were cut or copied, glued as they were, and selects them.</summary>
+        public void Paste() => app.Command(1022, "Paste", true, () =>
+        {
+            var pasted = app.Clipboard.Select(c => Page.Drop(c, c.IsOneD ? (c.Value("BeginX") + c.Value("EndX")) / 2 : c.Value("PinX"),
+                c.IsOneD ? (c.Value("BeginY") + c.Value("EndY")) / 2 : c.Value("PinY"))).ToList();
+            for (int i = 0; i < pasted.Count; i++) pasted[i].TakeIdOf(app.Clipboard[i]);
+            foreach (var g in app.ClipboardGlue) pasted[g.Item1].Cell(g.Item2).GlueTo(pasted[g.Item3].Cell("PinX"));
+            Change(pasted);
+        });
+
+        private void DeleteSelection(bool cut)
+        {
+            var asked = Selection;
+            if (asked.Count == 0 || app.Fire(ApplicationClass.EvtQuerySelDel, Document, asked)) return;
+            var shapes = Selection;
+            if (cut) ToClipboard(shapes.Items, true);
+            app.Fire(ApplicationClass.EvtBefSelDel, Document, shapes);
+            foreach (var s in shapes.Items.Where(s => !s.Deleted)) s.Delete();
+        }
+
+        private void ToClipboard(List<Shape> shapes, bool cut)
+        {
+            app.Clipboard = shapes.Select(s => s.Clip(cut)).ToList();
+            app.ClipboardGlue = Page.ConnectList.Where(c => shapes.Contains(c.FromSheet) && shapes.Contains(c.ToSheet))
+                .Select(c => Tuple.Create(shapes.IndexOf(c.FromSheet), c.FromCell.Name, shapes.IndexOf(c.ToSheet))).ToList();
+        }
 
         public void Close()
         {

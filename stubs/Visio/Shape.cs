@@ -281,6 +281,22 @@ namespace Microsoft.Office.Interop.Visio
             }
         }
 
+        /// <summary>A copy for the clipboard, its cells that name other shapes set to their values; a cut shape keeps
+        /// its unique ID for its first paste.</summary>
+        internal Shape Clip(bool cut)
+        {
+            var copy = Copy(Document, null, null);
+            foreach (var cell in CellList.Where(c => c.NamesSheets)) copy.Cell(cell.Name).Set(cell.ValueFormula(), true, false);
+            if (cut) copy.uniqueId = uniqueId;
+            return copy;
+        }
+
+        internal void TakeIdOf(Shape clip)
+        {
+            if (clip.uniqueId != null) uniqueId = clip.uniqueId;
+            clip.uniqueId = null;
+        }
+
         internal IEnumerable<Shape> WithSubShapes() => new[] { this }.Concat(SubShapes.SelectMany(s => s.WithSubShapes()));
 
         // Copies and files.
@@ -449,10 +465,13 @@ namespace Microsoft.Office.Interop.Visio
         }
 
         /// <summary>Replaces the formula by its present value.</summary>
-        internal void Freeze()
+        internal void Freeze() => Set(ValueFormula(), true, false);
+
+        /// <summary>The present value written as a formula.</summary>
+        internal string ValueFormula()
         {
             object v = Value;
-            Set(v is string s ? "\"" + s.Replace("\"", "\"\"") + "\"" : CellFormula.Text((double)v), true, false);
+            return v is string s ? "\"" + s.Replace("\"", "\"\"") + "\"" : CellFormula.Text((double)v);
         }
 
         /// <summary>Glues this end (BeginX/BeginY or EndX/EndY) of a connector to the shape of CellObject:
