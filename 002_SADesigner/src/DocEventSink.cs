@@ -957,6 +957,29 @@ using Visio = Microsoft.Office.Interop.Visio;
             _saApplication._appSink.handleNoSelectionOnPage(bstatus);
         }
 
+        /// <summary>
+        /// Cut, copy and paste of the user interface reach the sink of the active document: a cut or copy
+        /// records its shapes in the application's buffer before the cut asks about deleting them; a paste,
+        /// reported once Visio has pasted and selected the shapes, lays them out around the last mouse-up
+        /// point and drops the symbols in their place.
+        /// </summary>
+        private void visioApplication_EnterScope(Microsoft.Office.Interop.Visio.Application app, int nScopeID, string bstrDescription)
+        {
+            if (app.ActiveDocument != visioDocument)
+            {
+                return;
+            }
+            if (nScopeID == (int)visExtendedScope.visScopeCut || nScopeID == (int)visExtendedScope.visScopeCopy)
+            {
+                PopulateVisioCutCopyShapeList(app, nScopeID == (int)visExtendedScope.visScopeCut ? lastaction.cut : lastaction.copy);
+            }
+            else if (nScopeID == (int)visExtendedScope.visScopePaste)
+            {
+                PopulatePasteSelection(app);
+                DoDropPastedSymbol(app);
+            }
+        }
+
         private void visioApplication_ExitScope(Microsoft.Office.Interop.Visio.Application app, int nScopeID,
                                 string bstrDescription, bool bErrOrCancelled)
         {
@@ -5481,12 +5504,12 @@ using Visio = Microsoft.Office.Interop.Visio;
             EvtQueryCancelDocumentClose = 9, EvtQueryCancelPageDelete = 500, EvtBeforeSelectionDelete = 901,
             EvtQueryCancelSelectionDelete = 903, EvtQueryCancelUngroup = 905, EvtQueryCancelConvertToGroup = 907,
             EvtQueryCancelGroup = 909, EvtBeforeShapeTextEdit = 803, EvtShapeExitedTextEdit = 804,
-            EvtSelectionChanged = 701, EvtMouseUp = 711, EvtMarker = 0x1100;
+            EvtSelectionChanged = 701, EvtMouseUp = 711, EvtMarker = 0x1100, EvtEnterScope = 202;
         private static readonly short[] documentEvents = { EvtShapeAdded, EvtPageAdded, EvtConnectionsAdded, EvtConnectionsDeleted,
             EvtCellChanged, EvtBeforeDocumentClose, EvtBeforeDocumentSave, EvtBeforeDocumentSaveAs, EvtQueryCancelDocumentClose,
             EvtQueryCancelPageDelete, EvtBeforeSelectionDelete, EvtQueryCancelSelectionDelete, EvtQueryCancelUngroup,
             EvtQueryCancelConvertToGroup, EvtQueryCancelGroup, EvtBeforeShapeTextEdit, EvtShapeExitedTextEdit };
-        private static readonly short[] applicationEvents = { EvtSelectionChanged, EvtMouseUp, EvtMarker };
+        private static readonly short[] applicationEvents = { EvtSelectionChanged, EvtMouseUp, EvtMarker, EvtEnterScope };
 
         private Visio.Application visioApplication;
         private Visio.Document visioDocument;
@@ -5634,6 +5657,10 @@ using Visio = Microsoft.Office.Interop.Visio;
                 case EvtBeforeShapeTextEdit: handleBeforeShapeTextEdit((Visio.Shape)pSubjectObj); break;
                 case EvtShapeExitedTextEdit: handleShapeExitTextEdit((Visio.Shape)pSubjectObj); break;
                 case EvtSelectionChanged: visioApplication_SelectionChanged((Visio.Window)pSubjectObj); break;
+                case EvtEnterScope:
+                    string[] scope = ((string)vMoreInfo).Trim('[', ']').Split(';');
+                    visioApplication_EnterScope((Visio.Application)pSubjectObj, int.Parse(scope[0]), scope[2]);
+                    break;
                 case EvtMouseUp:
                     Visio.MouseEvent mouse = (Visio.MouseEvent)pSubjectObj;
                     visioApplication_MouseUp(mouse.Button, mouse.KeyButtonState, mouse.x, mouse.y, ref cancel);

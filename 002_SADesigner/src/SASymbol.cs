@@ -6,6 +6,7 @@
  * SetPropertiesFromShape reads them from the shape's cells, SetShapeFromProperties writes them back,
  * SetShapeProperty writes one cell.
  * Cells: User.SAObjId (Id), User.SAMinorTypeNum, User.SASymDefId (DefinitionId), the text (Name),
+ * User.ParentShapeId (ParentGuid, read while the symbol has none),
  * Prop.Description, the sub-shape "Comment" (Comment, its size), FillForegnd, PinX, PinY, Width,
  * Height, LocPinX, LocPinY, BeginX/Y and EndX/Y (connectors), Controls.Label(.Y), TxtWidth and
  * TxtHeight (the label), Controls.Comment(.Y), the master's type cells, and Prop.Errors and
@@ -98,8 +99,8 @@ namespace SADesigner
         }
 
         /// <summary>
-        /// Attaching a shape gives the symbol its GUID and, unless they were set before, its minor type
-        /// and its master.
+        /// Attaching a shape gives the symbol its GUID and, unless they were set before, its minor type,
+        /// its master and its name (the shape's text).
         /// </summary>
         public override Shape Shape
         {
@@ -114,6 +115,8 @@ namespace SADesigner
                     MinorTypeNumber = (long)Number(Utilities.USERMinorTypeNum, 0);
                 if (saMaster == null)
                     saMaster = FindMaster();
+                if (Name == null)
+                    Name = value.Text;
             }
         }
 
@@ -254,6 +257,8 @@ namespace SADesigner
             if (long.TryParse(Text(Utilities.USERSymDefId), out definitionId))
                 DefinitionId = definitionId;
             Name = Shape.Text;
+            if (ParentGuid.Length == 0)
+                ParentGuid = Text(Utilities.USERParentShapeId);
             Description = Text(Utilities.PROPDescription);
             FillColor = Utilities.CellExists(Shape, "FillForegnd") ? Shape.get_Cells("FillForegnd").FormulaU : FillColor;
 
