@@ -3436,13 +3436,15 @@ using Microsoft.Office.Interop.Visio;
 
             if (visioDocument != null)
             {
-               System.Runtime.InteropServices.Marshal.ReleaseComObject(visioDocument);
+               if (System.Runtime.InteropServices.Marshal.IsComObject(visioDocument))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(visioDocument);
                visioDocument = null;
             }
 
             if (visioApplication != null)
             {
-               System.Runtime.InteropServices.Marshal.ReleaseComObject(visioApplication);
+               if (System.Runtime.InteropServices.Marshal.IsComObject(visioApplication))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(visioApplication);
                visioApplication = null;
             }
 
@@ -5550,7 +5552,19 @@ using Visio = Microsoft.Office.Interop.Visio;
                 {
                     foreach (Visio.Master master in stencil.Masters)
                     {
-                        setMaster(master, null, -1, -1);
+                        if (master.Name != Utilities.DYN_CNCTR)
+                        {
+                            setMaster(master, null, -1, -1);
+                            continue;
+                        }
+                        // The connector master stands for each connector type of its type list.
+                        SAMaster connector = new SAMaster(this);
+                        connector.Master = master;
+                        connector.SetPropertiesFromShape(-1, -1);
+                        for (int typeIndex = 0; typeIndex < connector.TypeList.Length; typeIndex++)
+                        {
+                            setMaster(master, null, typeIndex, -1);
+                        }
                     }
                 }
                 getDefinitions();

@@ -34,6 +34,8 @@ namespace Microsoft.Office.Interop.Visio
         bool get_IsInScope(int nCmdID);
         int QueueMarkerEvent(string ContextString);
         bool UndoEnabled { get; set; }
+        /// <summary>The Office command bars of Visio's window (Microsoft.Office.Core.CommandBars), typed object as in Visio.</summary>
+        object CommandBars { get; }
     }
 
     public class ApplicationClass : Application
@@ -65,6 +67,7 @@ namespace Microsoft.Office.Interop.Visio
         public short AlertResponse { get; set; }
         /// <summary>Whether Visio keeps undo information; the stand-in keeps none either way.</summary>
         public bool UndoEnabled { get; set; } = true;
+        public object CommandBars { get; } = new Microsoft.Office.Core.CommandBars();
         public Window ActiveWindow => activeWindow;
         public Page ActivePage => activeWindow?.Page;
         public Document ActiveDocument => activeWindow?.Document;
