@@ -446,7 +446,7 @@ namespace Microsoft.Office.Interop.Visio
             var shapes = Selection;
             if (cut) ToClipboard(shapes.Items, true);
             app.Fire(ApplicationClass.EvtBefSelDel, Document, shapes);
-            foreach (var s in shapes.Items.Where(s => !s.Deleted)) s.Delete();
+            foreach (var s in shapes.Items.Where(s => !s.Deleted)) s.Delete(false);
         }
 
         private void ToClipboard(List<Shape> shapes, bool cut)

@@ -252,13 +252,18 @@ namespace Microsoft.Office.Interop.Visio
         /// <summary>The connections glued to this shape.</summary>
         public Connects FromConnects => new Connects(page?.ConnectList.Where(c => c.ToSheet == this));
 
-        /// <summary>Deletes the shape and its sub-shapes: sends ConnectionsDeleted for the connections they
-        /// take along and BeforeShapeDelete for each; formulas elsewhere that name them keep their value.</summary>
-        public void Delete()
+        /// <summary>Deletes the shape and its sub-shapes: sends BeforeSelectionDelete for the operation (a window's
+        /// delete sends it once for its shapes), ConnectionsDeleted for the connections they take along and
+        /// BeforeShapeDelete for each; formulas elsewhere that name them keep their value.</summary>
+        public void Delete() => Delete(true);
+
+        internal void Delete(bool announce)
         {
             if (Deleted) throw new COMException("The shape is deleted");
             using (App.Operation())
             {
+                if (announce) App.Fire(ApplicationClass.EvtBefSelDel, Document, new Selection(Application, new[] { this }));
+                if (Deleted) return;
                 var gone = WithSubShapes().ToList();
                 var connects = page?.ConnectList.Where(c => gone.Contains(c.FromSheet) || gone.Contains(c.ToSheet)).ToList() ?? new List<Connect>();
                 if (connects.Count > 0) App.Fire(ApplicationClass.EvtConnDel, Document, new Connects(connects));
