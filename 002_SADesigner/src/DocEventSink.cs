@@ -211,7 +211,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                             else
                             {
                                 StringValueInCell cc = new StringValueInCell();
-                                saSymbol.Id = (long)newShp.get_Cells("User.SAObjId").ResultIU;
+                                saSymbol.Id = (long)shape.get_Cells("User.SAObjId").ResultIU;
                             }
 
                             if (shape.get_CellExists("Prop.Description", 0) != 0)

@@ -13,7 +13,8 @@ namespace SADesigner
     {
         /// <summary>handleShapeCutCopy snapshots of the last cut or copy.</summary>
         public ArrayList _cutcopybuffer = new ArrayList();
-        public lastaction _lastaction;
+        /// <summary>Nothing is cut before the user cuts: until then a delete asks about children as a delete.</summary>
+        public lastaction _lastaction = lastaction.copy;
         public AppEventSink _appSink = new AppEventSink();
 
         /// <summary>Written when paste logging is switched on in SAPIAppConfig.xml; emptied at each paste.</summary>
