@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -86,6 +87,120 @@ namespace Tests
                 Assert.Empty(AppEventSink.myDocSinkHash);
                 addIn.NewDiagram();
                 Assert.Empty(AppEventSink.myDocSinkHash);
+            }
+        }
+
+        [Fact]
+        public void GivesNewAndReopenedDiagramsAnAdvisedSinkWithMastersAndTypes()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var sink = addIn.Sink(doc);
+                Assert.Equal(new long[] { 1, 2, 4, 6, 12, 777, 778, 779, 780, 781, 782, 783, 848, 1152 }, sink.SAMasters.Keys.Cast<long>().OrderBy(k => k));
+                Assert.Equal(new[] { "Message Flow", "Sequence Flow", "Association" }, new long[] { 781, 782, 783 }.Select(k => ((SAMaster)sink.SAMasters[k]).Name));
+                Assert.Equal(142, sink.saDiagram.MinorTypeNumber);
+                Assert.True(sink.IsNewDocument);
+                Assert.Equal(602L, ((SAMaster)sink.SAMasters[12L]).DefinitionTypeNumber);
+                var shape = addIn.Drop(doc, "Process", 3, 4);
+                Assert.Equal("Process_1", ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).Name);
+
+                string file = Path.Combine(addIn.Dir, "Order.vsd");
+                doc.SaveAsEx(file, 0);
+                doc.Close();
+                Assert.Empty(AppEventSink.myDocSinkHash);
+                doc = addIn.App.Documents.Open(file);
+                sink = addIn.Sink(doc);
+                Assert.False(sink.IsNewDocument);
+                Assert.Equal(14, sink.SAMasters.Count);
+                shape = addIn.Drop(doc, "Process", 6, 4);
+                Assert.Equal(777, ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).MinorTypeNumber);
+            }
+        }
+
+        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        static T Open<T>() where T : Form => System.Windows.Forms.Application.OpenForms.OfType<T>().Single();
+
+        [Fact]
+        public void ShapeMenuMarkerOpensThePropertiesDialog()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var shape = addIn.Drop(doc, "Process", 3, 4);
+                using (var dialogs = new Dialogs(f =>
+                {
+                    All(f).OfType<TextBox>().First().Text = "Check order";
+                    f.AcceptButton.PerformClick();
+                }))
+                    addIn.App.QueueMarkerEvent("SOLUTION=SADesigner /CMD=10 /doc=1 /page=1 /shape=" + shape.Name);
+                Assert.Equal("Check order", shape.Text);
+                Assert.Equal("Check order", ((SASymbol)addIn.Sink(doc).SASymbols[shape.get_UniqueID(0)]).Name);
+            }
+        }
+
+        [Fact]
+        public void ShapeMenuMarkerOpensTheErrorsWindowWhoseErrorSelectsItsShape()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var connector = addIn.Drop(doc, "Dynamic connector", 2, 2);
+                var process = addIn.Drop(doc, "Process", 6, 4);
+                addIn.App.QueueMarkerEvent("SOLUTION=SADesigner /CMD=5 /doc=1 /page=1 /shape=" + connector.Name);
+                var list = All(Open<ErrorsAnchorBarForm>()).OfType<ListView>().Single();
+                var row = list.SelectedItems.Cast<ListViewItem>().Single();
+                Assert.Equal("The connector should be connected to shapes at both ends", row.SubItems[2].Text);
+
+                addIn.App.ActiveWindow.Select(process, 2);
+                row.Selected = false;
+                row.Selected = true;
+                Assert.Same(connector, addIn.App.ActiveWindow.Selection.PrimaryItem);
+            }
+        }
+
+        [Fact]
+        public void ExplorerButtonOpensTheExplorerWhoseSymbolSelectsItsShape()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var process = addIn.Drop(doc, "Process", 3, 4);
+                var gateway = addIn.Drop(doc, "Gateway", 6, 4);
+                addIn.Click("E&xplorer");
+                var tree = All(Open<ExplorerAnchorBarForm>()).OfType<TreeView>().First();
+                Assert.Equal(new[] { "Process_1", "Gateway_1" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderByDescending(n => n));
+                tree.SelectedNode = tree.Nodes.Find(process.get_UniqueID(0), true)[0];
+                Assert.Same(process, addIn.App.ActiveWindow.Selection.PrimaryItem);
+            }
+        }
+
+        [Fact]
+        public void DiagrammingModeButtonSwitchesTheBpmnMode()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var sink = addIn.Sink(doc);
+                using (new Dialogs(f =>
+                {
+                    if (f.Text == "BPMN Diagramming Mode")
+                    {
+                        ((ComboBox)f.Controls.Find("cmbDiagrammingMode", true)[0]).SelectedIndex = 1;
+                        ((Button)f.Controls.Find("btnOK", true)[0]).PerformClick();
+                    }
+                    else
+                        f.Close();
+                }))
+                {
+                    addIn.Click("Diagramming &Mode");
+                    Assert.Equal(bpmndiagramtype.descriptive, sink.saApplication.CurrSettingBPMNDiagramType);
+                    Assert.Equal("INDEX(1,Prop.DiagrammingMode.Format)", doc.Pages[1].PageSheet.get_Cells("Prop.DiagrammingMode").FormulaU);
+                    var group = addIn.Drop(doc, "Group", 5, 5);
+                    var process = addIn.Drop(doc, "Process", 3, 3);
+                    Assert.Equal(new[] { 777L }, sink.SASymbols.Values.Cast<SASymbol>().Select(s => s.MinorTypeNumber));
+                }
             }
         }
     }
