@@ -113,8 +113,9 @@ namespace Tests
                 sink = addIn.Sink(doc);
                 Assert.False(sink.IsNewDocument);
                 Assert.Equal(14, sink.SAMasters.Count);
+                Assert.Equal("Process_1", ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).Name);
                 shape = addIn.Drop(doc, "Process", 6, 4);
-                Assert.Equal(777, ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).MinorTypeNumber);
+                Assert.Equal("Process_2", ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).Name);
             }
         }
 

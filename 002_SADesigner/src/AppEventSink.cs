@@ -96,7 +96,66 @@ namespace SADesigner
             sink.Document = document;
             sink.IsNewDocument = created;
             myDocSinkHash.Add(document, sink);
+            if (!created)
+            {
+                ReadSymbols(sink, diagram, document);
+            }
             sink.DocAddAdvise();
+        }
+
+        /// <summary>
+        /// The symbols an SA document was saved with: each shape of the add-in's, with its parent and
+        /// connections as its cells keep them; new symbols are numbered on from the names these took.
+        /// </summary>
+        private static void ReadSymbols(DocEventSink sink, SADiagram diagram, Visio.Document document)
+        {
+            List<SASymbol> symbols = new List<SASymbol>();
+            foreach (Visio.Shape shape in document.Pages[1].Shapes)
+            {
+                if (!sink.IsValidShape(shape))
+                {
+                    continue;
+                }
+                SASymbol symbol = new SASymbol(sink, diagram);
+                symbol.Shape = shape;
+                symbol.SetPropertiesFromShape();
+                sink.SASymbols[symbol.Guid] = symbol;
+                symbols.Add(symbol);
+                long minorType = symbol.MinorTypeNumber, number = diagram.FindSequenceNumber(minorType, shape.Name);
+                if (sink.SymbolSequenceNum.ContainsKey(minorType) && number >= (long)sink.SymbolSequenceNum[minorType])
+                {
+                    sink.SymbolSequenceNum[minorType] = number + 1;
+                }
+            }
+            foreach (SASymbol symbol in symbols)
+            {
+                symbol.ParentGuid = CellText(symbol.Shape, Utilities.USERParentShapeId);
+                SASymbol parent = (SASymbol)sink.SASymbols[symbol.ParentGuid];
+                if (parent != null)
+                {
+                    parent.AddChild(symbol.Guid);
+                }
+                bool connector = symbol.Shape.OneD != 0;
+                foreach (string guid in CellText(symbol.Shape, connector ? Utilities.USERStartShapeId : Utilities.USERPrecedents).Split(','))
+                {
+                    if (guid != string.Empty)
+                    {
+                        symbol.AddPrecedent(guid);
+                    }
+                }
+                foreach (string guid in CellText(symbol.Shape, connector ? Utilities.USEREndShapeId : Utilities.USERDependents).Split(','))
+                {
+                    if (guid != string.Empty)
+                    {
+                        symbol.AddDependent(guid);
+                    }
+                }
+            }
+        }
+
+        private static string CellText(Visio.Shape shape, string cellName)
+        {
+            return Utilities.CellExists(shape, cellName) ? shape.get_Cells(cellName).get_ResultStr("") : string.Empty;
         }
 
         /// <summary>Runs a shape menu's command on the shape, in the active SA document; other markers are not commands.</summary>
