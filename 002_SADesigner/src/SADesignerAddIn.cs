@@ -94,6 +94,7 @@ namespace SADesigner
             {
                 toolbar.Delete();
                 toolbar = null;
+                conStatusButton = null;
                 buttons.Clear();
             }
             _saApplication._appSink.AppUnAdvise();
@@ -244,6 +245,7 @@ namespace SADesigner
             }
         }
 
+        /// <summary>Lists the diagrams of the open encyclopedia to open one; waits for the list picker the file commands bring.</summary>
         private void BrowseEncyclopedia_ClickEvent(CommandBarButton Ctrl, ref bool CancelDefault)
         {
         }
