@@ -6,12 +6,14 @@
  * of them go.
  */
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Extensibility;
 using Microsoft.Office.Core;
+using SAGenericListPickerForm;
 using SADesigner.Properties;
 using Visio = Microsoft.Office.Interop.Visio;
 
@@ -230,10 +232,57 @@ namespace SADesigner
             }
         }
 
-        /// <summary>Connects to the SA server (configured first when it is not), where the encyclopedias are opened.</summary>
+        /// <summary>
+        /// Connects to the SA server (configured first when it is not); the user picks a server and one of its encyclopedias,
+        /// which is opened in SA and gets its offline folder, or, offline, the encyclopedia's local folder is used.
+        /// </summary>
         private void OpenEncyclopedia_ClickEvent(CommandBarButton Ctrl, ref bool CancelDefault)
         {
-            SAServiceWrapper.Initialize().GetRemoteSA();
+            SAServiceWrapper wrapper = SAServiceWrapper.Initialize();
+            if (!wrapper.IsSARunning())
+            {
+                wrapper.GetRemoteSA();
+            }
+            // Online the SA server lists its servers; offline those connected to before keep their encyclopedia folders.
+            VisioFolderManager folders = new VisioFolderManager();
+            ArrayList servers = wrapper.IsSARunning() ? wrapper.BrowseServers() : null;
+            if (servers == null)
+            {
+                servers = new ArrayList();
+                foreach (SAObjectInfo connection in folders.GetMRUConnectionsArrayList())
+                {
+                    servers.Add(connection.Name);
+                }
+            }
+            servers.Add(Utilities.LOCAL);
+            string server = (string)PickFromList("SA server:", servers, null);
+            if (server == null)
+            {
+                return;
+            }
+            bool online = wrapper.IsSARunning() && server != Utilities.LOCAL;
+            ArrayList encyclopedias = online ? wrapper.GetEMEncyclopedias(1, server) : folders.GetOfflineEncyclopediaArrayList(server);
+            string encyclopedia = encyclopedias == null ? null : (string)PickFromList("Encyclopedia on " + server + ":", encyclopedias, null);
+            if (encyclopedia == null)
+            {
+                return;
+            }
+            string auditId = "";
+            if (online)
+            {
+                if (wrapper.OpenEMEncyclopedia(1, server, encyclopedia, ref auditId) <= 0)
+                {
+                    return;
+                }
+                string guid = folders.GetOfflineEncyclopediaArrayList(server).Contains(encyclopedia) ? "" : folders.CreateEncyclopediaFolder(encyclopedia, server);
+                folders.AddEncyclopediaInfoToConf(encyclopedia, server, "Enterprise", guid);
+                if (!folders.CheckMRUConnection(server))
+                {
+                    folders.AddMRUConnection(server, server, "SQL Server", 0, true);
+                }
+            }
+            _saApplication.Server = server;
+            _saApplication.saEncylcopedia = new SAEncyclopedia(encyclopedia, server, auditId);
         }
 
         private void SaveEncyclopedia_ClickEvent(CommandBarButton Ctrl, ref bool CancelDefault)
@@ -245,9 +294,66 @@ namespace SADesigner
             }
         }
 
-        /// <summary>Lists the diagrams of the open encyclopedia to open one; waits for the list picker the file commands bring.</summary>
+        /// <summary>
+        /// Lists the diagrams of the open encyclopedia, those in SA and those of its offline folder, with their pictures, and
+        /// opens the one picked: from SA drawn anew, checked out and kept in the offline folder; else the offline copy.
+        /// </summary>
         private void BrowseEncyclopedia_ClickEvent(CommandBarButton Ctrl, ref bool CancelDefault)
         {
+            SAServiceWrapper wrapper = SAServiceWrapper.Initialize();
+            SAEncyclopedia encyclopedia = _saApplication.saEncylcopedia;
+            VisioFolderManager folders = new VisioFolderManager();
+            bool online = wrapper.IsSARunning() && _saApplication.Server != Utilities.LOCAL;
+            ArrayList diagrams = (online ? wrapper.GetAllDiagramForMinorType(Utilities.SA_DIAGRAM_BPMN_ID) : null) ?? new ArrayList();
+            folders.MergeDiagramFromOnlineOffline(ref diagrams, encyclopedia.EncyclopediaName, encyclopedia.ConnectionName);
+            SAObjectInfo diagram = (SAObjectInfo)PickFromList(encyclopedia.EncyclopediaName + ":", diagrams,
+                item => DiagramPreview(online ? wrapper.GetMetaFile(((SAObjectInfo)item).DDID) : null));
+            if (diagram == null)
+            {
+                return;
+            }
+            if (online && (string)diagram.Tag != Utilities.OFFLINENEW_DIAGRAM)
+            {
+                string xml = wrapper.GetDiagramByID(diagram.DDID);
+                if (xml == null)
+                {
+                    MessageBox.Show(Utilities.MESSAGE_FAILED_TO_GET_DIAGRAM, Resources.AddInName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+                else if (new SADiagram(_saApplication).ConvertToVSD(xml, visioApplication))
+                {
+                    encyclopedia.CheckOutDiagram(diagram.DDID, diagram.Name);
+                }
+                return;
+            }
+            string file = folders.GetFilePath(encyclopedia.EncyclopediaName, encyclopedia.ConnectionName, diagram.Name, ".vsd");
+            if (file == null)
+            {
+                MessageBox.Show(Utilities.MESSAGE_DIAGRAM_MISSING, Resources.AddInName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            visioApplication.Documents.Open(file);
+        }
+
+        /// <summary>The diagram's picture from SA; DiagramPreviewNotAvailable when there is none or it cannot be read.</summary>
+        private static System.Drawing.Image DiagramPreview(byte[] picture)
+        {
+            try
+            {
+                return picture == null ? Resources.DiagramPreviewNotAvailable : System.Drawing.Image.FromStream(new MemoryStream(picture));
+            }
+            catch (ArgumentException)
+            {
+                return Resources.DiagramPreviewNotAvailable;
+            }
+        }
+
+        /// <summary>The entry of the list the user picks in the list picker; null when cancelled.</summary>
+        private static object PickFromList(string prompt, ArrayList items, Func<object, System.Drawing.Image> preview)
+        {
+            using (ListPickerForm picker = new ListPickerForm(Resources.AddInName, prompt, items, preview))
+            {
+                return picker.ShowDialog() == DialogResult.OK ? picker.SelectedItem : null;
+            }
         }
 
         private void Configuration_ClickEvent(CommandBarButton Ctrl, ref bool CancelDefault)
