@@ -42,6 +42,73 @@ namespace Tests
         static string[] Files(string dir) =>
             Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Select(f => f.Substring(dir.Length + 1)).OrderBy(f => f, StringComparer.Ordinal).ToArray();
 
+        static string Cell(Shape shape, string name) => shape.get_Cells(name).get_ResultStr("");
+
+        [Fact]
+        public void XmlExportWritesTheDrawnDiagramAndIsRefusedWhileErrorsRemain()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                Shape take = addIn.Drop(doc, "Process", 3, 4), ship = addIn.Drop(doc, "Process", 6, 4), flow = addIn.Drop(doc, "Dynamic connector", 4, 4);
+                flow.get_Cells("BeginX").GlueTo(take.get_Cells("PinX"));
+                flow.get_Cells("EndX").GlueTo(ship.get_Cells("PinX"));
+                string file = Path.Combine(addIn.Dir, "Orders.xml");
+                using (new Dialogs(User(file)))
+                    addIn.Click("Export to &XML...");
+                var xml = new XmlDocument();
+                xml.Load(file);
+                string Relations(string name) => string.Join(",", xml.SelectNodes("//SASymbol[@SAObjName='" + name + "']/SARelation/@SARelTypeNum").Cast<XmlNode>().Select(n => n.Value));
+                Assert.Equal(("142", "Drawing1"), (xml.SelectSingleNode("/Classes/Class/SADiagram/@SAObjMinorTypeNum").Value, xml.SelectSingleNode("//SADiagram/@SAObjName").Value));
+                Assert.Equal(("6", "8", "7,9"), (Relations("Process_1"), Relations("Process_2"), Relations("")));
+                Assert.Equal(new[] { "300", "600" }, xml.SelectNodes("//SASymbol[@SAObjMinorTypeNum='782']/SALocation/@SALocX").Cast<XmlNode>().Select(n => n.Value));
+                Assert.Equal(new[] { "Process_1", "Process_2" }, xml.SelectNodes("/Classes/Class/SADefinition/@SAObjName").Cast<XmlNode>().Select(n => n.Value).OrderBy(n => n));
+
+                File.Delete(file);
+                addIn.Drop(doc, "Dynamic connector", 8, 2);
+                using (var dialogs = new Dialogs(User(file)))
+                {
+                    addIn.Click("Export to &XML...");
+                    Assert.Equal(new[] { "Save As", Utilities.MESSAGE_RESOLVE_ERRORS_BEFORE_EXPORTXML }, dialogs.Seen);
+                }
+                Assert.False(File.Exists(file));
+            }
+        }
+
+        // Sales pool > Desk lane > two processes, joined by a sequence flow; positions in hundredths of an inch from the top left.
+        const string OrdersXml = @"<Classes><Class><SADiagram SAObjId='-5' SAObjName='Orders' SAObjMinorTypeNum='142'>
+  <SASymbol SAObjId='-1' SAObjName='Sales' SAObjMinorTypeNum='779' SASymLocX='1090' SASymLocY='500' SASymSizeX='1040' SASymSizeY='250'><SARelation SARelId='-2' SARelTypeNum='28' SARelTypeName='embeds'/></SASymbol>
+  <SASymbol SAObjId='-2' SAObjName='Desk' SAObjMinorTypeNum='780' SASymLocX='1090' SASymLocY='510' SASymSizeX='950' SASymSizeY='250'>
+    <SARelation SARelId='-3' SARelTypeNum='28' SARelTypeName='embeds'/><SARelation SARelId='-4' SARelTypeNum='28' SARelTypeName='embeds'/></SASymbol>
+  <SASymbol SAObjId='-3' SAObjName='Take order' SAObjMinorTypeNum='777' SASymLocX='362.5' SASymLocY='417.5' SASymSizeX='125' SASymSizeY='75'/>
+  <SASymbol SAObjId='-4' SAObjName='Ship order' SAObjMinorTypeNum='777' SASymLocX='662.5' SASymLocY='417.5' SASymSizeX='125' SASymSizeY='75'/>
+  <SASymbol SAObjId='-6' SAObjName='' SAObjMinorTypeNum='782'><SARelation SARelId='-3' SARelTypeNum='7' SARelTypeName='connects'/><SARelation SARelId='-4' SARelTypeNum='9' SARelTypeName='connects'/></SASymbol>
+</SADiagram></Class></Classes>";
+
+        [Fact]
+        public void XmlImportDrawsTheFileAsANewDiagramWithContainmentAndConnectors()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                string file = Path.Combine(addIn.Dir, "Orders.xml");
+                File.WriteAllText(file, OrdersXml);
+                using (new Dialogs(User(file)))
+                    addIn.Click("&Import from XML...");
+                var doc = addIn.App.ActiveDocument;
+                Assert.Equal("Orders.vsd", doc.Name);
+                Assert.True(File.Exists(Path.Combine(addIn.Dir, "Orders.vsd")));
+                var shapes = new List<Shape>();
+                foreach (Shape shape in doc.Pages[1].Shapes) shapes.Add(shape);
+                Shape Named(string text) => shapes.Single(s => s.Text == text);
+                Shape pool = Named("Sales"), lane = Named("Desk"), take = Named("Take order"), ship = Named("Ship order"), flow = Named("");
+                Assert.Equal(pool.get_UniqueID(0), Cell(lane, "User.ParentShapeId"));
+                Assert.Equal(new[] { lane.get_UniqueID(0), lane.get_UniqueID(0) }, new[] { Cell(take, "User.ParentShapeId"), Cell(ship, "User.ParentShapeId") });
+                Assert.Equal((take.get_UniqueID(0), ship.get_UniqueID(0), 2), (Cell(flow, "User.StartShapeId"), Cell(flow, "User.EndShapeId"), flow.Connects.Count));
+                Assert.Equal(782, ((SASymbol)addIn.Sink(doc).SASymbols[flow.get_UniqueID(0)]).MinorTypeNumber);
+                Assert.Empty(addIn.Sink(doc).Errors);
+            }
+        }
+
         [Fact]
         public void OfflineFoldersTakeDiagramsIntoUnassignedOrALocalEncyclopediaAndOpenThemAgain()
         {

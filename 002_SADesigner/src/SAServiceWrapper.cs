@@ -6,6 +6,7 @@ using SAElements;
 using System.Runtime.Remoting;
 using System.Windows.Forms;
 using System.Resources;
+using SAGenericListPickerForm;
 using System.Xml;
 
 namespace SADesigner
