@@ -109,6 +109,97 @@ namespace Tests
             }
         }
 
+        // Opens the encyclopedia from the toolbar on the service session, picking the server and the encyclopedia; gives the lists shown.
+        static List<string[]> OpenEncyclopedia(DesignerAddIn addIn, string encyclopedia)
+        {
+            var lists = new List<string[]>();
+            var user = User("localhost", encyclopedia);
+            using (new Dialogs(f => { var l = (ListBox)f.Controls.Find("lstItems", true)[0]; lists.Add(l.Items.Cast<object>().Select(l.GetItemText).ToArray()); user(f); }))
+                addIn.Click("&Open Encyclopedia...");
+            return lists;
+        }
+
+        [Fact]
+        public void BehindTheLicenceAnOpenEncyclopediaTakesDiagramsWithTheirDefinitionsDrawingAndPicture()
+        {
+            using (var addIn = new DesignerAddIn())
+            using (new BehindTheLicence())
+            {
+                var lists = OpenEncyclopedia(addIn, "Encyclopedia2");
+                Assert.Equal(new[] { "localhost", Utilities.LOCAL }, lists[0]);
+                Assert.Equal(new[] { "Encyclopedia1", "Encyclopedia2" }, lists[1]);
+                var folders = new VisioFolderManager();
+                Assert.Contains("Encyclopedia2", folders.GetOfflineEncyclopediaArrayList("localhost").Cast<string>());
+
+                var doc = addIn.NewDiagram();
+                Shape take = addIn.Drop(doc, "Process", 3, 4), ship = addIn.Drop(doc, "Process", 6, 4), flow = addIn.Drop(doc, "Dynamic connector", 4, 4);
+                flow.get_Cells("BeginX").GlueTo(take.get_Cells("PinX"));
+                flow.get_Cells("EndX").GlueTo(ship.get_Cells("PinX"));
+                using (var dialogs = new Dialogs(User()))
+                {
+                    addIn.Click("&Save to Encyclopedia");
+                    Assert.Equal(new[] { Utilities.MESSAGE_DEFINITION_NAME_EMPTY }, dialogs.Seen);
+                }
+                var wrapper = SAServiceWrapper.Initialize();
+                long id = wrapper.GetAllDiagramForMinorType(142).Cast<SAObjectInfo>().Single(d => d.Name == "Drawing1").DDID;
+                var saved = new XmlDocument();
+                saved.LoadXml(wrapper.GetDiagramByID(id));
+                Assert.Equal(new[] { "", "Process_1", "Process_2" }, saved.SelectNodes("//SASymbol/@SAObjName").Cast<XmlNode>().Select(n => n.Value).OrderBy(n => n));
+                string local = Path.GetDirectoryName(folders.GetFilePath("Encyclopedia2", "localhost", "Drawing1", ".vsd"));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(local, "Drawing1.wmf")), wrapper.GetMetaFile(id));
+                byte[] drawing = null;
+                wrapper.NetworkManager.RemoteSAObject.GetFile(id, ".vsd", ref drawing);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(local, "Drawing1.vsd")), drawing);
+                Assert.Equal(id, folders.GetDDIDForObjectCheckedOutFromSA("Encyclopedia2", "localhost", "Drawing1", 142, DiagramItems.Diagram));
+
+                // A name SA holds already is refused; renamed, the diagram reuses the definition SA has of its symbol.
+                wrapper.CreateDiagram("Drawing2", 142);
+                doc = addIn.NewDiagram();
+                addIn.Drop(doc, "Process", 3, 4);
+                using (var dialogs = new Dialogs(User()))
+                {
+                    addIn.Click("&Save to Encyclopedia");
+                    doc.SaveAsEx(Path.Combine(addIn.Dir, "Order.vsd"), 0);
+                    addIn.Click("&Save to Encyclopedia");
+                    Assert.Equal(new[] { Utilities.MESSSAGE_DIAGRAMNAME_OFFLINE_CLASH, Utilities.MESSAGE_DEFINITION_CHECK + "\n1)  Process_1\n" }, dialogs.Seen);
+                }
+                Assert.Contains(wrapper.GetAllDiagramForMinorType(142).Cast<SAObjectInfo>(), d => d.Name == "Order");
+                Assert.Equal(new[] { "Process_1", "Process_2" }, wrapper.GetFilterDefForMinorType("*", 777).Cast<SAObjectInfo>().Select(d => d.Name).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public void BehindTheLicenceADiagramOfTheEncyclopediaOpensDrawnCheckedOutAndKeptOffline()
+        {
+            using (var addIn = new DesignerAddIn())
+            using (new BehindTheLicence())
+            {
+                var wrapper = SAServiceWrapper.Initialize();
+                string audit = "";
+                wrapper.OpenEMEncyclopedia(1, "localhost", "Encyclopedia1", ref audit);
+                string name = "Orders " + Guid.NewGuid().ToString("N");
+                long id = wrapper.CreateDiagram(name, 142);
+                wrapper.CheckOutDiagram(id);
+                wrapper.SaveDiagram(id, OrdersXml.Replace("SAObjId='-5' SAObjName='Orders'", "SAObjId='_" + id + "' SAObjName='" + name + "'"));
+                wrapper.CheckInDiagram(id);
+
+                OpenEncyclopedia(addIn, "Encyclopedia1");
+                System.Drawing.Size preview = default;
+                using (new Dialogs(f => { preview = ((PictureBox)f.Controls.Find("picPreview", true)[0]).Image.Size; User(name)(f); }))
+                    addIn.Click("&Browse Encyclopedia...");
+                Assert.Equal(new System.Drawing.Size(16, 16), preview);
+                var doc = addIn.App.ActiveDocument;
+                var texts = new List<string>();
+                foreach (Shape shape in doc.Pages[1].Shapes) texts.Add(shape.Text);
+                Assert.Equal(new[] { "", "Desk", "Sales", "Ship order", "Take order" }, texts.OrderBy(t => t));
+                var folders = new VisioFolderManager();
+                Assert.Equal(id, folders.GetDDIDForObjectCheckedOutFromSA("Encyclopedia1", "localhost", name, 142, DiagramItems.Diagram));
+                Assert.NotNull(folders.GetFilePath("Encyclopedia1", "localhost", name, ".xml"));
+                Assert.NotNull(folders.GetFilePath("Encyclopedia1", "localhost", name, ".vsd"));
+                Assert.Equal(name + ".vsd", doc.Name);
+            }
+        }
+
         [Fact]
         public void OfflineFoldersTakeDiagramsIntoUnassignedOrALocalEncyclopediaAndOpenThemAgain()
         {

@@ -238,13 +238,14 @@ namespace SADesigner
         /// </summary>
         private void OpenEncyclopedia_ClickEvent(CommandBarButton Ctrl, ref bool CancelDefault)
         {
+            // The offline folders' configuration file, which connecting needs, is made with them.
+            VisioFolderManager folders = new VisioFolderManager();
             SAServiceWrapper wrapper = SAServiceWrapper.Initialize();
             if (!wrapper.IsSARunning())
             {
                 wrapper.GetRemoteSA();
             }
             // Online the SA server lists its servers; offline those connected to before keep their encyclopedia folders.
-            VisioFolderManager folders = new VisioFolderManager();
             ArrayList servers = wrapper.IsSARunning() ? wrapper.BrowseServers() : null;
             if (servers == null)
             {

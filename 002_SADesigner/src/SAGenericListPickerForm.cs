@@ -85,6 +85,11 @@ namespace SAGenericListPickerForm
             {
                 lstItems.Items.Add(item);
             }
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
             if (lstItems.Items.Count > 0)
             {
                 lstItems.SelectedIndex = 0;

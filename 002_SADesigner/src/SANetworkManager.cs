@@ -208,7 +208,7 @@ namespace SADesigner
         public void GetRemoteSA()
         {
             System.Boolean b =false;
-            TcpClientChannel channel=null;
+            TcpClientChannel channel=(TcpClientChannel)ChannelServices.GetChannel("tcp");
 
 
             if (this._remoteSAObject != null)
@@ -286,6 +286,7 @@ namespace SADesigner
                         MessageBox.Show(strMessage, "SA Process Integrator", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         this._remoteSAObject = null;
                         _isSAAvailable = false;
+                        this.SetSATimeSpan = TimeSpan.Zero;
                         ChannelServices.UnregisterChannel(channel);
                     }
                 }

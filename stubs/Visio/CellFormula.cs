@@ -2,7 +2,7 @@
 // stand-in evaluates. A value is a double (inches for lengths) or a string.
 //   numbers with an optional unit (in, pt, mm, cm, ft), "strings" ("" for a quote), TRUE, FALSE,
 //   + - * / & and parentheses, Cell or Sheet!Cell (Sheet.n, a shape's name, ThePage, TheDoc; 'quoted name'!Cell),
-//   GUARD(x), IF(c,a,b), NOT(x), INDEX(i,"a;b;c"[,delim]) and LOOKUP("b","a;b;c"[,delim]).
+//   GUARD(x), IF(c,a,b), NOT(x), INDEX(i,"a;b;c"[,delim]), LOOKUP("b","a;b;c"[,delim]) and ID() (the shape's ID on its page).
 // Anything else is kept as text: the cell's value is then its formula text.
 using System;
 using System.Collections.Generic;
@@ -192,6 +192,7 @@ namespace Microsoft.Office.Interop.Visio
                     int index = (int)Number(args[0]);
                     return index >= 0 && index < items.Length ? items[index] : "";
                 case "LOOKUP": return (double)Array.IndexOf(List(1), Str(args[0]));
+                case "ID": return probe ? 0.0 : (double)sheet.ID;
                 default: throw new FormatException("The stand-in does not evaluate " + function);
             }
         }
