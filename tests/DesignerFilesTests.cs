@@ -58,11 +58,12 @@ namespace Tests
                     addIn.Click("Export to &XML...");
                 var xml = new XmlDocument();
                 xml.Load(file);
-                string Relations(string name) => string.Join(",", xml.SelectNodes("//SASymbol[@SAObjName='" + name + "']/SARelation/@SARelTypeNum").Cast<XmlNode>().Select(n => n.Value));
+                string Values(string path) => string.Join(",", xml.SelectNodes(path).Cast<XmlNode>().Select(n => n.Value));
                 Assert.Equal(("142", "Drawing1"), (xml.SelectSingleNode("/Classes/Class/SADiagram/@SAObjMinorTypeNum").Value, xml.SelectSingleNode("//SADiagram/@SAObjName").Value));
-                Assert.Equal(("6", "8", "7,9"), (Relations("Process_1"), Relations("Process_2"), Relations("")));
-                Assert.Equal(new[] { "300", "600" }, xml.SelectNodes("//SASymbol[@SAObjMinorTypeNum='782']/SALocation/@SALocX").Cast<XmlNode>().Select(n => n.Value));
-                Assert.Equal(new[] { "Process_1", "Process_2" }, xml.SelectNodes("/Classes/Class/SADefinition/@SAObjName").Cast<XmlNode>().Select(n => n.Value).OrderBy(n => n));
+                Assert.Equal(("6", "8", "7,9"), (Values("//SASymbol[@SAObjName='Process_1']/SARelation/@SARelTypeNum"),
+                    Values("//SASymbol[@SAObjName='Process_2']/SARelation/@SARelTypeNum"), Values("//SASymbol[@SAObjMinorTypeNum='782']/SARelation/@SARelTypeNum")));
+                Assert.Equal("300,600", Values("//SASymbol[@SAObjMinorTypeNum='782']/SALocation/@SALocX"));
+                Assert.Equal(new[] { "Process_1", "Process_2" }, Values("/Classes/Class/SADefinition[@SAObjMinorTypeNum='777']/@SAObjName").Split(',').OrderBy(n => n));
 
                 File.Delete(file);
                 addIn.Drop(doc, "Dynamic connector", 8, 2);
@@ -135,16 +136,14 @@ namespace Tests
                 Shape take = addIn.Drop(doc, "Process", 3, 4), ship = addIn.Drop(doc, "Process", 6, 4), flow = addIn.Drop(doc, "Dynamic connector", 4, 4);
                 flow.get_Cells("BeginX").GlueTo(take.get_Cells("PinX"));
                 flow.get_Cells("EndX").GlueTo(ship.get_Cells("PinX"));
-                using (var dialogs = new Dialogs(User()))
-                {
+                using (new Dialogs(User()))
                     addIn.Click("&Save to Encyclopedia");
-                    Assert.Equal(new[] { Utilities.MESSAGE_DEFINITION_NAME_EMPTY }, dialogs.Seen);
-                }
                 var wrapper = SAServiceWrapper.Initialize();
                 long id = wrapper.GetAllDiagramForMinorType(142).Cast<SAObjectInfo>().Single(d => d.Name == "Drawing1").DDID;
                 var saved = new XmlDocument();
                 saved.LoadXml(wrapper.GetDiagramByID(id));
-                Assert.Equal(new[] { "", "Process_1", "Process_2" }, saved.SelectNodes("//SASymbol/@SAObjName").Cast<XmlNode>().Select(n => n.Value).OrderBy(n => n));
+                Assert.Equal(new[] { "Process_1", "Process_2" }, saved.SelectNodes("//SASymbol[@SAObjMinorTypeNum='777']/@SAObjName").Cast<XmlNode>().Select(n => n.Value).OrderBy(n => n));
+                Assert.Equal(new[] { "7", "9" }, saved.SelectNodes("//SASymbol[@SAObjMinorTypeNum='782']/SARelation/@SARelTypeNum").Cast<XmlNode>().Select(n => n.Value));
                 string local = Path.GetDirectoryName(folders.GetFilePath("Encyclopedia2", "localhost", "Drawing1", ".vsd"));
                 Assert.Equal(File.ReadAllBytes(Path.Combine(local, "Drawing1.wmf")), wrapper.GetMetaFile(id));
                 byte[] drawing = null;

@@ -295,7 +295,10 @@ namespace SADesigner
                 SubTypeValue = Text(saMaster.SubTypeCell);
                 SubTypeValue1 = Text(saMaster.SubTypeCell1);
                 if (Definition == null && saMaster.DefinitionTypeNumber != 0)
+                {
                     Definition = new SADefinition(DocSink) { Shape = Shape };
+                    Definition.SetDefinitionPropertiesFromShape();
+                }
             }
             if (Definition != null)
             {
