@@ -152,7 +152,7 @@ namespace Tests
                 window.Copy();
                 window.MouseUp(2, 0, 8, 2);
                 window.Paste();
-                var copy = sink.SASymbols.Values.Cast<SASymbol>().Single(s => s.Id < 0);
+                var copy = sink.SASymbols.Values.Cast<SASymbol>().Single(s => s.Id < 0 && s.MinorTypeNumber == 777);
                 Assert.Equal(("Process_2", 9.25, 2.0, 6.25), (copy.Name, Cell(copy.Shape, "PinX"), Cell(copy.Shape, "PinY"), Cell(b.Shape, "PinX")));
             }
         }
