@@ -63,7 +63,7 @@ namespace Tests
                 Assert.Equal(("6", "8", "7,9"), (Values("//SASymbol[@SAObjName='Process_1']/SARelation/@SARelTypeNum"),
                     Values("//SASymbol[@SAObjName='Process_2']/SARelation/@SARelTypeNum"), Values("//SASymbol[@SAObjMinorTypeNum='782']/SARelation/@SARelTypeNum")));
                 Assert.Equal("300,600", Values("//SASymbol[@SAObjMinorTypeNum='782']/SALocation/@SALocX"));
-                Assert.Equal(new[] { "Process_1", "Process_2" }, Values("/Classes/Class/SADefinition[@SAObjMinorTypeNum='777']/@SAObjName").Split(',').OrderBy(n => n));
+                Assert.Equal(new[] { "Process_1", "Process_2" }, Values("/Classes/Class/SADefinition[@SAObjMinorTypeNum='603']/@SAObjName").Split(',').OrderBy(n => n));
 
                 File.Delete(file);
                 addIn.Drop(doc, "Dynamic connector", 8, 2);
@@ -92,7 +92,7 @@ namespace Tests
             using (var addIn = new DesignerAddIn())
             {
                 string file = Path.Combine(addIn.Dir, "Orders.xml");
-                File.WriteAllText(file, OrdersXml);
+                File.WriteAllText(file, OrdersXml.Replace("</SADiagram>", "</SADiagram><SADefinition SAObjName='Take order' SAObjMinorTypeNum='603'><SAProperty SAPrpName='Description' SAPrpValue='Phoned in'/></SADefinition>"));
                 using (new Dialogs(User(file)))
                     addIn.Click("&Import from XML...");
                 var doc = addIn.App.ActiveDocument;
@@ -106,6 +106,7 @@ namespace Tests
                 Assert.Equal(new[] { lane.get_UniqueID(0), lane.get_UniqueID(0) }, new[] { Cell(take, "User.ParentShapeId"), Cell(ship, "User.ParentShapeId") });
                 Assert.Equal((take.get_UniqueID(0), ship.get_UniqueID(0), 2), (Cell(flow, "User.StartShapeId"), Cell(flow, "User.EndShapeId"), flow.Connects.Count));
                 Assert.Equal(782, ((SASymbol)addIn.Sink(doc).SASymbols[flow.get_UniqueID(0)]).MinorTypeNumber);
+                Assert.Equal("Phoned in", ((SASymbol)addIn.Sink(doc).SASymbols[take.get_UniqueID(0)]).Description);
                 Assert.Empty(addIn.Sink(doc).Errors);
             }
         }
@@ -163,7 +164,7 @@ namespace Tests
                     Assert.Equal(new[] { Utilities.MESSSAGE_DIAGRAMNAME_OFFLINE_CLASH, Utilities.MESSAGE_DEFINITION_CHECK + "\n1)  Process_1\n" }, dialogs.Seen);
                 }
                 Assert.Contains(wrapper.GetAllDiagramForMinorType(142).Cast<SAObjectInfo>(), d => d.Name == "Order");
-                Assert.Equal(new[] { "Process_1", "Process_2" }, wrapper.GetFilterDefForMinorType("*", 777).Cast<SAObjectInfo>().Select(d => d.Name).OrderBy(n => n));
+                Assert.Equal(new[] { "Process_1", "Process_2" }, wrapper.GetFilterDefForMinorType("*", 603).Cast<SAObjectInfo>().Select(d => d.Name).OrderBy(n => n));
             }
         }
 
