@@ -19,7 +19,8 @@ using Xunit;
 
 namespace Tests
 {
-    // The service as mono-service runs it: a copy of SAService.exe with its config on a port of its own.
+    // The service as mono-service runs it: a copy of SAService.exe with its config on a port of its own, bound to loopback so
+    // that the object references it hands out name this machine's loopback address, not an interface's.
     sealed class ServiceProcess : IDisposable
     {
         public readonly int Port;
@@ -38,7 +39,7 @@ namespace Tests
             Port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             var config = Path.Combine(dir, "SAService.exe.config");
-            File.WriteAllText(config, File.ReadAllText(config).Replace("port=\"8085\"", "port=\"" + Port + "\""));
+            File.WriteAllText(config, File.ReadAllText(config).Replace("port=\"8085\"", "port=\"" + Port + "\" bindTo=\"127.0.0.1\""));
             LockFile = Path.Combine(dir, "lock");
             var psi = new ProcessStartInfo("mono-service", "--no-daemon -l:" + LockFile + " -d:" + dir + " " + Path.Combine(dir, "SAService.exe"))
             { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
