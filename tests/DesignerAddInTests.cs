@@ -18,16 +18,16 @@ namespace Tests
     {
         public static readonly string Home = AppDomain.CurrentDomain.BaseDirectory + "data/";
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "sapi-" + Guid.NewGuid().ToString("N"));
-        readonly RegValues reg = new RegValues(Registry.CurrentUser, "PROCESSINTEGRATOR_HOME", "PROCESSINTEGRATOR_OFFLINE_ROOT");
+        readonly RegValues reg = new RegValues(Registry.CurrentUser, "PROCESSINTEGRATOR_HOME", "PROCESSINTEGRATOR_OFFLINE_ROOT", "PROCESSINTEGRATOR_BPMNDIAGRAMMINGMODE");
         public readonly ApplicationClass App = new ApplicationClass();
         public readonly SADesignerAddIn AddIn = new SADesignerAddIn();
         bool shut;
 
-        public DesignerAddIn()
+        public DesignerAddIn(string offlineRoot = null)
         {
             Directory.CreateDirectory(Dir);
             reg.Set("PROCESSINTEGRATOR_HOME", Home);
-            reg.Set("PROCESSINTEGRATOR_OFFLINE_ROOT", Dir);
+            reg.Set("PROCESSINTEGRATOR_OFFLINE_ROOT", offlineRoot ?? Dir);
             Array custom = new object[0];
             AddIn.OnConnection(App, ext_ConnectMode.ext_cm_Startup, null, ref custom);
             AddIn.OnStartupComplete(ref custom);
@@ -87,6 +87,18 @@ namespace Tests
                 Assert.Empty(AppEventSink.myDocSinkHash);
                 addIn.NewDiagram();
                 Assert.Empty(AppEventSink.myDocSinkHash);
+            }
+        }
+
+        [Fact]
+        public void DoesNotStartWithABlankOfflineRoot()
+        {
+            using (var dialogs = new Dialogs(f => f.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick()))
+            using (var addIn = new DesignerAddIn(" "))
+            {
+                Assert.Equal(new[] { Utilities.MESSAGE_SA_VISIODESIGNER_OFFLINE_PATH_EMPTY }, dialogs.Seen);
+                Assert.Throws<System.Runtime.InteropServices.COMException>(() => addIn.Toolbar);
+                Assert.Null(addIn.Sink(addIn.NewDiagram()));
             }
         }
 
@@ -202,6 +214,9 @@ namespace Tests
                     var process = addIn.Drop(doc, "Process", 3, 3);
                     Assert.Equal(new[] { 777L }, sink.SASymbols.Values.Cast<SASymbol>().Select(s => s.MinorTypeNumber));
                 }
+                addIn.Shutdown();
+                using (var next = new DesignerAddIn())
+                    Assert.Equal(bpmndiagramtype.descriptive, next.Sink(next.NewDiagram()).saApplication.CurrSettingBPMNDiagramType);
             }
         }
     }

@@ -111,6 +111,29 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ImportOfAWrongXmlFileReachesTheExceptionFormAndTheToolbarGoesOn()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                string file = Path.Combine(addIn.Dir, "notes.xml");
+                File.WriteAllText(file, "Call the supplier on Monday");
+                var user = User(file);
+                string details = null;
+                using (var dialogs = new Dialogs(f =>
+                {
+                    if (!(f is ExceptionForm)) user(f);
+                    else { details = f.Controls.OfType<TextBox>().Single().Text; f.AcceptButton.PerformClick(); }
+                }))
+                {
+                    addIn.Click("&Import from XML...");
+                    addIn.Click("Connection Status");
+                    Assert.StartsWith("System.Xml.XmlException", details);
+                    Assert.Equal(Utilities.MESSAGE_SA_OFFLINE, dialogs.Seen.Last());
+                }
+            }
+        }
+
         // Opens the encyclopedia from the toolbar on the service session, picking the server and the encyclopedia; gives the lists shown.
         static List<string[]> OpenEncyclopedia(DesignerAddIn addIn, string encyclopedia)
         {

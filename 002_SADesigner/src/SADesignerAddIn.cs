@@ -1,9 +1,9 @@
 /*
  * The add-in's start: the COM add-in Visio loads (ProgID SAVisioDesigner, registered under Visio's
- * Addins key). Given Visio's application it checks the add-in's registry key, creates the application
- * object with its Visio event sink, which gives each SA document its diagram and document sink, and
- * adds the toolbar whose buttons run the add-in's commands. On disconnection or shutdown it lets all
- * of them go.
+ * Addins key). Given Visio's application it checks the add-in's registry key and offline root, creates
+ * the application object in the diagramming mode last picked, with its Visio event sink, which gives
+ * each SA document its diagram and document sink, and adds the toolbar whose buttons run the add-in's
+ * commands. On disconnection or shutdown it lets all of them go.
  */
 using System;
 using System.Collections;
@@ -13,6 +13,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Extensibility;
 using Microsoft.Office.Core;
+using Microsoft.Win32;
 using SAGenericListPickerForm;
 using SADesigner.Properties;
 using Visio = Microsoft.Office.Interop.Visio;
@@ -38,8 +39,15 @@ namespace SADesigner
                 MessageBox.Show(Utilities.MESSAGE_SA_VISIODESIGNER_REGISTRY_KEY_MISSING, Resources.AddInName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
+            RegistryKey key = Registry.CurrentUser.CreateSubKey(Utilities.SADesigner_RegSubKey);
+            if (Convert.ToString(key.GetValue(Utilities.SADesignerOfflineRoot_key)).Trim().Length == 0)
+            {
+                MessageBox.Show(Utilities.MESSAGE_SA_VISIODESIGNER_OFFLINE_PATH_EMPTY, Resources.AddInName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             visioApplication = (Visio.Application)Application;
             _saApplication = new SAApplication();
+            _saApplication.CurrSettingBPMNDiagramType = (bpmndiagramtype)Convert.ToInt32(key.GetValue(Utilities.SABPMNDiagrammingStatus, (int)bpmndiagramtype.analytical));
             _saApplication._appSink.AppAddAdvise(visioApplication, _saApplication);
             SAServiceWrapper.Initialize().NetworkManager.UIToolbarUpdate = UpdateConnectionStatus;
             if (ConnectMode != ext_ConnectMode.ext_cm_Startup)
@@ -112,7 +120,18 @@ namespace SADesigner
             button.TooltipText = toolTip;
             button.FaceId = int.Parse(faceId);
             button.Tag = click.Method.Name;
-            button.Click += click;
+            // An exception a command does not handle itself is shown to the user, and the toolbar goes on.
+            button.Click += (CommandBarButton Ctrl, ref bool CancelDefault) =>
+            {
+                try
+                {
+                    click(Ctrl, ref CancelDefault);
+                }
+                catch (Exception ex)
+                {
+                    Utilities.HandleError(Resources.AddInName, ex.Message, ex);
+                }
+            };
             buttons.Add(button);
             return button;
         }
@@ -158,7 +177,7 @@ namespace SADesigner
             }
         }
 
-        /// <summary>The user picks the BPMN diagramming mode; it decides what new symbols may be, and the active SA page records it.</summary>
+        /// <summary>The user picks the BPMN diagramming mode; it decides what new symbols may be, the active SA page records it and the next start reads it.</summary>
         private void DiagramMode_ClickEvent(CommandBarButton Ctrl, ref bool CancelDefault)
         {
             using (Form form = new Form())
@@ -179,6 +198,7 @@ namespace SADesigner
                     return;
                 }
                 _saApplication.CurrSettingBPMNDiagramType = (bpmndiagramtype)modes.SelectedIndex;
+                Registry.CurrentUser.CreateSubKey(Utilities.SADesigner_RegSubKey).SetValue(Utilities.SABPMNDiagrammingStatus, modes.SelectedIndex.ToString());
             }
             DocEventSink sink = visioApplication.ActiveDocument == null ? null : (DocEventSink)AppEventSink.myDocSinkHash[visioApplication.ActiveDocument];
             if (sink != null)
@@ -379,7 +399,7 @@ namespace SADesigner
             {
                 if (line.Name.StartsWith("MESSAGE_ABOUTBOX_"))
                 {
-                    text += line.GetValue(null);
+                    text += line.GetValue(null) + Environment.NewLine;
                 }
             }
             MessageBox.Show(text, Resources.CaptionAbout, MessageBoxButtons.OK, MessageBoxIcon.Information);
