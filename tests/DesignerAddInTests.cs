@@ -116,6 +116,9 @@ namespace Tests
                 Assert.Equal(602L, ((SAMaster)sink.SAMasters[12L]).DefinitionTypeNumber);
                 var shape = addIn.Drop(doc, "Process", 3, 4);
                 Assert.Equal("Process_1", ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).Name);
+                Shape next = addIn.Drop(doc, "Process", 6, 2), flow = addIn.Drop(doc, "Dynamic connector", 4, 2);
+                flow.get_Cells("BeginX").GlueTo(shape.get_Cells("PinX"));
+                flow.get_Cells("EndX").GlueTo(next.get_Cells("PinX"));
 
                 string file = Path.Combine(addIn.Dir, "Order.vsd");
                 doc.SaveAsEx(file, 0);
@@ -126,8 +129,11 @@ namespace Tests
                 Assert.False(sink.IsNewDocument);
                 Assert.Equal(14, sink.SAMasters.Count);
                 Assert.Equal("Process_1", ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).Name);
+                // Connections are kept: the process's dependent is the flow, which ends at the other process.
+                Assert.Equal(new[] { flow.get_UniqueID(0) }, ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).Dependents);
+                Assert.Equal(next.get_UniqueID(0), ((SASymbol)sink.SASymbols[flow.get_UniqueID(0)]).EndGuid);
                 shape = addIn.Drop(doc, "Process", 6, 4);
-                Assert.Equal("Process_2", ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).Name);
+                Assert.Equal("Process_3", ((SASymbol)sink.SASymbols[shape.get_UniqueID(0)]).Name);
             }
         }
 
@@ -150,6 +156,29 @@ namespace Tests
                     addIn.App.QueueMarkerEvent("SOLUTION=SADesigner /CMD=10 /doc=1 /page=1 /shape=" + shape.Name);
                 Assert.Equal("Check order", shape.Text);
                 Assert.Equal("Check order", ((SASymbol)addIn.Sink(doc).SASymbols[shape.get_UniqueID(0)]).Name);
+            }
+        }
+
+        [Fact]
+        public void PropertiesButtonWritesAllThatTheDialogHolds()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var shape = addIn.Drop(doc, "Process", 3, 4);
+                addIn.App.ActiveWindow.Select(shape, 2);
+                using (new Dialogs(f =>
+                {
+                    var texts = All(f).OfType<TextBox>().ToArray();
+                    texts[0].Text = "Check order";
+                    texts[1].Text = "From the web shop";
+                    All(f).OfType<ComboBox>().Single(c => c.Items.Contains("User")).SelectedItem = "User";
+                    f.AcceptButton.PerformClick();
+                }))
+                    addIn.Click("P&roperties...");
+                var symbol = (SASymbol)addIn.Sink(doc).SASymbols[shape.get_UniqueID(0)];
+                Assert.Equal(("Check order", "From the web shop", 1), (symbol.Name, symbol.Description, symbol.SubTypeIndex1));
+                Assert.Equal("User", shape.get_Cells("Prop.TaskType").get_ResultStr(""));
             }
         }
 

@@ -175,16 +175,20 @@ namespace Tests
                 Assert.Equal(File.ReadAllBytes(Path.Combine(local, "Drawing1.vsd")), drawing);
                 Assert.Equal(id, folders.GetDDIDForObjectCheckedOutFromSA("Encyclopedia2", "localhost", "Drawing1", 142, DiagramItems.Diagram));
 
-                // A name SA holds already is refused; renamed, the diagram reuses the definition SA has of its symbol.
+                // A name SA holds already is refused; renamed, the diagram reuses the definitions SA has of its symbols.
                 wrapper.CreateDiagram("Drawing2", 142);
                 doc = addIn.NewDiagram();
-                addIn.Drop(doc, "Process", 3, 4);
+                take = addIn.Drop(doc, "Process", 3, 4);
+                ship = addIn.Drop(doc, "Process", 6, 4);
+                flow = addIn.Drop(doc, "Dynamic connector", 4, 4);
+                flow.get_Cells("BeginX").GlueTo(take.get_Cells("PinX"));
+                flow.get_Cells("EndX").GlueTo(ship.get_Cells("PinX"));
                 using (var dialogs = new Dialogs(User()))
                 {
                     addIn.Click("&Save to Encyclopedia");
                     doc.SaveAsEx(Path.Combine(addIn.Dir, "Order.vsd"), 0);
                     addIn.Click("&Save to Encyclopedia");
-                    Assert.Equal(new[] { Utilities.MESSSAGE_DIAGRAMNAME_OFFLINE_CLASH, Utilities.MESSAGE_DEFINITION_CHECK + "\n1)  Process_1\n" }, dialogs.Seen);
+                    Assert.Equal(new[] { Utilities.MESSSAGE_DIAGRAMNAME_OFFLINE_CLASH, Utilities.MESSAGE_DEFINITION_CHECK + "\n1)  Process_1\n2)  Process_2\n3)  SequenceFlow_1\n" }, dialogs.Seen);
                 }
                 Assert.Contains(wrapper.GetAllDiagramForMinorType(142).Cast<SAObjectInfo>(), d => d.Name == "Order");
                 Assert.Equal(new[] { "Process_1", "Process_2" }, wrapper.GetFilterDefForMinorType("*", 603).Cast<SAObjectInfo>().Select(d => d.Name).OrderBy(n => n));
@@ -244,13 +248,14 @@ namespace Tests
                 string local = folders.CreateEncyclopediaFolder("Ency1", "SRV1");
                 folders.AddEncyclopediaInfoToConf("Ency1", "SRV1", "Enterprise", local);
                 folders.AddMRUConnection("SRV1", "SRV1", "SQL Server", 0, true);
+                // The drawing begun before the encyclopedia is opened is saved into the encyclopedia then in use.
+                doc = addIn.NewDiagram();
+                addIn.Drop(doc, "Event", 2, 4);
                 using (var dialogs = new Dialogs(User("SRV1", "Ency1")))
                 {
                     addIn.Click("&Open Encyclopedia...");
                     Assert.Equal(new[] { Utilities.MESSAGE_SASERVER_CONFIGURATION_MISSING, "SA Process Integrator Configuration", "SA Process Integrator", "SA Process Integrator" }, dialogs.Seen);
                 }
-                doc = addIn.NewDiagram();
-                addIn.Drop(doc, "Event", 2, 4);
                 using (var dialogs = new Dialogs(User()))
                 {
                     addIn.Click("&Save to Encyclopedia");

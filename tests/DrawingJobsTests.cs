@@ -86,10 +86,28 @@ namespace Tests
                     Assert.StartsWith(container.NameID + "!PinX", shape.get_Cells("PinX").FormulaU);
                 }
 
+                // Moved on to the lane below, and then out of the pool, a process is where its shape now sits.
+                moved.get_Cells("PinY").FormulaU = "5";
+                Assert.Equal((Sym(sink, below).Guid, 5.0, 2.5), (Sym(sink, moved).ParentGuid, Cell(moved, "PinY"), Cell(top, "Height")));
+                moved.get_Cells("PinY").FormulaU = "2";
+                Assert.Equal("", Sym(sink, moved).ParentGuid);
+                Assert.DoesNotContain(Sym(sink, moved).Guid, Sym(sink, below).Children);
+
                 // A lane needs a pool.
                 var stray = addIn.Drop(doc, "Lane", 3, 2);
                 Assert.True(Deleted(stray));
                 Assert.Equal(7, sink.SASymbols.Count);
+            }
+        }
+
+        [Fact]
+        public void ASymbolReachingAboveItsPoolsTopRaisesThePool()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                Shape pool = addIn.Drop(doc, "Pool", 0.5, 8), process = addIn.Drop(doc, "Process", 4, 7.7);
+                Assert.Equal((8.075, 2.575, 7.7), (Math.Round(Cell(pool, "PinY"), 3), Math.Round(Cell(pool, "Height"), 3), Cell(process, "PinY")));
             }
         }
 

@@ -136,6 +136,8 @@ namespace SADesigner
                     parent.AddChild(symbol.Guid);
                 }
                 bool connector = symbol.Shape.OneD != 0;
+                // Both are read before either is added: adding stores both lists in the shape.
+                string dependents = CellText(symbol.Shape, connector ? Utilities.USEREndShapeId : Utilities.USERDependents);
                 foreach (string guid in CellText(symbol.Shape, connector ? Utilities.USERStartShapeId : Utilities.USERPrecedents).Split(','))
                 {
                     if (guid != string.Empty)
@@ -143,7 +145,7 @@ namespace SADesigner
                         symbol.AddPrecedent(guid);
                     }
                 }
-                foreach (string guid in CellText(symbol.Shape, connector ? Utilities.USEREndShapeId : Utilities.USERDependents).Split(','))
+                foreach (string guid in dependents.Split(','))
                 {
                     if (guid != string.Empty)
                     {

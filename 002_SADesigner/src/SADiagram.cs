@@ -5564,7 +5564,11 @@ namespace SADesigner
 		private SAApplication _SAApplication;
 		private SAServiceWrapper _servicewrapper;
 		private VisioFolderManager _folderManager;
-		private SAEncyclopedia _encyclopedia;
+		/// <summary>The encyclopedia in use: the one the application has open now.</summary>
+		private SAEncyclopedia _encyclopedia
+		{
+			get { return _SAApplication.saEncylcopedia; }
+		}
 		private long _ddid;
 		private Hashtable _droppedSymHash, _droppedDefinitionHash, _incompleteConHash, _containerHash, _subContainerHash,
 			_symbolHash, _attachedDefinitionInfo, _symbolsequencenum;
@@ -5575,7 +5579,6 @@ namespace SADesigner
 		public SADiagram(SAApplication saApplication)
 		{
 			_SAApplication = saApplication;
-			_encyclopedia = saApplication.saEncylcopedia;
 			_servicewrapper = SAServiceWrapper.Initialize();
 			_folderManager = new VisioFolderManager();
 		}

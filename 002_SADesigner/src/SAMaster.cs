@@ -3,7 +3,7 @@
  * (type and sub-types) that its symbols carry. SetPropertiesFromShape reads them from the master's
  * shape: User.SAMinorTypeNum, Width, Height, LocPinX, LocPinY, and each list row of TypeRows that the
  * shape has, in that order, becomes the type, sub-type, sub-type 1 and sub-type 2: its label from
- * <row>.Label, its choices from <row>.Format (separated by ';') and the index of the chosen entry
+ * <row>.Label, its choices from <row>.Format (separated by ';'; none when blank) and the index of the chosen entry
  * from the paired User cell. A master whose types follow one another (the connector: message flow,
  * sequence flow, association) stands for each of them in turn, given the type index.
  */
@@ -99,7 +99,7 @@ namespace SADesigner
                     continue;
                 string indexCell = TypeRows[i, 1];
                 string label = Utilities.CellExists(shape, row + ".Label") ? shape.get_Cells(row + ".Label").get_ResultStr("") : row.Substring(5);
-                string[] list = null;
+                string[] list = new string[0];
                 if (Utilities.CellExists(shape, row + ".Format") && shape.get_Cells(row + ".Format").get_ResultStr("").Length > 0)
                     list = shape.get_Cells(row + ".Format").get_ResultStr("").Split(';');
                 switch (slot++)

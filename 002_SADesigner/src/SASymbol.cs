@@ -4,9 +4,9 @@
  * containment tree (parent and children), its connections (precedents and dependents), and the rule
  * errors found on it. The properties are the symbol's own copy of the shape's state:
  * SetPropertiesFromShape reads them from the shape's cells, SetShapeFromProperties writes them back,
- * SetShapeProperty writes one cell.
+ * SetShapeProperty writes one cell. Its geometry, until set or read, is the shape's.
  * Cells: User.SAObjId (Id), User.SAMinorTypeNum, User.SASymDefId (DefinitionId), the text (Name),
- * User.ParentShapeId (ParentGuid, read while the symbol has none),
+ * User.ParentShapeId (ParentGuid),
  * Prop.Description, the sub-shape "Comment" (Comment, its size), FillForegnd, PinX, PinY, Width,
  * Height, LocPinX, LocPinY, BeginX/Y and EndX/Y (connectors), Controls.Label(.Y), TxtWidth and
  * TxtHeight (the label), Controls.Comment(.Y), the master's type cells, and Prop.Errors and
@@ -60,12 +60,14 @@ namespace SADesigner
         public string SubTypeValue { get; private set; }
         public string SubTypeValue1 { get; private set; }
 
-        public double PinX { get; set; }
-        public double PinY { get; set; }
-        public double Width { get; set; }
-        public double Height { get; set; }
-        public double LocPinX { get; set; }
-        public double LocPinY { get; set; }
+        // The geometry set, or read by SetPropertiesFromShape; until then the shape's own.
+        private double? _pinX, _pinY, _width, _height, _locPinX, _locPinY;
+        public double PinX { get { return _pinX ?? Number(Utilities.SHAPEPinX, 0); } set { _pinX = value; } }
+        public double PinY { get { return _pinY ?? Number(Utilities.SHAPEPinY, 0); } set { _pinY = value; } }
+        public double Width { get { return _width ?? Number(Utilities.SHAPEWidth, 0); } set { _width = value; } }
+        public double Height { get { return _height ?? Number(Utilities.SHAPEHeight, 0); } set { _height = value; } }
+        public double LocPinX { get { return _locPinX ?? Number(Utilities.SHAPELocPinX, 0); } set { _locPinX = value; } }
+        public double LocPinY { get { return _locPinY ?? Number(Utilities.SHAPELocPinY, 0); } set { _locPinY = value; } }
         public double ConnectorBeginX { get; set; }
         public double ConnectorBeginY { get; set; }
         public double ConnectorEndX { get; set; }
@@ -257,8 +259,7 @@ namespace SADesigner
             if (long.TryParse(Text(Utilities.USERSymDefId), out definitionId))
                 DefinitionId = definitionId;
             Name = Shape.Text;
-            if (ParentGuid.Length == 0)
-                ParentGuid = Text(Utilities.USERParentShapeId);
+            ParentGuid = Text(Utilities.USERParentShapeId);
             Description = Text(Utilities.PROPDescription);
             FillColor = Utilities.CellExists(Shape, "FillForegnd") ? Shape.get_Cells("FillForegnd").FormulaU : FillColor;
 
@@ -313,8 +314,16 @@ namespace SADesigner
             }
         }
 
-        /// <summary>Writes the symbol's properties onto its shape.</summary>
+        /// <summary>
+        /// Writes the symbol's properties onto its shape: those it holds when called, though a cell written may have
+        /// the sink read the symbol from the shape again before the rest are written.
+        /// </summary>
         public void SetShapeFromProperties()
+        {
+            ((SASymbol)MemberwiseClone()).WriteShapeFromProperties();
+        }
+
+        private void WriteShapeFromProperties()
         {
             if (Shape == null)
                 return;
@@ -339,7 +348,7 @@ namespace SADesigner
                     Put(Utilities.SHAPEEndY, ConnectorEndY.ToString());
                 }
             }
-            else if (Width > 0 && Height > 0)
+            else if (_width > 0 && _height > 0)
             {
                 Put(Utilities.SHAPEWidth, Width.ToString());
                 Put(Utilities.SHAPEHeight, Height.ToString());
