@@ -129,7 +129,6 @@ namespace SADesigner
             }
             foreach (SASymbol symbol in symbols)
             {
-                symbol.ParentGuid = CellText(symbol.Shape, Utilities.USERParentShapeId);
                 SASymbol parent = (SASymbol)sink.SASymbols[symbol.ParentGuid];
                 if (parent != null)
                 {
