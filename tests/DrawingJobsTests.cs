@@ -101,6 +101,20 @@ namespace Tests
         }
 
         [Fact]
+        public void APoolsFirstLaneTakesTheSymbolsAlreadyInThePool()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var sink = addIn.Sink(doc);
+                Shape pool = addIn.Drop(doc, "Pool", 0.5, 7), gateway = addIn.Drop(doc, "Gateway", 4, 6), lane = addIn.Drop(doc, "Lane", 1.4, 6.8);
+                Assert.Equal((Sym(sink, lane).Guid, Sym(sink, lane).Guid), (Sym(sink, gateway).ParentGuid, gateway.get_Cells("User.ParentShapeId").get_ResultStr("")));
+                Assert.Equal(new[] { Sym(sink, gateway).Guid }, Sym(sink, lane).Children);
+                Assert.Equal(new[] { Sym(sink, lane).Guid }, Sym(sink, pool).Children);
+            }
+        }
+
+        [Fact]
         public void ASymbolReachingAboveItsPoolsTopRaisesThePool()
         {
             using (var addIn = new DesignerAddIn())

@@ -4,7 +4,8 @@
  * containment tree (parent and children), its connections (precedents and dependents), and the rule
  * errors found on it. The properties are the symbol's own copy of the shape's state:
  * SetPropertiesFromShape reads them from the shape's cells, SetShapeFromProperties writes them back,
- * SetShapeProperty writes one cell. Its geometry, until set or read, is the shape's.
+ * SetShapeProperty writes one cell, and keeps ParentGuid when that cell is User.ParentShapeId.
+ * Its geometry, until set or read, is the shape's.
  * Cells: User.SAObjId (Id), User.SAMinorTypeNum, User.SASymDefId (DefinitionId), the text (Name),
  * User.ParentShapeId (ParentGuid),
  * Prop.Description, the sub-shape "Comment" (Comment, its size), FillForegnd, PinX, PinY, Width,
@@ -423,6 +424,8 @@ namespace SADesigner
                         DocSink.suspendEvents = sinkSuspended;
                 }
             }
+            if (cellName == Utilities.USERParentShapeId)
+                ParentGuid = Text(cellName);
             if (refreshProperties)
                 SetPropertiesFromShape();
         }
