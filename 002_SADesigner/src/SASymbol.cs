@@ -424,10 +424,10 @@ namespace SADesigner
                         DocSink.suspendEvents = sinkSuspended;
                 }
             }
-            if (cellName == Utilities.USERParentShapeId)
-                ParentGuid = Text(cellName);
             if (refreshProperties)
                 SetPropertiesFromShape();
+            else if (cellName == Utilities.USERParentShapeId)
+                ParentGuid = Text(cellName);
         }
 
         private SAMaster FindMaster()
