@@ -178,6 +178,8 @@ namespace Tests
                 Failed(session.RegisterClient(), "visio_unabletocheckoutlicense");
                 Assert.Equal(-1, session.GetSAConnections().iError);
                 Assert.Equal("True", Ok(session.UnRegisterClient()).strOutput);
+                // Registering again after unregistering meets the same refusal.
+                Failed(session.RegisterClient(), "visio_unabletocheckoutlicense");
             }
         }
 
@@ -250,6 +252,9 @@ namespace Tests
             Assert.Equal("made", Select(Ok(session.GetDefinitionXMLFromSA(ids[0])).strOutput, "//SAProperty[@SAPrpName='Description']/@SAPrpValue").Single());
             Assert.Equal("changed", Select(Ok(session.GetDefinitionXMLFromSA(existing)).strOutput, "//SAProperty[@SAPrpName='Description']/@SAPrpValue").Single());
             Assert.Equal("Business Process", Select(Ok(session.GetDiagramXML(id)).strOutput, "/SADiagram/@SAObjMinorTypeName").Single());
+            // A save that fails lets the diagram's lock go.
+            Assert.Equal(-1, session.SaveDiagram(id, "<SADocument />").iError);
+            Ok(Open("other").GetDiagramXML(id));
         }
 
         [Fact]

@@ -116,6 +116,10 @@ namespace SAService
                 return saserviceresult;
             }
 
+            if (aClientCred == null)
+            {
+                aClientCred = new SAClientCredentials();
+            }
             aClientCred.SAAppObject = anObject;
             // On starting SA Service the Wrapper will start a SA2001 Instance the first client will check out a VISIO License
 
@@ -539,8 +543,14 @@ namespace SAService
                     string NameStamp = String.Empty; 
 
                     aClientCred.SAAppObject.GetDiagramLockForItem(ddId);
-                    StrDiagramXML = aClientCred.SAAppObject.GetDiagramXML(ddId);
-                    aClientCred.SAAppObject.ReleaseDiagramObject(ddId);
+                    try
+                    {
+                        StrDiagramXML = aClientCred.SAAppObject.GetDiagramXML(ddId);
+                    }
+                    finally
+                    {
+                        aClientCred.SAAppObject.ReleaseDiagramObject(ddId);
+                    }
                 }
             }
             catch (SAException.SAWrapperException pExc)
@@ -847,8 +857,14 @@ namespace SAService
                     
                     aClientCred.SAAppObject.GetDiagramLockForItem(ddId);
 
-                    strResult = aClientCred.SAAppObject.SaveDiagram(ddId, XMLDiagramNodes.Item(0).OuterXml);
-                    aClientCred.SAAppObject.ReleaseDiagramObject(ddId);
+                    try
+                    {
+                        strResult = aClientCred.SAAppObject.SaveDiagram(ddId, XMLDiagramNodes.Item(0).OuterXml);
+                    }
+                    finally
+                    {
+                        aClientCred.SAAppObject.ReleaseDiagramObject(ddId);
+                    }
                     
                     XMLDefinitionNodes = xmlDoc.GetElementsByTagName(STR_XML_DefintionTag);
                     DefinitionXML = SaveDefintion(XMLDefinitionNodes, DefinitioColl);
@@ -974,7 +990,15 @@ namespace SAService
 
                         strDefinitionStatus = aClientCred.SAAppObject.GetDataLockForItem(DDID);                  
 
-                        ProceedWithSave = DefinitionCheck(strDefinitionStatus, DefintionType);
+                        try
+                        {
+                            ProceedWithSave = DefinitionCheck(strDefinitionStatus, DefintionType);
+                        }
+                        catch
+                        {
+                            aClientCred.SAAppObject.ReleaseObject(DDID);
+                            throw;
+                        }
 
                         if (ProceedWithSave == false)
                         {
@@ -1451,7 +1475,7 @@ namespace SAService
             if (r_exp != null)
             {
                 strErrorMessage = r_exp.Message;
-                if (r_exp.Data != null)
+                if (r_exp.Data != null && r_exp.Data.Contains("m_ErrorNumber"))
                 {
                     long lngIMFErrorCode = 0;
                     foreach (DictionaryEntry anItem in r_exp.Data)

@@ -49,6 +49,7 @@ namespace SAService
     {
         private SAService.SATrackingHandler TrackHandler;
         private Thread ListeningForTest;
+        private Socket ListeningSocket;
         private string strConfigurationFile;
 
         /// <summary> 
@@ -82,6 +83,7 @@ namespace SAService
 
             //クライアント探査を処理するスレッド
             ListeningForTest = new Thread(new ThreadStart(ListeningMethod));
+            ListeningForTest.IsBackground = true;
             ListeningForTest.Start();            
 
             Console.ReadLine();
@@ -112,6 +114,7 @@ namespace SAService
             
             //ソケットを作成する
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            ListeningSocket = socket;
 
             //ソケットをポートにバインドする
             IPEndPoint localEP = new IPEndPoint(IPAddress.Any, iPort);
@@ -137,14 +140,21 @@ namespace SAService
                 string data = string.Empty;
 
                 byte[] bytData = encoding.GetBytes(strReturnData);
-                socket.ReceiveFrom(buf, ref fromEPAny);
-
-                data = encoding.GetString(buf, 0, strInitData.Length);
-
-                if (data == strInitData)
+                try
                 {
-                    //返事を送信する
-                    socket.SendTo(bytData, fromEPAny);
+                    socket.ReceiveFrom(buf, ref fromEPAny);
+
+                    data = encoding.GetString(buf, 0, strInitData.Length);
+
+                    if (data == strInitData)
+                    {
+                        //返事を送信する
+                        socket.SendTo(bytData, fromEPAny);
+                    }
+                }
+                catch (SocketException)
+                {
+                    //探査元のポートが閉じていても (接続リセット) 待ち受けを続ける
                 }
             }
 
@@ -161,6 +171,10 @@ namespace SAService
             if (ListeningForTest != null)
             {
                 ListeningForTest.Abort();
+            }
+            if (ListeningSocket != null)
+            {
+                ListeningSocket.Close();
             }
         }
 
