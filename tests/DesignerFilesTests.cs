@@ -108,6 +108,21 @@ namespace Tests
                 Assert.Equal(782, ((SASymbol)addIn.Sink(doc).SASymbols[flow.get_UniqueID(0)]).MinorTypeNumber);
                 Assert.Equal("Phoned in", ((SASymbol)addIn.Sink(doc).SASymbols[take.get_UniqueID(0)]).Description);
                 Assert.Empty(addIn.Sink(doc).Errors);
+
+                // Two connectors that join nothing: each begins and ends where its own locations put it. The file is of a drawing
+                // never saved to the encyclopedia (id 0): the new drawing's page gets the new id the diagram takes.
+                File.WriteAllText(file, @"<Classes><Class><SADiagram SAObjId='0' SAObjName='Returns' SAObjMinorTypeNum='142'>
+  <SASymbol SAObjId='-8' SAObjName='' SAObjMinorTypeNum='782'><SALocation SALocType='1' SALocX='100' SALocY='100'/><SALocation SALocType='0' SALocX='300' SALocY='100'/></SASymbol>
+  <SASymbol SAObjId='-9' SAObjName='' SAObjMinorTypeNum='782'><SALocation SALocType='1' SALocX='100' SALocY='400'/><SALocation SALocType='0' SALocX='300' SALocY='500'/></SASymbol>
+</SADiagram></Class></Classes>");
+                using (new Dialogs(User(file)))
+                    addIn.Click("&Import from XML...");
+                var returns = addIn.App.ActiveDocument.Pages[1].Shapes;
+                double[] Ends(Shape s) => new[] { "BeginX", "BeginY", "EndX", "EndY" }.Select(c => Math.Round(s.get_Cells(c).ResultIU, 6)).ToArray();
+                double[] one = Ends(returns.get_Item(1)), two = Ends(returns.get_Item(2));
+                Assert.Equal((one[0] + 2, one[1]), (one[2], one[3]));
+                Assert.Equal(new[] { one[0], one[1] - 3, one[2], one[3] - 4 }, two);
+                Assert.InRange(long.Parse(addIn.App.ActiveDocument.Pages[1].PageSheet.get_Cells("User.SAObjId").get_ResultStr("")), -31999, -1);
             }
         }
 

@@ -3502,7 +3502,7 @@ using System.Xml;
                 {
                     tempSym.PinX = ConvertPixalToInch(n["SASymLocX"].Value) - tempSym.Width + lmargin + saMaster.LocPinX / saMaster.Width * tempSym.Width;
                 }
-                if (n["SASymLocX"] != null)
+                if (n["SASymLocY"] != null)
                 {
                     tempSym.PinY = pageheight - lmargin - ConvertPixalToInch(n["SASymLocY"].Value) + tempSym.Height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * tempSym.Height;
                 }
@@ -3519,13 +3519,13 @@ using System.Xml;
                     tempSym.LocPinX = tempSym.Width * 0.5;
                     tempSym.LocPinY = tempSym.Height * 0.5;
                     
-                    XmlNode beginlocNode = aSymNode.SelectSingleNode("//SALocation[@SALocType='1']");
+                    XmlNode beginlocNode = aSymNode.SelectSingleNode("SALocation[@SALocType='1']");
                     if (beginlocNode != null)  //if they contian begin and end.
                     {
                         tempSym.ConnectorBeginX = ConvertPixalToInch(beginlocNode.Attributes["SALocX"].Value) - tempSym.Width + lmargin;
                         tempSym.ConnectorBeginY = pageheight - lmargin - ConvertPixalToInch(beginlocNode.Attributes["SALocY"].Value);
                     } 
-                    XmlNode endlocNode = aSymNode.SelectSingleNode("//SALocation[@SALocType='0']");
+                    XmlNode endlocNode = aSymNode.SelectSingleNode("SALocation[@SALocType='0']");
                     if ( endlocNode != null)
                     {
                         tempSym.ConnectorEndX = ConvertPixalToInch(endlocNode.Attributes["SALocX"].Value) - tempSym.Width + lmargin;
@@ -3639,7 +3639,8 @@ using System.Xml;
 
                     string name = n["SAObjName"].Value;
                     
-                    string identifier = "//Classes/Class/SADefinition[@SAObjName=\"" + name + "\"]";
+                    // the name is split at its double quotes into an XPath concat(), so any name matches as written
+                    string identifier = "//Classes/Class/SADefinition[@SAObjName=concat(\"" + name.Replace("\"", "\",'\"',\"") + "\",\"\")]";
 
                     XmlNode symdefn = aSymNode.OwnerDocument.SelectSingleNode(identifier);
                     if (symdefn != null)
@@ -3878,7 +3879,7 @@ using System.Xml;
                         try
                         {
 
-                            if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocX"].Value != "0")
+                            if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocY"].Value != "0")
                             {
                                 if (tempSym.Comment.Length > 0)
                                 {
@@ -3907,7 +3908,7 @@ using System.Xml;
                         try
                         {
 
-                            if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocX"].Value != "0")
+                            if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocY"].Value != "0")
                             {
                                 if (tempSym.Comment.Length > 0)
                                 {
@@ -4037,7 +4038,7 @@ using System.Xml;
 
             try
             {
-                if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocX"].Value != "0")
+                if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocY"].Value != "0")
                 {
                     tempSym.Comment = n["SASymZPDesc"].Value;
                 }
@@ -5450,7 +5451,7 @@ namespace SADesigner
 			{
 				Random r = new Random();
 				DDiD = r.Next(1, 32000) * -1;
-				aPage.PageSheet.Cells["User.SAObjId"].FormulaU = Id.ToString();
+				aPage.PageSheet.Cells["User.SAObjId"].FormulaU = DDiD.ToString();
 			}
 			else
 			{
