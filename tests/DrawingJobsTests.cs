@@ -101,6 +101,24 @@ namespace Tests
         }
 
         [Fact]
+        public void APoolDroppedOnALaneGoesBelowThePoolsUnderIt()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                // A shape of another stencil, not a symbol of the diagram, lies on the page too.
+                string stencil = System.IO.Path.Combine(addIn.Dir, "Notes.vss");
+                System.IO.File.WriteAllText(stencil, "<VisioDocument><Master Name='Note'><Shape Name='Note'><Cell N='Width' F='1'/><Cell N='Height' F='0.5'/></Shape></Master></VisioDocument>");
+                addIn.Drop(doc, "Pool", 0.5, 8);
+                addIn.Drop(doc, "Lane", 1.4, 7.8);
+                doc.Pages[1].Drop(addIn.App.Documents.OpenEx(stencil, 4).Masters["Note"], 10, 1);
+                addIn.Drop(doc, "Pool", 0.5, 5);
+                var added = addIn.Drop(doc, "Pool", 1.4, 7.5);
+                Assert.Equal(2.0, Cell(added, "PinY"));
+            }
+        }
+
+        [Fact]
         public void APoolsFirstLaneTakesTheSymbolsAlreadyInThePool()
         {
             using (var addIn = new DesignerAddIn())

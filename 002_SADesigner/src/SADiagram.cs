@@ -4566,6 +4566,7 @@ namespace SADesigner
                 _docSink = (DocEventSink)AppEventSink.myDocSinkHash[aSymIn.Document];
             }
 
+            var lSuspendEvents = _docSink.suspendEvents;
             _docSink.suspendEvents = true;
             try
             {
@@ -4709,6 +4710,10 @@ namespace SADesigner
                                 {
                                     var uniqueIDstr = iShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
                                     var aSASymbol1 = (SASymbol)_docSink.SASymbols[uniqueIDstr];
+                                    if (aSASymbol1 == null)
+                                    {
+                                        continue;
+                                    }
                                     var pinY1 = aSASymbol1.Shape.Cells["PinY"].get_Result("");
                                     var pinY2 = aSymIn.Shape.Cells["PinY"].get_Result("");
                                     if (pinY1 <= pinY2 && aSASymbol1.Guid != aSymIn.Guid)
@@ -4732,7 +4737,7 @@ namespace SADesigner
             finally
             {
                 _visioApplication.EventsEnabled = lEventsEnabled;
-                _docSink.suspendEvents = false;
+                _docSink.suspendEvents = lSuspendEvents;
             }
         }
 
@@ -5201,7 +5206,7 @@ namespace SADesigner
 						if (bIncreasingY && 
 							previousMinY <= curMinY 
 							|| 
-							(!bIncreasingY && (previousMinY - previousHeight >= curMinY - height ))
+							(!bIncreasingY && (previousMinY >= curMinY - height ))
 							||
 							(((height - heightdiff) < findMinLaneHight(aSymIn)) 
 							 ||
