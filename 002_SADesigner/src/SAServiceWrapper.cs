@@ -519,7 +519,7 @@ namespace SADesigner
             {
                 if (_networkManager.RemoteSAObject != null)
                 {
-                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.CheckDiagramAlreadyExists(diagramname, MINORTYPE.ProcessDFD);
+                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.CheckDiagramAlreadyExists(diagramname, minortype);
                     if (_networkManager.RemoteSAErrorInfo.iError == 0)
                         return _networkManager.RemoteSAErrorInfo.strOutput;
                     else
