@@ -159,10 +159,13 @@ namespace Tests
                 const string refusal = "Sequence flow connector cannnot be connected between process and dataobject shapes";
                 Assert.Equal(new[] { (connector.Guid, refusal) }, sink.Errors.Select(e => (e.AssociatedShapeGuid, e.ErrorDescription)));
                 Assert.Equal(refusal, flow.get_Cells("Prop.Errors").get_ResultStr(""));
+                Assert.Equal(Utilities.ErrorFaceIDFormula, flow.get_Cells(Utilities.SHAPESmartTagFaceID).Formula);
+                Assert.Equal("3627", flow.get_Cells(Utilities.SHAPESmartTagFaceID).get_ResultStr(""));
 
                 flow.get_Cells("EndX").GlueTo(to.get_Cells("PinX"));
                 Assert.Empty(sink.Errors);
                 Assert.Equal("", flow.get_Cells("Prop.Errors").get_ResultStr(""));
+                Assert.Equal("7492", flow.get_Cells(Utilities.SHAPESmartTagFaceID).get_ResultStr(""));
                 Assert.Equal((Sym(sink, to).Guid, connector.Guid, connector.Guid), (connector.EndGuid, Sym(sink, from).Dependents.Single(), Sym(sink, to).Precedents.Single()));
             }
         }

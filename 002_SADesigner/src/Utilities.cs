@@ -508,9 +508,9 @@ namespace SADesigner
         /// </summary>
         public const string PROPHasChild = "Prop.HasChild";
 
-        // Place-holders for the Severity symbols are (11182 => SA_ASSERTWARNING), (3627 => SA_ASSERTERROR), (1074 ==> SA_QMARK_ERROR)
-        // and (7492 ==> SA_ASSERTSUCCESS). Order of these place-holders is significant.
-        public const string ErrorFaceIDFormula = "INDEX(Prop.ErrorSeverity,\"11182;3627;1074;7492\")";
+        // Place-holders for the Severity symbols are (7492 ==> SA_ASSERTSUCCESS), (11182 => SA_ASSERTWARNING), (3627 => SA_ASSERTERROR)
+        // and (1074 ==> SA_QMARK_ERROR). Order of these place-holders is significant: the SA_ERRORSEVERITY_* value is the position.
+        public const string ErrorFaceIDFormula = "INDEX(Prop.ErrorSeverity,\"7492;11182;3627;1074\")";
 
         //These constants are used to specify the event-click callback for the context menu of SA Designer 
         //These will be invoked when a context menu item is clicked on .
