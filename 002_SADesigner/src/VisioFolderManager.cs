@@ -276,7 +276,7 @@ namespace SADesigner
                 }
                 else
                 {
-                    query = Tags + @"[@SAObjMinorTypeNum=""" + aMinorType + @"""]";
+                    query = Tags + @"[@Type=""" + aMinorType + @"""]";
                 }
                
             }
@@ -533,7 +533,7 @@ namespace SADesigner
             {
                 Tags = "//SADefinition";
                 ParentTag = "//SADefinitions";
-                EmptyDoc = "<SADefinition></SADefinition>";
+                EmptyDoc = "<SADefinition Name=\"\" DDID=\"\" Class=\"\" Type=\"\" AuditID=\"\" IsCheckedOutFromSA=\"\"></SADefinition>";
 
                 if (aMinorType != -1)
                 {
@@ -574,6 +574,10 @@ namespace SADesigner
                 {
                     int iCheckedOutFromSA = 1;
                     newDoc.DocumentElement.Attributes["IsCheckedOutFromSA"].Value = iCheckedOutFromSA.ToString();
+                }
+                else
+                {
+                    newDoc.DocumentElement.Attributes["IsCheckedOutFromSA"].Value = "0";
                 }
                 
                 XmlNode parNode = doc.ImportNode(newDoc.DocumentElement, true);
@@ -692,7 +696,7 @@ namespace SADesigner
             {
                 Tags = "//SADefinition";
                 ParentTag = "//SADefinitions";
-                EmptyDoc = "<SADefinition></SADefinition>";
+                EmptyDoc = "<SADefinition Name=\"\" DDID=\"\" Class=\"\" Type=\"\" AuditID=\"\" IsCheckedOutFromSA=\"\"></SADefinition>";
 
                 if (aMinorType == -1)
                 {
@@ -805,6 +809,10 @@ namespace SADesigner
             string encyclopediaFolder = GetEncyFolderPath(anEncyclopedia,aServer);
 
             encyclopediaFolder = encyclopediaFolder + @"\" + anEncyclopedia +  "_Offline.xml";
+            if (!File.Exists(encyclopediaFolder))
+            {
+                return -1;
+            }
 
             doc.Load(encyclopediaFolder);
 
@@ -1193,6 +1201,10 @@ namespace SADesigner
             string encyclopediaFolder = GetEncyFolderPath(anEncyclopedia,aServer);
 
             encyclopediaFolder = encyclopediaFolder + @"\" + anEncyclopedia + "_Offline.xml";
+            if (!File.Exists(encyclopediaFolder))
+            {
+                return -1;
+            }
 
             doc.Load(encyclopediaFolder);
 
