@@ -94,6 +94,7 @@ namespace SADesigner
 
             strServerName = SARegistryProcIntKey.GetValue("PROCESSINTEGRATOR_SERVER_NAME", (String.Empty)).ToString();
             strServerPort = SARegistryProcIntKey.GetValue("PROCESSINTEGRATOR_SERVER_PORT", (String.Empty)).ToString();
+            SARegistryProcIntKey.Close();
             bRegistered = false;
     	}
 
@@ -378,7 +379,7 @@ namespace SADesigner
 
         private string getRemoteSAConnectionString()
         {
-            RegistryKey SARegistryProcIntKey;
+            RegistryKey SARegistryProcIntKey = null;
             string configFilePath;
             try
             {
@@ -410,6 +411,13 @@ namespace SADesigner
             {
 
                 throw;
+            }
+            finally
+            {
+                if (SARegistryProcIntKey != null)
+                {
+                    SARegistryProcIntKey.Close();
+                }
             }
         }
     }

@@ -1321,9 +1321,13 @@ namespace SADesigner
             // supplied as the default, and this reference comparison then ends the check with
             // false.
             if (key.GetValue(SADesignerHome_key, string.Empty, RegistryValueOptions.None) == (object)string.Empty)
+            {
+                key.Close();
                 return false;
+            }
 
             string SAFolderPath = key.GetValue(SADesignerHome_key, string.Empty, RegistryValueOptions.None).ToString();
+            key.Close();
 
             // The folder and file name are joined with a backslash, so a home value of C:\PI gives
             // C:\PI\SAPIAppConfig.xml.

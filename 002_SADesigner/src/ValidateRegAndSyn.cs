@@ -130,6 +130,15 @@ namespace SADesigner
                 _RegStatus = RegistryCheckStatus.SUCCESS;
             }
 
+            // The copy has closed both keys already; closing a closed key does nothing.
+            if (LocalMachineKey != null)
+            {
+                LocalMachineKey.Close();
+            }
+            if (CurrentUser != null)
+            {
+                CurrentUser.Close();
+            }
         }
 
         private bool PerformRegistryCheck(RegistryKey RegKey)

@@ -17,6 +17,7 @@ namespace SADesigner
         {
             RegistryKey SOftware = Registry.CurrentUser.CreateSubKey("Software\\Elvator\\SAProcessIntegrator");
             myBaseFolder = SOftware.GetValue("PROCESSINTEGRATOR_OFFLINE_ROOT", string.Empty, RegistryValueOptions.None).ToString();
+            SOftware.Close();
 
             string tempfile = myBaseFolder;
             tempfile += @"\ProcessIntegratorConfiguration.xml";
@@ -69,6 +70,7 @@ namespace SADesigner
             string DefaultEnc = SOftware.GetValue("PROCESSINTEGRATOR_DEFAULT_ENCYLOPEDIA", string.Empty, RegistryValueOptions.None).ToString();
             
             Encytype = SOftware.GetValue("PROCESSINTEGRATOR_SERVER_TYPE", string.Empty, RegistryValueOptions.None).ToString();
+            SOftware.Close();
 
             if (Encytype != string.Empty)
             {
