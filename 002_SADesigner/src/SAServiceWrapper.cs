@@ -73,8 +73,9 @@ namespace SADesigner
             {
                 _networkManager.GetRemoteSA();
             }
-            catch
+            catch (Exception e)
             {
+                MessageBox.Show(e.Message, "SA Process Integrator", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -278,6 +279,7 @@ namespace SADesigner
                         MessageBox.Show(Errormessage, "SA Process Integrator",
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Warning);
+                        return Handle;
                     }
                     if (anAuditID != "")
                     {

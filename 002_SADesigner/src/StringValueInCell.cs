@@ -18,6 +18,7 @@ namespace SADesigner
             }
             catch (System.Exception)
             {
+                throw;
             }
         }
 

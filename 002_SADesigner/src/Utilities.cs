@@ -1135,8 +1135,8 @@ namespace SADesigner
         }
 
         /// <summary>
-        /// For each recorded path only the bare file name is kept, so the deletes resolve against
-        /// the process's current directory. File.Delete on a missing file does nothing; any other
+        /// For each recorded path the deletes target files of the same bare name in the path's own
+        /// folder. File.Delete on a missing file does nothing; any other
         /// error, or a list that was never created, ends the loop in the catch, leaving later
         /// entries untouched. The list is never cleared, so later calls visit the same names again.
         /// </summary>
@@ -1149,13 +1149,14 @@ namespace SADesigner
                 string tempFile;
                 foreach (string strTempFile in arrSTmpFile)
                 {
-                    // For C:\Temp\tmp3A7F.tmp the bare name is "tmp3A7F", so the deletes target
+                    // For C:\Temp\tmp3A7F.tmp the bare name is "tmp3A7F", so the deletes target, in C:\Temp,
                     // "tmp3A7F.tmp", "tmp3A7F.wmf" and, after "tmp" becomes "vsd", "vsd3A7F.vsd".
+                    string tempFolder = Path.GetDirectoryName(strTempFile);
                     tempFile = Path.GetFileNameWithoutExtension(strTempFile);
-                    File.Delete(tempFile + ".tmp");
-                    File.Delete(tempFile + ".wmf");
+                    File.Delete(Path.Combine(tempFolder, tempFile + ".tmp"));
+                    File.Delete(Path.Combine(tempFolder, tempFile + ".wmf"));
                     //Deleting Vsd file that is previously created for wmf to Image
-                    File.Delete(tempFile.Replace("tmp", "vsd") + ".vsd");
+                    File.Delete(Path.Combine(tempFolder, tempFile.Replace("tmp", "vsd") + ".vsd"));
                 }
             }
             catch (Exception)
