@@ -72,6 +72,10 @@ namespace Tests
                     addIn.Click("Export to &XML...");
                     Assert.Equal(new[] { "Save As", Utilities.MESSAGE_RESOLVE_ERRORS_BEFORE_EXPORTXML }, dialogs.Seen);
                 }
+                // With no drawing open there is nothing to export.
+                var saApplication = addIn.Sink(doc).saApplication;
+                doc.Close();
+                Assert.Null(new SADiagram(saApplication, Utilities.ImpExpFlag.Export, file).ConvertToXMLAndSave("Orders", addIn.App));
                 Assert.False(File.Exists(file));
             }
         }

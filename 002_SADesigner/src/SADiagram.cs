@@ -21,8 +21,11 @@ using IVisio = Microsoft.Office.Interop.Visio;
 			double drawWidth = 0;
 			double drawHeight = 0;
 
-			IVisio.Shape checkshape = aDocument.Pages[1].PageSheet;
-			getPageProperties(checkshape,out pageWidth,out pageHeight, out pageMargin, out laneLeft, out drawWidth, out drawHeight);
+			if (aDocument != null)
+			{
+				IVisio.Shape checkshape = aDocument.Pages[1].PageSheet;
+				getPageProperties(checkshape,out pageWidth,out pageHeight, out pageMargin, out laneLeft, out drawWidth, out drawHeight);
+			}
 			XmlDocument xmlResult = null;
 			bool unlablednoname = false;
 			SADesignerError error = null;
