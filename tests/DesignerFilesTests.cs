@@ -53,8 +53,12 @@ namespace Tests
                 Shape take = addIn.Drop(doc, "Process", 3, 4), ship = addIn.Drop(doc, "Process", 6, 4), flow = addIn.Drop(doc, "Dynamic connector", 4, 4);
                 flow.get_Cells("BeginX").GlueTo(take.get_Cells("PinX"));
                 flow.get_Cells("EndX").GlueTo(ship.get_Cells("PinX"));
+                take.get_Cells("Char.Size").FormulaU = "8 pt";
+                ship.get_Cells("Char.Size").FormulaU = "10.5 pt";
+                ship.get_Cells("LineWeight").FormulaU = "3 pt";
                 string file = Path.Combine(addIn.Dir, "Orders.xml");
-                using (new Dialogs(User(file)))
+                var user = User(file);
+                using (new Dialogs(f => { if (f is ExceptionForm) f.AcceptButton.PerformClick(); else user(f); }))
                     addIn.Click("Export to &XML...");
                 var xml = new XmlDocument();
                 xml.Load(file);
@@ -63,6 +67,9 @@ namespace Tests
                 Assert.Equal(("6", "8", "7,9"), (Values("//SASymbol[@SAObjName='Process_1']/SARelation/@SARelTypeNum"),
                     Values("//SASymbol[@SAObjName='Process_2']/SARelation/@SARelTypeNum"), Values("//SASymbol[@SAObjMinorTypeNum='782']/SARelation/@SARelTypeNum")));
                 Assert.Equal("300,600", Values("//SASymbol[@SAObjMinorTypeNum='782']/SALocation/@SALocX"));
+                // Font sizes in tenths of a point, and the pen of a 3 pt line.
+                Assert.Equal(("0X50", "0X69", "0X40"), (Values("//SASymbol[@SAObjName='Process_1']/@SASymFontHeight"),
+                    Values("//SASymbol[@SAObjName='Process_2']/@SASymFontHeight"), Values("//SASymbol[@SAObjName='Process_2']/@SASymPenStyle")));
                 Assert.Equal(new[] { "Process_1", "Process_2" }, Values("/Classes/Class/SADefinition[@SAObjMinorTypeNum='603']/@SAObjName").Split(',').OrderBy(n => n));
 
                 File.Delete(file);

@@ -2617,11 +2617,9 @@ using SAVisioUtils;
             //From font style to get font size
             if (aSym.Shape.get_CellExistsU("Char.Size", 0) != 0)
             {
-                string fontSize = ((Visio.IVCell)aSym.Shape.Cells["Char.Size"]).FormulaU; 
-
-                //remove pt
-                string result = fontSize.Remove(3);
-                return Utilities.IntToHex(Convert.ToInt32(result) * 10);
+                //size in points, whatever units the formula uses
+                double fontSize = aSym.Shape.Cells["Char.Size"].get_Result("pt");
+                return Utilities.IntToHex(Convert.ToInt32(fontSize * 10));
 
             }
             else
@@ -2668,9 +2666,7 @@ using SAVisioUtils;
                         //Use LineWeight to distinguish
                         if (aSym.Shape.get_CellExistsU("LineWeight", 0) != 0)
                         {
-                            pattern = ((Visio.IVCell)aSym.Shape.Cells["LineWeight"]).FormulaU;
-                            string pattern1 = pattern.Remove(4);
-                            double dbPattern = Convert.ToDouble(pattern1);
+                            double dbPattern = aSym.Shape.Cells["LineWeight"].get_Result("pt");
 
                             if(dbPattern > 0 && dbPattern <= 1) 
                                 return Utilities.IntToHex(16);
