@@ -218,6 +218,16 @@ namespace Tests
                 }
                 Assert.Contains(wrapper.GetAllDiagramForMinorType(142).Cast<SAObjectInfo>(), d => d.Name == "Order");
                 Assert.Equal(new[] { "Process_1", "Process_2" }, wrapper.GetFilterDefForMinorType("*", 603).Cast<SAObjectInfo>().Select(d => d.Name).OrderBy(n => n));
+
+                // A name SA holds whose offline record cannot be read: the save stops and says why.
+                doc = addIn.NewDiagram();
+                wrapper.CreateDiagram(Path.GetFileNameWithoutExtension(doc.Name), 142);
+                File.WriteAllText(Path.Combine(Path.GetDirectoryName(local), "Encyclopedia2_Offline.xml"), "<SAEncyclopedia Name=\"Encyclopedia2\">");
+                using (var dialogs = new Dialogs(User()))
+                {
+                    addIn.Click("&Save to Encyclopedia");
+                    Assert.StartsWith("Can not save diagram to SA!", dialogs.Seen.Single());
+                }
             }
         }
 

@@ -143,8 +143,9 @@ using IVisio = Microsoft.Office.Interop.Visio;
 								return null;
 							}
 						}
-						catch (Exception )
+						catch (Exception ex)
 						{
+							MessageBox.Show(result + "\n" + ex.Message, "SA Process Integrator", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 							return null;
 						}
 						try
@@ -238,8 +239,9 @@ using IVisio = Microsoft.Office.Interop.Visio;
 								}
 							}
 						}
-						catch (Exception )
+						catch (Exception ex)
 						{
+							MessageBox.Show(result + "\n" + ex.Message, "SA Process Integrator", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 							return null;
 						}
 						try
@@ -1973,8 +1975,9 @@ using Microsoft.Office.Interop.Visio;
                             }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, "SA Process Integrator", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return -1;
                 }
                 if (defFailed.Count == 0)
