@@ -2348,12 +2348,12 @@ using SAVisioUtils;
 
                     if (symAttColl["SASymDescLocX"] != null)
                     {
-                        symAttColl["SASymDescLocX"].Value = ((aSym.ConnectorBeginX + aSym.LabelPosX + aSym.CommentWidth * 0.5 - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymDescLocX"].Value = ((aSym.ConnectorBeginX + aSym.CommentPosX + aSym.CommentWidth * 0.5 - pageLeft) / 0.01).ToString();
                     }
 
                     if (symAttColl["SASymDescLocY"] != null)
                     {
-                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.LabelPosY + aSym.CommentHeight * 0.5 - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.CommentPosY + aSym.CommentHeight * 0.5 - pageLeft) / 0.01).ToString();
                     }
 
                    
@@ -2704,7 +2704,7 @@ using SAVisioUtils;
                 }
             }
 
-            return "Utilities.PEN_STYLE_1";
+            return Utilities.IntToHex(Utilities.PEN_STYLE_1);
         }
 
         private bool isNameInsideDiagram(SASymbol aSym)
@@ -2809,6 +2809,7 @@ using System.Xml.XPath;
                 bool splCharsInName = false;
                 RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("Software\\Elvator\\SAProcessIntegrator");
                 string templatePath = registryKey.GetValue("PROCESSINTEGRATOR_HOME", string.Empty).ToString();
+                registryKey.Close();
 
                 if (File.Exists(templatePath + Resources.TemplateName))
                 {
