@@ -119,6 +119,25 @@ namespace Tests
         }
 
         [Fact]
+        public void OnlyContainersHoldSymbolsAndTheyLetGoOfAllTheyNoLongerCover()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var sink = addIn.Sink(doc);
+                // A process dropped on an event does not hold it.
+                Shape start = addIn.Drop(doc, "Event", 3, 2), process = addIn.Drop(doc, "Process", 3, 2);
+                Assert.Equal(("", 0), (Sym(sink, start).ParentGuid, Sym(sink, process).Children.Count));
+
+                // A group dropped over two processes holds both, and moved off them it holds neither.
+                Shape left = addIn.Drop(doc, "Process", 4.2, 5), right = addIn.Drop(doc, "Process", 5.8, 5), group = addIn.Drop(doc, "Group", 5, 5);
+                Assert.Equal(2, Sym(sink, group).Children.Count);
+                group.get_Cells("PinY").FormulaU = "6.2";
+                Assert.Empty(Sym(sink, group).Children);
+            }
+        }
+
+        [Fact]
         public void APoolsFirstLaneTakesTheSymbolsAlreadyInThePool()
         {
             using (var addIn = new DesignerAddIn())

@@ -4198,7 +4198,7 @@ using System.Diagnostics;
             bool hasChildsBeenMoved = false;
             if (!saDiagram.ArrangeParentsChildrenIfFirstLaneInPool(aNewSymbol, possChildren, possParents, ref hasChildsBeenMoved))
             {
-                for (int i = 0; i < aNewSymbol.Children.Count; i++)
+                for (int i = aNewSymbol.Children.Count - 1; i >= 0; i--)
                 {
                     string childId = aNewSymbol.Children[i];
                     if (!possChildren.Contains(childId))
@@ -4254,7 +4254,7 @@ using System.Diagnostics;
                 {
                         possParents.Add(shape.get_UniqueID((int)Visio.VisUniqueIDArgs.visGetOrMakeGUID), shape);
                 }
-                if ((shape.get_AreaIU(true) < aNewShape.get_AreaIU(true))
+                if (canEmbed(aNewShape) && (shape.get_AreaIU(true) < aNewShape.get_AreaIU(true))
                         && (aNewShape.HitTest(shape.get_Cells("PinX").ResultIU, shape.get_Cells("PinY").ResultIU, 0.0) == 2))
                 {
                         possChildren.Add(shape.get_UniqueID((int)Visio.VisUniqueIDArgs.visGetOrMakeGUID), shape);
@@ -4935,7 +4935,7 @@ using Microsoft.Office.Interop.Visio;
                         }
 
                         //look for potential new children 
-                        if (shp.AreaIU < shpIn.AreaIU && shpIn.HitTest(shp.Cells["PinX"].ResultIU, shp.Cells["PinY"].ResultIU, 0.0) == (Int16)VisHitResults.visHitInside) {
+                        if (canEmbed(shpIn) && shp.AreaIU < shpIn.AreaIU && shpIn.HitTest(shp.Cells["PinX"].ResultIU, shp.Cells["PinY"].ResultIU, 0.0) == (Int16)VisHitResults.visHitInside) {
                             candidateChildrenHash.Add(shp.UniqueID[(Int16)VisUniqueIDArgs.visGetOrMakeGUID], shp);
                         }
                     }
@@ -4950,7 +4950,7 @@ using Microsoft.Office.Interop.Visio;
                     if (!saDiagram.ArrangeParentsChildrenIfFirstLaneInPool(aSymIn, candidateChildrenHash, candidateParentsHash, ref shpWasMoved)) {
 
                         //Remove any children that may have gone
-                        for (int i = 0; i < aSymIn.Children.Count; i++) {
+                        for (int i = aSymIn.Children.Count - 1; i >= 0; i--) {
                             string shpID = aSymIn.Children[i];
 
                             if (!candidateChildrenHash.Contains(shpID)) {
