@@ -152,6 +152,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ALaneDroppedOnALaneGoesIntoThePool()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var sink = addIn.Sink(doc);
+                Shape pool = addIn.Drop(doc, "Pool", 0.5, 8), first = addIn.Drop(doc, "Lane", 1.4, 7.8), second = addIn.Drop(doc, "Lane", 3, 7.5);
+                string poolGuid = Sym(sink, pool).Guid;
+                Assert.Equal((poolGuid, "\"" + poolGuid + "\""), (Sym(sink, second).ParentGuid, second.get_Cells("User.ParentShapeId").FormulaU));
+                Assert.Equal(new[] { Sym(sink, first).Guid, Sym(sink, second).Guid }, Sym(sink, pool).Children);
+                Assert.Empty(Sym(sink, first).Children);
+            }
+        }
+
+        [Fact]
         public void ASymbolReachingAboveItsPoolsTopRaisesThePool()
         {
             using (var addIn = new DesignerAddIn())

@@ -4397,7 +4397,7 @@ using System.Diagnostics;
 
                 RuleEngineCheck(aNewSymbol, shapeMinorTypeNum, shapeId);
 
-                aNewSymbol.SetShapeProperty("User.ParentShapeId", newParentID, true, true);
+                aNewSymbol.SetShapeProperty("User.ParentShapeId", StringValueInCell.StringToFormulaForString(NewParent != null ? NewParent.Guid : newParentID), true, true);
             }
         }
         
@@ -4544,7 +4544,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                     }
                 }
                 RuleEngineCheck(aSymbolMove, parentNum, guid);
-                aSymbolMove.SetShapeProperty("User.ParentShapeId", parentId, true, true);
+                aSymbolMove.SetShapeProperty("User.ParentShapeId", StringValueInCell.StringToFormulaForString(newParent != null ? newParent.Guid : parentId), true, true);
             }
             saDiagram.ResizePoolIWidthfNeeded(aSymbolMove, Utilities.VisioEventType.ShapeMoved);
         }
@@ -4678,7 +4678,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                     }
                 }
                 RuleEngineCheck(aSymbolResize, parentNum, guid);
-                aSymbolResize.SetShapeProperty("User.ParentShapeId", parentId, true, true);
+                aSymbolResize.SetShapeProperty("User.ParentShapeId", StringValueInCell.StringToFormulaForString(newParent != null ? newParent.Guid : parentId), true, true);
             }
         }
         #endregion handle methods
@@ -5173,7 +5173,7 @@ using Microsoft.Office.Interop.Visio;
 
                     }
 
-                    saSymToChange.SetShapeProperty("User.ParentShapeId", realParentID, true, true);
+                    saSymToChange.SetShapeProperty("User.ParentShapeId", StringValueInCell.StringToFormulaForString(saFinalParentSym != null ? saFinalParentSym.Guid : realParentID), true, true);
 
                     if (explorerForm != null)
                         explorerForm.SymbolChange(DocEventSink.ChangeActionType.SymbolMoved, guidToChange);
