@@ -174,6 +174,12 @@ namespace Tests
                 var doc = addIn.NewDiagram();
                 Shape pool = addIn.Drop(doc, "Pool", 0.5, 8), process = addIn.Drop(doc, "Process", 4, 7.7);
                 Assert.Equal((8.075, 2.575, 7.7), (Math.Round(Cell(pool, "PinY"), 3), Math.Round(Cell(pool, "Height"), 3), Cell(process, "PinY")));
+
+                // Made larger than the pool, the process still sits in it: the pool's top rises to the process's, its bottom stays.
+                process.get_Cells("Width").FormulaU = "5";
+                process.get_Cells("Height").FormulaU = "6";
+                Assert.Equal(Sym(addIn.Sink(doc), pool).Guid, Sym(addIn.Sink(doc), process).ParentGuid);
+                Assert.Equal((Cell(process, "PinY") + 3, 5.5), (Math.Round(Cell(pool, "PinY"), 3), Math.Round(Cell(pool, "PinY") - Cell(pool, "Height"), 3)));
             }
         }
 

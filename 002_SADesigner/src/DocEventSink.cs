@@ -4603,7 +4603,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                         SASymbol parentSym = (SASymbol)_saSymbols[oldParentId];
                         parentSym.SetShapeProperty("PinY", (parentShape.get_Cells("PinY").ResultIU + pyplusdiff - parentPYplusDiff).ToString(), true, true);
                         shapeResize.Application.EventsEnabled = eventsEnabled;
-                        parentSym.SetShapeProperty("Height", (shapeResize.get_Cells("Height").ResultIU +
+                        parentSym.SetShapeProperty("Height", (parentShape.get_Cells("Height").ResultIU +
                                                                      pyplusdiff - parentPYplusDiff).ToString(), true, true);
                     }
                 }
@@ -5004,7 +5004,7 @@ using Microsoft.Office.Interop.Visio;
                                 saParent.SetShapeProperty("PinY", ((prntShp.Cells["PinY"].ResultIU + newHeight - oldHeight).ToString()), true, true);
                                 shpIn.Application.EventsEnabled = oldState1;
 
-                                saParent.SetShapeProperty("Height", ((shpIn.Cells["Height"].ResultIU + newHeight - oldHeight).ToString()), true, true);
+                                saParent.SetShapeProperty("Height", ((prntShp.Cells["Height"].ResultIU + newHeight - oldHeight).ToString()), true, true);
 
                             }
                         }
