@@ -4352,7 +4352,7 @@ using System.Diagnostics;
                 if (oldParentID != "" && oldParentID != newParentID) 
                 {
                     OldParent = (SASymbol)_saSymbols[oldParentID];
-                    if (OldParent.Children.Contains(shapeId))
+                    if (OldParent != null && OldParent.Children.Contains(shapeId))
                     {
                         OldParent.RemoveChild(shapeId);
                     }
@@ -4481,7 +4481,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                 if (oldParentId != "" && oldParentId != parentId)
                 {
                     oldParent = _saSymbols[oldParentId] as SASymbol;
-                    if (oldParent.Children.Contains(guid))
+                    if (oldParent != null && oldParent.Children.Contains(guid))
                     {
                         oldParent.RemoveChild(guid);
                     }
@@ -4634,7 +4634,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                 if (oldParentId != "" && oldParentId != parentId)
                 {
                     oldParent = _saSymbols[oldParentId] as SASymbol;
-                    if (oldParent.Children.Contains(guid))
+                    if (oldParent != null && oldParent.Children.Contains(guid))
                     {
                         oldParent.RemoveChild(guid);
                     }
@@ -4837,6 +4837,7 @@ using Microsoft.Office.Interop.Visio;
     public partial class DocEventSink : Microsoft.Office.Interop.Visio.IVisEventProc, System.IDisposable {
 
         public void updateParentShape(SASymbol aSymIn, Utilities.VisioEventType anEventType) {
+            short eventsEnabled = visioApplication.EventsEnabled;
             try {
                 Shape shpIn = aSymIn.Shape;
                 if (shpIn == null)
@@ -5115,7 +5116,7 @@ using Microsoft.Office.Interop.Visio;
                     SASymbol saCurParentSym = null;
                     if (myCurrentParentShapeIDProp != "" && myCurrentParentShapeIDProp != realParentID) {
                         saCurParentSym = (SASymbol)_saSymbols[myCurrentParentShapeIDProp];
-                        if (saCurParentSym.Children.Contains(guidToChange))
+                        if (saCurParentSym != null && saCurParentSym.Children.Contains(guidToChange))
                             saCurParentSym.RemoveChild(guidToChange);
                     }
 
@@ -5131,7 +5132,7 @@ using Microsoft.Office.Interop.Visio;
                     }
 
                     //instead of using tested values for the new parent GUID, for performance gains, we test and go for the smallest GUID.
-                    if (realParentID != "") {
+                    if (realParentID != "" && _saSymbols[realParentID] != null) {
                         SASymbol saRealParentSym = (SASymbol)_saSymbols[realParentID];
                         parMinType = saRealParentSym.MinorTypeNumber;
 
@@ -5315,7 +5316,9 @@ using Microsoft.Office.Interop.Visio;
                 aSymIn.SetPropertiesFromShape();
             }
             catch (Exception e1) {
-                
+                suspendEvents = false;
+                visioApplication.EventsEnabled = eventsEnabled;
+                throw;
             }
         }
 
