@@ -71,6 +71,7 @@ namespace Tests
                 Assert.Equal(("0X50", "0X69", "0X40"), (Values("//SASymbol[@SAObjName='Process_1']/@SASymFontHeight"),
                     Values("//SASymbol[@SAObjName='Process_2']/@SASymFontHeight"), Values("//SASymbol[@SAObjName='Process_2']/@SASymPenStyle")));
                 Assert.Equal(new[] { "Process_1", "Process_2" }, Values("/Classes/Class/SADefinition[@SAObjMinorTypeNum='603']/@SAObjName").Split(',').OrderBy(n => n));
+                Assert.Equal("Process,Process", Values("/Classes/Class/SADefinition[@SAObjMinorTypeNum='603']/@SAObjMinorTypeName"));
 
                 File.Delete(file);
                 addIn.Drop(doc, "Dynamic connector", 8, 2);

@@ -3781,9 +3781,9 @@ using System.Diagnostics;
                 {
                     SADiagSymDef SADiagSymDefFound = (SADiagSymDef)_saSymbolDefs[NewSAMaster.MinorTypeNumber];
                     NewSAMaster.DefinitionTypeNumber = SADiagSymDefFound.DefinitionTypeNum;
-                    if (_saTypes.ContainsKey(NewSAMaster.DefinitionTypeNumber))
+                    if (_saTypes.ContainsKey("3," + NewSAMaster.DefinitionTypeNumber))
                     {
-                        SAType type = (SAType)_saTypes[NewSAMaster.DefinitionTypeNumber];
+                        SAType type = (SAType)_saTypes["3," + NewSAMaster.DefinitionTypeNumber];
                         NewSAMaster.DefinitionTypeName = type.MinorTypeName;
                     }
                 }
