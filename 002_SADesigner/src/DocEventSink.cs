@@ -2716,7 +2716,7 @@ using Microsoft.Office.Interop.Visio;
             SADesignerError[] arrErrors;
             SADesignerError MyErrors = null;
 
-            if (startShape != null && endShape != null && myRuleEngine != null)
+            if (startShape != null && endShape != null && connector != null && myRuleEngine != null)
             {
                //check the rule engine
 
@@ -3495,6 +3495,7 @@ using Microsoft.Office.Interop.Visio;
             propForm.Symbol = physSymbol;
 
             propForm.ShowDialog();
+            propForm.Dispose();
             if (physSymbol.MinorTypeNumber == 777)
             {
                RefreshErrors();
@@ -3595,6 +3596,8 @@ using System.Diagnostics;
             }
             catch (Exception ex)
             {
+                explorerForm = null;
+                Utilities.HandleError(Resources.AddInName, ex.Message, ex);
             }
             return bChanged;
         }
@@ -3642,6 +3645,8 @@ using System.Diagnostics;
             }
             catch (Exception ex)
             {
+                errorsForm = null;
+                Utilities.HandleError(Resources.AddInName, ex.Message, ex);
             }
             return bChanged;
         }
@@ -4173,14 +4178,14 @@ using System.Diagnostics;
                         double newShapeOldPosY = shape.get_Cells("PinY").ResultIU - aNewShape.get_Cells("PinY").ResultIU;
                         if (!aNewShape.get_Cells("PinX").FormulaU.Contains("GUARD"))
                         {
-                            if (!aNewShape.get_Cells("PinX").FormulaU.Contains(shape.NameU + "!PinX") || aNewShape.get_Cells("PinX").ResultIU != shape.get_Cells("PinX").ResultIU + Convert.ToDouble(newShapeOldPosX.ToString("0.000")))
+                            if (!aNewShape.get_Cells("PinX").FormulaU.Contains(shape.NameU + "!PinX") || aNewShape.get_Cells("PinX").ResultIU != shape.get_Cells("PinX").ResultIU - Convert.ToDouble(newShapeOldPosX.ToString("0.000")))
                             {
                                 aNewSymbol.SetShapeProperty("PinX", shape.NameID + "!PinX - " + newShapeOldPosX.ToString("0.000"), true, true);
                             }
                         }
                         if (!aNewShape.get_Cells("PinY").FormulaU.Contains("GUARD"))
                         {
-                            if (!aNewShape.get_Cells("PinY").FormulaU.Contains(shape.NameU + "!PinY") || aNewShape.get_Cells("PinY").ResultIU != shape.get_Cells("PinY").ResultIU + Convert.ToDouble(newShapeOldPosY.ToString("0.000")))
+                            if (!aNewShape.get_Cells("PinY").FormulaU.Contains(shape.NameU + "!PinY") || aNewShape.get_Cells("PinY").ResultIU != shape.get_Cells("PinY").ResultIU - Convert.ToDouble(newShapeOldPosY.ToString("0.000")))
                             {
                                 aNewSymbol.SetShapeProperty("PinY", shape.NameID + "!PinY - " + newShapeOldPosY.ToString("0.000"), false, false);
                             }
@@ -5079,14 +5084,14 @@ using Microsoft.Office.Interop.Visio;
 
                                 if (!shpIn.Cells["PinX"].FormulaU.Contains("GUARD") &&
                                     (!shpIn.Cells["PinX"].FormulaU.Contains(parShp.NameU + "!PinX") ||
-                                    shpIn.Cells["PinX"].ResultIU != parShp.Cells["PinX"].ResultIU + Convert.ToDouble(xmove.ToString("0.000")))) {
+                                    shpIn.Cells["PinX"].ResultIU != parShp.Cells["PinX"].ResultIU - Convert.ToDouble(xmove.ToString("0.000")))) {
 
                                     aSymIn.SetShapeProperty("PinX", (parShp.NameID + "!PinX - " + xmove.ToString("0.000")), true, true);
                                 }
 
                                 if (!shpIn.Cells["PinY"].FormulaU.Contains("GUARD") &&
                                     (!shpIn.Cells["PinY"].FormulaU.Contains(parShp.NameU + "!PinY") ||
-                                    shpIn.Cells["PinY"].ResultIU != parShp.Cells["PinY"].ResultIU + Convert.ToDouble(ymove.ToString("0.000")))) {
+                                    shpIn.Cells["PinY"].ResultIU != parShp.Cells["PinY"].ResultIU - Convert.ToDouble(ymove.ToString("0.000")))) {
 
                                     aSymIn.SetShapeProperty("PinY", (parShp.NameID + "!PinY - " + ymove.ToString("0.000")), false, false);
 
