@@ -251,6 +251,26 @@ namespace Tests
         }
 
         [Fact]
+        public void CuttingAPoolWithPartOfItsContentAndAnsweringYesCutsAllOfIt()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var window = addIn.App.ActiveWindow;
+                Shape pool = addIn.Drop(doc, "Pool", 0.5, 8), first = addIn.Drop(doc, "Lane", 1.4, 7.8), second = addIn.Drop(doc, "Lane", 1.4, 6);
+                var process = addIn.Drop(doc, "Process", 3, 5);
+                using (var dialogs = new Dialogs(Press("Yes")))
+                {
+                    window.Select(pool, 2);
+                    window.Select(first, 2);
+                    window.Cut();
+                    Assert.StartsWith("The Pool Pool_1 is selected, but not all its content.", dialogs.Seen.Single());
+                }
+                Assert.True(new[] { pool, first, second, process }.All(Deleted));
+            }
+        }
+
+        [Fact]
         public void SymbolsThatCanSitInAContainerGetTheParentCellsTheyLack()
         {
             using (var d = new ModelDrawing())

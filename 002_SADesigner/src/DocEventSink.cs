@@ -1215,6 +1215,12 @@ using Visio = Microsoft.Office.Interop.Visio;
                                     }
 
                                 }
+                                else
+                                {
+                                    // A symbol selected with all its children is kept in the
+                                    // rebuilt selection too.
+                                    ChangedSelection.Add(aSym.Shape);
+                                }
                             }
                             else
                             {
@@ -1244,9 +1250,10 @@ using Visio = Microsoft.Office.Interop.Visio;
                         visioApplication.ActiveWindow.Selection = visioActiveSelection;
                     }
 
-                    // This runs after the cut rebuild, so when both apply, the final selection
-                    // holds only the shapes in ChangedSelection.
-                    if (ChangedSelection.Count > 0)
+                    // Otherwise the selection is rebuilt from ChangedSelection. After a cut rebuild
+                    // it is left alone, as visioselection already holds every shape in
+                    // ChangedSelection.
+                    else if (ChangedSelection.Count > 0)
                     {
                         Microsoft.Office.Interop.Visio.Selection visioActiveSelection;
                         visioActiveSelection = visioApplication.ActiveWindow.Selection;
