@@ -271,6 +271,59 @@ namespace Tests
         }
 
         [Fact]
+        public void ContainersCutWithAllTheyHoldArePastedWithItInTheirLayout()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var sink = addIn.Sink(doc);
+                var window = addIn.App.ActiveWindow;
+                // The lower pool and its lane, and the upper pool's lane with the gateway the lane took over.
+                Shape lower = addIn.Drop(doc, "Pool", 0.5, 6), upper = addIn.Drop(doc, "Pool", 0.5, 10), gateway = addIn.Drop(doc, "Gateway", 4, 9);
+                Shape upperLane = addIn.Drop(doc, "Lane", 1.4, 9.8), lowerLane = addIn.Drop(doc, "Lane", 1.4, 5.8);
+                var cut = new[] { lower, gateway, upperLane, lowerLane };
+                for (int i = 0; i < cut.Length; i++)
+                    cut[i].get_Cells("User.SAObjId").FormulaU = (21 + i).ToString();
+                using (var dialogs = new Dialogs(Press("OK")))
+                {
+                    foreach (var shape in cut)
+                        window.Select(shape, 2);
+                    window.Cut();
+                    Assert.True(cut.All(Deleted));
+                    window.MouseUp(2, 0, 3, 9);
+                    window.Paste();
+                    Assert.Empty(dialogs.Seen);
+                }
+                // Pasted below the upper pool, each as far from the others as before.
+                Func<long, Shape> byId = id => sink.SASymbols.Values.Cast<SASymbol>().Single(s => s.Id == id).Shape;
+                Assert.Equal(new[] { 6.5, 9.5, 10.5, 6.5 }, Enumerable.Range(21, 4).Select(id => Cell(byId(id), "PinY")));
+            }
+        }
+
+        [Fact]
+        public void APasteThatStopsHalfWayTellsTheUser()
+        {
+            using (var addIn = new DesignerAddIn())
+            {
+                var doc = addIn.NewDiagram();
+                var window = addIn.App.ActiveWindow;
+                Shape from = addIn.Drop(doc, "Process", 2, 2), to = addIn.Drop(doc, "Process", 5, 2), flow = addIn.Drop(doc, "Dynamic connector", 4, 4);
+                flow.get_Cells("BeginX").GlueTo(from.get_Cells("PinX"));
+                flow.get_Cells("EndX").GlueTo(to.get_Cells("PinX"));
+                // The flow is copied without the process at its end.
+                window.Select(flow, 2);
+                window.Select(from, 2);
+                window.Copy();
+                window.MouseUp(2, 0, 3, 6);
+                using (var dialogs = new Dialogs(Press("OK")))
+                {
+                    window.Paste();
+                    Assert.StartsWith("The paste stopped before all symbols were pasted.", dialogs.Seen.Single());
+                }
+            }
+        }
+
+        [Fact]
         public void SymbolsThatCanSitInAContainerGetTheParentCellsTheyLack()
         {
             using (var d = new ModelDrawing())

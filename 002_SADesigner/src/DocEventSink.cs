@@ -354,8 +354,10 @@ using Visio = Microsoft.Office.Interop.Visio;
                     NewlyAddedSelection.Application.ActiveWindow.SetViewRect(winleft, wintop, winright, winbottom);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Windows.Forms.MessageBox.Show("The paste stopped before all symbols were pasted.\r\n" + ex.Message, "Process Integrator",
+                            System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
             }
             finally
             {
@@ -408,11 +410,13 @@ using Visio = Microsoft.Office.Interop.Visio;
                 }
             }
 
-            //	process in PasteItemList item if not processed but parent is processed
+            //	process in PasteItemList item if not processed but parent is processed; an item without
+            //	a parent in the list is placed from the last processed item before it
             prev = null;
 
             while (!bAllProcessed)
             {
+                bAllProcessed = true;   // until a non processed item is found in this pass
                 for (int i = 0; i < PasteItemList.Count; i++)
                 {
                     if (!((handleShapePaste)PasteItemList[i]).bProcessed)
@@ -423,24 +427,21 @@ using Visio = Microsoft.Office.Interop.Visio;
 
                         handleShapePaste pSrcParentShape = GetParentShape((handleShapePaste)PasteItemList[i]);
 
-                        if (pSrcParentShape != null)
-                            prev = pSrcParentShape;
+                        if (pSrcParentShape == null)
+                            pSrcParentShape = prev;
 
-                        if (prev.bProcessed)
+                        if (pSrcParentShape.bProcessed)
                         {
-                            CalculateShapePosition(ref item, 2, prev, true, ref bIsPoolLaneInPasteSel);
+                            CalculateShapePosition(ref item, 2, pSrcParentShape, true, ref bIsPoolLaneInPasteSel);
 
                             ((handleShapePaste)PasteItemList[i]).bProcessed = item.bProcessed;
                             ((handleShapePaste)PasteItemList[i]).NewLocationX = item.NewLocationX;
                             ((handleShapePaste)PasteItemList[i]).NewLocationY = item.NewLocationY;
                         }
                     }
-                    else
-                    {
-                        bAllProcessed = true;   // ok - found all processed items
-                    }
 
-                    prev = (handleShapePaste)PasteItemList[i];
+                    if (((handleShapePaste)PasteItemList[i]).bProcessed)
+                        prev = (handleShapePaste)PasteItemList[i];
                 }
             }
         }
