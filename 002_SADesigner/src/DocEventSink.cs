@@ -7,6 +7,12 @@ using System.Windows.Forms;
 using Visio = Microsoft.Office.Interop.Visio;
     public partial class DocEventSink : IVisEventProc, IDisposable
     {
+        /// <summary>
+        /// Gives the temporary ids of new symbols. It is made once: Random objects made in quick
+        /// succession take the same time-based seed and would give the same ids.
+        /// </summary>
+        private static readonly Random symbolIdGenerator = new Random();
+
         /// <summary>Method to drop the pasted symbol in Visio.</summary>
         /// <param name="app"> Parameter for Visio Application</param>
         public void DoDropPastedSymbol(Visio.Application app)
@@ -204,8 +210,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                             isUpdateFromApplicationBuffer = FindFromApplicationBuffer(shape);
                             if (isUpdateFromApplicationBuffer)
                             {
-                                Random numGen = new Random();
-                                saSymbol.Id = (numGen.Next(1, 32000) * -1);
+                                saSymbol.Id = (symbolIdGenerator.Next(1, 32000) * -1);
                                 newShp.get_Cells("User.SAObjId").FormulaU = saSymbol.Id.ToString();
                             }
                             else
@@ -2025,10 +2030,9 @@ using eventType = SADesigner.Utilities.VisioEventType;
             SASymbol sasymbol = new SASymbol(this, _saDiagram);
             sasymbol.Shape = aSubjectShape;
             string guid = aSubjectShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
-            Random random = new Random();
             // Random.Next(1, 32000) returns 1 to 31999, so the Id ranges from -1 to -31999. The
             // same value is written to User.SAObjId.
-            sasymbol.Id = random.Next(1, 32000) * -1;
+            sasymbol.Id = symbolIdGenerator.Next(1, 32000) * -1;
             aSubjectShape.get_Cells("User.SAObjId").FormulaU = sasymbol.Id.ToString();
             sasymbol.SetPropertiesFromShape();
             if (IsConnectorShape(aSubjectShape))
