@@ -43,6 +43,8 @@ namespace Tests
                 Assert.Equal((3.0, 3.0), (Cell(lane, "Height"), Sym(sink, lane).Height));
                 lane.get_Cells("Height").FormulaU = "0.5";
                 Assert.Equal(3.0, Cell(lane, "Height"));
+                lane.get_Cells("Width").FormulaU = "2";
+                Assert.Equal(9.5, Cell(lane, "Width"));
 
                 // Deleting the lane alone asks about the processes it holds; OK deletes them too.
                 using (var dialogs = new Dialogs(Press("OK")))

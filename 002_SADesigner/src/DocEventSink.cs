@@ -1770,22 +1770,28 @@ using eventType = SADesigner.Utilities.VisioEventType;
                     invalid = tempSymbol.isResizeInvalid();
                   }
 
-                  // When the symbol reports the resize as invalid, the Width event is ignored. The
-                  // Height event restores Height and PinY from the stored symbol, so one rollback
-                  // covers both dimensions.
+                  // When the symbol reports the resize as invalid, the Height event restores
+                  // Height and PinY, and the Width event Width and PinX, from the stored symbol.
                   if (invalid)
                   {
-                    if (aSubjectCell.Name != "Height")
-                      break;
                     short OldValue = aSubjectCell.Application.EventsEnabled;
                     aSubjectCell.Application.EventsEnabled = 0;
                     // The empty catch ensures EventsEnabled is still restored when the rollback
                     // write fails.
                     try
                     {
-                      aSubjectCell.Formula = tempSymbol.Height.ToString();
-                      if (aSubjectCell.Shape.get_CellExistsU("PinY", (short)VisExistsFlags.visExistsAnywhere) != 0)
-                        aSubjectCell.Shape.get_Cells("PinY").ResultIU = tempSymbol.PinY;
+                      if (aSubjectCell.Name == "Height")
+                      {
+                        aSubjectCell.Formula = tempSymbol.Height.ToString();
+                        if (aSubjectCell.Shape.get_CellExistsU("PinY", (short)VisExistsFlags.visExistsAnywhere) != 0)
+                          aSubjectCell.Shape.get_Cells("PinY").ResultIU = tempSymbol.PinY;
+                      }
+                      else
+                      {
+                        aSubjectCell.Formula = tempSymbol.Width.ToString();
+                        if (aSubjectCell.Shape.get_CellExistsU("PinX", (short)VisExistsFlags.visExistsAnywhere) != 0)
+                          aSubjectCell.Shape.get_Cells("PinX").ResultIU = tempSymbol.PinX;
+                      }
                     }
                     catch { }
                     aSubjectCell.Application.EventsEnabled = OldValue;
