@@ -1504,8 +1504,8 @@ using Visio = Microsoft.Office.Interop.Visio;
         /// Deletes the shape glued on by one connection. The glued shape is FromSheet's parent when
         /// that parent is a shape, otherwise FromSheet itself if it passes IsValidShape; if neither
         /// applies, nothing happens. Before deletion, its UID is queued once in
-        /// myShapeDeletedQueue. When the connection's ToSheet has both a start and an end shape,
-        /// resetConnection is called with its GUIDs.
+        /// myShapeDeletedQueue. When the glued shape, the connector, has both a start and an end
+        /// shape, resetConnection is called with its GUIDs.
         /// </summary>
         private void deleteConnectors(Microsoft.Office.Interop.Visio.Connect cnx)
         {
@@ -1533,13 +1533,13 @@ using Visio = Microsoft.Office.Interop.Visio;
 
                     Microsoft.Office.Interop.Visio.Shape fromObject = null;
                     Microsoft.Office.Interop.Visio.Shape toObject = null;
-                    getStartEndShapes(cnxToDelete, ref fromObject, ref toObject);
+                    getStartEndShapes(cnxToDeleteFromobj, ref fromObject, ref toObject);
                     if ((fromObject != null) && (toObject != null))
                     {
                         string fromObjUid = "";
                         string toObjUid = "";
                         string connectorUid = "";
-                        getConnectorGuids(cnxToDelete, ref connectorUid, ref fromObjUid, ref toObjUid);
+                        getConnectorGuids(cnxToDeleteFromobj, ref connectorUid, ref fromObjUid, ref toObjUid);
                         resetConnection(connectorUid, fromObjUid, toObjUid);
                     }
                     // Deletion comes last, after the UID and connection data have been read.
