@@ -2216,8 +2216,9 @@ using eventType = SADesigner.Utilities.VisioEventType;
 
     /// <summary>
     /// Returns untouched during a mid-read XML operation or while events are suspended, and the
-    /// queues stay filled for the next call. An exception escaping any loop ends the whole pass,
-    /// and queues not yet cleared keep their items. disabelUndo runs in every non-returning case.
+    /// queues stay filled for the next call. An exception escaping any loop ends the whole pass: it
+    /// is shown in a message box and every queue is emptied. disabelUndo runs in every
+    /// non-returning case.
     /// </summary>
     public void processQueues()
     {
@@ -2323,7 +2324,21 @@ using eventType = SADesigner.Utilities.VisioEventType;
         }
         myShapeMovedQueue.Clear();
       }
-      catch (Exception) { }
+      catch (Exception ex)
+      {
+        // The queues are emptied, so the work that failed is not replayed on every later pass.
+        myShapesToDeleteQueue.Clear();
+        myShapeAddedQueue.Clear();
+        myShapesPastedQueue.Clear();
+        myConnectionDeleteQueue.Clear();
+        myConnectionAddedQueue.Clear();
+        myShapeDeletedQueue.Clear();
+        myShapeTextEditedQueue.Clear();
+        myFormulaChangeQueue.Clear();
+        myShapeResizedQueue.Clear();
+        myShapeMovedQueue.Clear();
+        MessageBox.Show(ex.Message);
+      }
       disabelUndo();
     }
 
@@ -2336,12 +2351,13 @@ using eventType = SADesigner.Utilities.VisioEventType;
     /// </summary>
     private void handleConnectionAdded_Asynch(string guid)
     {
+      short oldValue = visioApplication.EventsEnabled;
       try
       {
         Shape start = null;
         Shape end = null;
         Shape connection = getShape(guid);
-        if (_saSymbols.ContainsKey(guid))
+        if (connection != null && _saSymbols.ContainsKey(guid))
         {
           SASymbol sasymbol = (SASymbol)_saSymbols[guid];
           connection.Text = sasymbol.Name;
@@ -2365,7 +2381,6 @@ using eventType = SADesigner.Utilities.VisioEventType;
         // suspendEvents and EventsEnabled are both switched off here and restored once
         // reconciliation completes.
         suspendEvents = true;
-        short oldValue = visioApplication.EventsEnabled;
         visioApplication.EventsEnabled = (short)0;
         if (canBeStart(start) && canBeEnd(end))
         {
@@ -2395,7 +2410,12 @@ using eventType = SADesigner.Utilities.VisioEventType;
           ChangeEventState(end);
         }
       }
-      catch (Exception) { }
+      catch (Exception)
+      {
+        // A failure while reconciling must not leave event handling switched off.
+        visioApplication.EventsEnabled = oldValue;
+        suspendEvents = false;
+      }
     }
 
     /// <summary>
