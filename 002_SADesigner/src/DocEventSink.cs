@@ -373,12 +373,12 @@ using Visio = Microsoft.Office.Interop.Visio;
         // for Keyboard the mouse command each time the first symbol pasted will be at the center
         public void SetCenterPostionForKeyboardEvent()
         {
-            double left = 0, top = 0, right = 0, bottom = 0;
+            double left = 0, top = 0, width = 0, height = 0;
 
-            visioApplication.ActiveWindow.GetViewRect(out left, out top, out right, out bottom);
+            visioApplication.ActiveWindow.GetViewRect(out left, out top, out width, out height);
 
-            lastxposition = (left + right) / 2.0;
-            lastyposition = top - bottom + (bottom / 2.0);
+            lastxposition = left + width / 2.0;
+            lastyposition = top - height / 2.0;
             currpastetype = PasteType.keyboard;
         }
 
@@ -2127,7 +2127,7 @@ using eventType = SADesigner.Utilities.VisioEventType;
       }
       finally
       {
-        aSubjectShape.Application.EventsEnabled = oldValue;
+        visioApplication.EventsEnabled = oldValue;
       }
     }
 
