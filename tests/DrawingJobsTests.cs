@@ -99,6 +99,12 @@ namespace Tests
                 var stray = addIn.Drop(doc, "Lane", 3, 2);
                 Assert.True(Deleted(stray));
                 Assert.Equal(7, sink.SASymbols.Count);
+
+                // A group made larger than its lane and pool takes neither in.
+                group.get_Cells("Width").FormulaU = "12";
+                group.get_Cells("Height").FormulaU = "4";
+                Assert.Equal(new[] { Sym(sink, grouped).Guid }, Sym(sink, group).Children);
+                Assert.Equal(new[] { Sym(sink, top).Guid, Sym(sink, below).Guid }, Sym(sink, pool).Children);
             }
         }
 

@@ -4855,6 +4855,7 @@ namespace SADesigner
                     break;
 
                 case (long)Utilities.SATypeNumbers.Lane:
+                default:
                     if (aPossChild.MinorTypeNumber == (long)Utilities.SATypeNumbers.Lane
                         || aPossChild.MinorTypeNumber == (long)Utilities.SATypeNumbers.Pool)
                     {
