@@ -1376,7 +1376,7 @@ namespace SAService
                     xmlDoc.XmlResolver = null;
                     foreach (int index in MinortypeList)
                     {
-                        strDefXML = aClientCred.SAAppObject.GetFilteredDefinitionsXML(XMLPattern, (int)index);
+                        strDefXML = aClientCred.SAAppObject.GetFilteredDefinitionsXML(XMLPattern, index);
 
                         if (strDefXML != string.Empty)
                         {
