@@ -1257,7 +1257,7 @@ namespace SAService
         {
             SAServiceResult saserviceresult = new SAServiceResult();
             string strRptFileName = string.Empty;
-            saserviceresult.iError = 0;
+            saserviceresult.iError = IME_OK;
             saserviceresult.strerrormessage = "";
             saserviceresult.strOutput = "";
             try
