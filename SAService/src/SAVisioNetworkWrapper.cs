@@ -672,7 +672,7 @@ namespace SAService
                     long DDID = -1;
                     int DefintionType = -1;
                     string strDefinitionXML = "";
-                    string strDefintionStatus = string.Empty;
+                    string strDefinitionName = string.Empty;
                     try
                     {
                         string strStampID;
@@ -681,7 +681,7 @@ namespace SAService
 
                         strStampID = definitionsNode.Attributes[STR_XML_DDID].Value;
                         strTypeID = definitionsNode.Attributes[STR_XML_MinorType].Value;
-                        strDefintionStatus=definitionsNode.Attributes[STR_XML_DefintionName].Value;
+                        strDefinitionName=definitionsNode.Attributes[STR_XML_DefintionName].Value;
 
                         // remove '_' from the DDID
                         if (strStampID.StartsWith("_"))
@@ -698,7 +698,7 @@ namespace SAService
                         {
                             string strNameStamp = string.Empty;
                             //Ensure that the Object Should be if mathcing type else return false to mark the definition as missing
-                            Continue = (aClientCred.SAAppObject.CheckDefinitionAlreadyExists(strDefintionStatus, DefintionType));
+                            Continue = (aClientCred.SAAppObject.CheckDefinitionAlreadyExists(strDefinitionName, DefintionType));
                           
 
                         }
@@ -714,7 +714,7 @@ namespace SAService
                             bDefCheck = DefinitionCheck(strDefinitionXML, DefintionType);
                             if (bDefCheck == false)
                             {
-                                Continue = (aClientCred.SAAppObject.CheckDefinitionAlreadyExists(strDefintionStatus, DefintionType));
+                                Continue = (aClientCred.SAAppObject.CheckDefinitionAlreadyExists(strDefinitionName, DefintionType));
                                 
                             }
                             else
@@ -737,7 +737,7 @@ namespace SAService
                         if (Definition_MissingColl != null)
                         {
                             String ErrorDesc;
-                            ErrorDesc = i.ToString() + ")  " + strDefintionStatus + " " + pExc.Message;
+                            ErrorDesc = i.ToString() + ")  " + strDefinitionName + " " + pExc.Message;
                             i = i + 1;
                             Definition_MissingColl.Add(ErrorDesc);
                         }
