@@ -48,7 +48,7 @@ namespace SAService
     public class Service1 : System.ServiceProcess.ServiceBase
     {
         private SAService.SATrackingHandler TrackHandler;
-        private Thread ListeningForTest;
+        private Thread ListeningThread;
         private Socket ListeningSocket;
         private string strConfigurationFile;
 
@@ -82,9 +82,9 @@ namespace SAService
             TrackingServices.RegisterTrackingHandler(TrackHandler);
 
             //クライアント探査を処理するスレッド
-            ListeningForTest = new Thread(new ThreadStart(ListeningMethod));
-            ListeningForTest.IsBackground = true;
-            ListeningForTest.Start();            
+            ListeningThread = new Thread(new ThreadStart(ListeningMethod));
+            ListeningThread.IsBackground = true;
+            ListeningThread.Start();            
 
             Console.ReadLine();
         }
@@ -168,9 +168,9 @@ namespace SAService
         protected override void OnStop()
         {
             TrackingServices.UnregisterTrackingHandler(TrackHandler);
-            if (ListeningForTest != null)
+            if (ListeningThread != null)
             {
-                ListeningForTest.Abort();
+                ListeningThread.Abort();
             }
             if (ListeningSocket != null)
             {
