@@ -5,7 +5,7 @@ namespace SAVBUtils
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    [ComImport(), Guid("550BDC1A-94F0-42C6-A99F-3CFCF11349FA"), TypeLibType((short) 11), ClassInterface((short)0)]
+    [ComImport(), Guid("550BDC1A-94F0-42C6-A99F-3CFCF11349FA"), TypeLibType(TypeLibTypeFlags.FAppObject | TypeLibTypeFlags.FCanCreate | TypeLibTypeFlags.FPreDeclId), ClassInterface(ClassInterfaceType.None)]
     public class SAUtilitiesClass : _SAUtilities, SAUtilities
     {
         [MethodImpl(MethodImplOptions.InternalCall)]

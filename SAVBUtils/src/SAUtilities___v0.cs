@@ -4,7 +4,7 @@ namespace SAVBUtils
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    [ComImport, Guid("D2163D5E-9A0C-4CA1-994A-7551B5AD0FA5"), TypeLibType((short) 0x10)]
+    [ComImport, Guid("D2163D5E-9A0C-4CA1-994A-7551B5AD0FA5"), TypeLibType(TypeLibTypeFlags.FHidden)]
     public interface SAUtilities___v0
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(0x60080000)]

@@ -10,7 +10,7 @@ namespace SAVBUtils
   /// </summary>
   [ComImport]
   [Guid("7ED9643F-00BE-41BE-A1C0-907EA7C063D9")]
-  [TypeLibType((short)16)]
+  [TypeLibType(TypeLibTypeFlags.FHidden)]
   public interface SAUtilities___v2
   {
     [MethodImpl(MethodImplOptions.InternalCall)]
