@@ -1,5 +1,5 @@
 // Stand-in for VBA.Collection of the VB runtime's type library (VBA): the collection that
-// 006's declarations pass. Declaration only; the IID is the library's _Collection.
+// SAVBUtils' declarations pass. Declaration only; the IID is the library's _Collection.
 namespace VBA
 {
     using System.Runtime.InteropServices;

@@ -1,5 +1,5 @@
 // Stand-in for VBA.ErrObject of the VB runtime's type library (VBA): the Err object that
-// 006's declarations pass. Declaration only; the IID is the library's _ErrObject.
+// SAVBUtils' declarations pass. Declaration only; the IID is the library's _ErrObject.
 namespace VBA
 {
     using System.Runtime.InteropServices;
