@@ -6,7 +6,7 @@ namespace SAVBUtils
   using VBA;
 
   /// <summary>
-  /// Interface Sautilities___v2
+  /// Interface SAUtilities___v2
   /// </summary>
   [ComImport]
   [Guid("7ED9643F-00BE-41BE-A1C0-907EA7C063D9")]
