@@ -52,7 +52,7 @@ namespace AxVisioViewer
             {
                 base.BackColor = value;
                 if (ocx != null)
-                    ocx.BackColor = ((UInt32)(AxHost.GetOleColorFromColor(value)));
+                    ocx.BackColor = AxHost.GetOleColorFromColor(value);
             }
         }
 
@@ -267,7 +267,7 @@ namespace AxVisioViewer
                 {
                     throw new AxHost.InvalidActiveXStateException("PageColor", AxHost.ActiveXInvokeKind.PropertySet);
                 }
-                ocx.PageColor = ((UInt32)(AxHost.GetOleColorFromColor(value)));
+                ocx.PageColor = AxHost.GetOleColorFromColor(value);
             }
         }
 
@@ -882,7 +882,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_LayerColorTrans", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            double pColorTrans = ((double)(ocx.get_LayerColorTrans(layerIndex)));
+            double pColorTrans = ocx.get_LayerColorTrans(layerIndex);
             return pColorTrans;
         }
 
