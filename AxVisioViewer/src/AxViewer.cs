@@ -1088,8 +1088,8 @@ namespace AxVisioViewer
                 throw new AxHost.InvalidActiveXStateException("DisplayPropertyDialog", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
             System.Object[] args = new System.Object[] { System.Reflection.Missing.Value, System.Reflection.Missing.Value };
-            System.Type paramTypes = typeof(VisioViewer.IViewer);
-            System.Reflection.MethodInfo theMethod = paramTypes.GetMethod("DisplayPropertyDialog");
+            System.Type viewerType = typeof(VisioViewer.IViewer);
+            System.Reflection.MethodInfo theMethod = viewerType.GetMethod("DisplayPropertyDialog");
             theMethod.Invoke(ocx, args);
         }
 
