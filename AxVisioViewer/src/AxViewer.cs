@@ -1158,7 +1158,7 @@ namespace AxVisioViewer
             return pLoaded;
         }
 
-        public virtual void Paint(int hDC, int x, int y, int width, int height, int srcX, int srcY)
+        public new virtual void Paint(int hDC, int x, int y, int width, int height, int srcX, int srcY)
         {
             if (ocx == null)
             {
