@@ -1272,7 +1272,7 @@ namespace AxVisioViewer
         }
         #endregion
 
-        #region ConnectionPointCookie EventMulticaster class
+        #region Event raisers called by AxViewerEventMulticaster
         internal void RaiseOnOnDocumentLoaded(object sender, EventArgs e)
         {
             if (eventOnDocumentLoaded != null)
