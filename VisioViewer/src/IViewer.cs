@@ -2,7 +2,7 @@ namespace VisioViewer {
     using System.Runtime.InteropServices;
     
     
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4160)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     [System.Runtime.InteropServices.GuidAttribute("F7F76FFB-E829-4360-9E57-F69C27FBA08A")]
     [System.Runtime.InteropServices.ComImportAttribute()]
     public interface IViewer {
@@ -39,18 +39,18 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(5)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_CustomPropertyCount([System.Runtime.InteropServices.InAttribute()] int ShapeIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(6)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_CustomPropertyName([System.Runtime.InteropServices.InAttribute()] int ShapeIndex, [System.Runtime.InteropServices.InAttribute()] int PropertyIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(7)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_CustomPropertyValue([System.Runtime.InteropServices.InAttribute()] int ShapeIndex, [System.Runtime.InteropServices.InAttribute()] int PropertyIndex);
         
@@ -73,13 +73,13 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(11)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_HyperlinkAddress([System.Runtime.InteropServices.InAttribute()] int ShapeIndex, [System.Runtime.InteropServices.InAttribute()] int HyperlinkIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(12)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_HyperlinkCount([System.Runtime.InteropServices.InAttribute()] int ShapeIndex);
         
         [System.Runtime.InteropServices.DispIdAttribute(13)]
@@ -111,7 +111,7 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(18)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_PageName([System.Runtime.InteropServices.InAttribute()] int PageIndex);
         
@@ -140,7 +140,7 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(23)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_ShapeAtPoint([System.Runtime.InteropServices.InAttribute()] int X, [System.Runtime.InteropServices.InAttribute()] int Y);
         
         [System.Runtime.InteropServices.DispIdAttribute(24)]
@@ -150,7 +150,7 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(25)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_ShapeName([System.Runtime.InteropServices.InAttribute()] int ShapeIndex);
         
@@ -209,7 +209,7 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(1610743859)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(64)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FHidden)]
         void GetScrollbarInfo([System.Runtime.InteropServices.InAttribute()] bool HorizontalBar, out int Min, out int Max, out int Page, out int Position, out int LineDelta, out int PageDelta);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -218,7 +218,7 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(1610743861)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(64)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FHidden)]
         void Paint([System.Runtime.InteropServices.InAttribute()] int HDC, [System.Runtime.InteropServices.InAttribute()] int X, [System.Runtime.InteropServices.InAttribute()] int Y, [System.Runtime.InteropServices.InAttribute()] int Width, [System.Runtime.InteropServices.InAttribute()] int Height, [System.Runtime.InteropServices.InAttribute()] int SrcX, [System.Runtime.InteropServices.InAttribute()] int SrcY);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -227,7 +227,7 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(1610743863)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(64)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FHidden)]
         void Render([System.Runtime.InteropServices.InAttribute()] int SizeX, [System.Runtime.InteropServices.InAttribute()] int SizeY);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -270,27 +270,27 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(33)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_PageIndexToID([System.Runtime.InteropServices.InAttribute()] int PageIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(34)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_PageIDToIndex([System.Runtime.InteropServices.InAttribute()] int PageID);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(35)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_ShapeIndexToID([System.Runtime.InteropServices.InAttribute()] int ShapeIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(36)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_ShapeIDToIndex([System.Runtime.InteropServices.InAttribute()] int ShapeID);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(37)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_ParentShape([System.Runtime.InteropServices.InAttribute()] int ShapeIndex);
         
         [System.Runtime.InteropServices.DispIdAttribute(38)]
@@ -300,59 +300,59 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(39)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_LayerName([System.Runtime.InteropServices.InAttribute()] int LayerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(40)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         bool get_LayerVisible([System.Runtime.InteropServices.InAttribute()] int LayerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(40)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         void set_LayerVisible([System.Runtime.InteropServices.InAttribute()] int LayerIndex, [System.Runtime.InteropServices.InAttribute()] bool pVisible);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(41)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.ComAliasNameAttribute("stdole.OLE_COLOR")]
         uint get_LayerColor([System.Runtime.InteropServices.InAttribute()] int LayerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(41)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         void set_LayerColor([System.Runtime.InteropServices.InAttribute()] int LayerIndex, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.ComAliasNameAttribute("stdole.OLE_COLOR")] uint pColor);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(42)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         bool get_LayerColorOverride([System.Runtime.InteropServices.InAttribute()] int LayerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(42)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         void set_LayerColorOverride([System.Runtime.InteropServices.InAttribute()] int LayerIndex, [System.Runtime.InteropServices.InAttribute()] bool pOverride);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(43)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         double get_LayerColorTrans([System.Runtime.InteropServices.InAttribute()] int LayerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(43)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         void set_LayerColorTrans([System.Runtime.InteropServices.InAttribute()] int LayerIndex, [System.Runtime.InteropServices.InAttribute()] double pColorTrans);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(44)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         bool get_LayerDeleted([System.Runtime.InteropServices.InAttribute()] int LayerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(45)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_SubShapeAtPoint([System.Runtime.InteropServices.InAttribute()] int X, [System.Runtime.InteropServices.InAttribute()] int Y);
         
         [System.Runtime.InteropServices.DispIdAttribute(46)]
@@ -368,35 +368,35 @@ namespace VisioViewer {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(48)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         int get_ReviewerID([System.Runtime.InteropServices.InAttribute()] int ReviewerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(49)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_ReviewerName([System.Runtime.InteropServices.InAttribute()] int ReviewerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(50)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string get_ReviewerInitial([System.Runtime.InteropServices.InAttribute()] int ReviewerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(51)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         [return: System.Runtime.InteropServices.ComAliasNameAttribute("stdole.OLE_COLOR")]
         uint get_ReviewerColor([System.Runtime.InteropServices.InAttribute()] int ReviewerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(52)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         bool get_ReviewerMarkupVisible([System.Runtime.InteropServices.InAttribute()] int ReviewerIndex);
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(52)]
-        [System.Runtime.InteropServices.TypeLibFuncAttribute(((short)(12)))]
+        [System.Runtime.InteropServices.TypeLibFuncAttribute(TypeLibFuncFlags.FBindable | TypeLibFuncFlags.FRequestEdit)]
         void set_ReviewerMarkupVisible([System.Runtime.InteropServices.InAttribute()] int ReviewerIndex, [System.Runtime.InteropServices.InAttribute()] bool pVisible);
         
         [System.Runtime.InteropServices.DispIdAttribute(53)]
