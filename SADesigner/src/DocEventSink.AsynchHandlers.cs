@@ -1,0 +1,1060 @@
+namespace SADesigner
+{
+using System;
+using System.Collections;
+using Microsoft.Office.Interop.Visio;
+   public partial class DocEventSink : IVisEventProc, IDisposable
+   {
+
+
+      #region IDisposable Members
+
+      private void getStartEndShapes(Shape connector, ref Shape shpStart, ref Shape shpEnd)
+      {
+         try
+         {
+            Connects connects = connector.Connects;
+            if (connects.Count == 0)
+               return;
+            if (connects[1].FromCell.Name == "BeginX")
+            {
+
+               shpStart = connects[1].ToSheet;
+               if (shpStart.Parent is Shape)
+                  shpStart = (Shape)shpStart.Parent;
+
+               for (short i = 1; i <= connector.Connects.Count; i++)
+               {
+                  Connect connect = connector.Connects[i];
+                  if (connect.FromCell.Name == "EndX")
+                  {
+                     shpEnd = connect.ToSheet;
+                     if (shpEnd.Parent is Shape)
+                        shpEnd = (Shape)shpEnd.Parent;
+                     break;
+                  }
+               }
+            }
+
+            if (connects[1].FromCell.Name == "EndX")
+            {
+               shpEnd = connects[1].ToSheet;
+               if (shpEnd.Parent is Shape)
+                  shpEnd = (Shape)shpEnd.Parent;
+
+               for (short i = 1; i <= connector.Connects.Count; i++)
+               {
+                  Connect connect = connector.Connects[i];
+                  if (connect.FromCell.Name == "BeginX")
+                  {
+                     shpStart = connect.ToSheet;
+                     if (shpStart.Parent is Shape)
+                        shpStart = (Shape)shpStart.Parent;
+                     break;
+                  }
+               } 
+            }            
+         }
+         catch (Exception)
+         {
+         }            
+      }
+
+      private void handleConnectionDeleted_Asynch(string guid)
+      {
+         try
+         {
+            Shape shpStart = null;
+            Shape shpEnd = null;
+            Shape connector = getShape(guid);
+            if (connector == null)
+               return;
+            getStartEndShapes(connector, ref shpStart, ref shpEnd);
+
+            string strStart, strEnd, strConnector;
+            strStart = strEnd = strConnector = string.Empty;
+            getConnectorGuids(connector, ref strConnector, ref strStart, ref strEnd);
+
+            SASymbol aSymbol = (SASymbol)_saSymbols[strConnector];
+            StringValueInCell fnconversion = new StringValueInCell();
+
+            suspendEvents = true;
+            //Disable events
+            short originalEventsEnabledFlag;
+            originalEventsEnabledFlag = visioApplication.EventsEnabled;
+            visioApplication.EventsEnabled = 0;
+            resetConnection(strConnector, strStart, strEnd);
+            visioApplication.EventsEnabled = originalEventsEnabledFlag;
+            suspendEvents = false;            
+         }
+         catch (Exception)
+         { 
+         }
+      }
+
+      //Function to be called that resets the connection and hnadles all the errors that may occur during the connection / disconnection
+      private void resetConnection(string conGuid, string startGuid, string endGuid)
+      {
+         // Suspend processing
+
+         suspendEvents = true;
+         short originalEventsEnabledFlag;
+
+         //Get events enabled flag
+         originalEventsEnabledFlag = visioApplication.EventsEnabled;
+         //Disable events
+         visioApplication.EventsEnabled = 0;
+
+         try
+         {
+
+            SASymbol connector = (SASymbol)_saSymbols[conGuid];
+            if (startGuid != string.Empty) //Start and End guid are found on every asynchronous call
+            {
+               SASymbol startShape = (SASymbol)_saSymbols[startGuid];
+               if (startShape != null)
+               {
+
+                  if (startShape.Dependents.Contains(conGuid))
+                     startShape.RemoveDependent(conGuid);
+               }
+               if (connector != null)
+               {
+                  if (connector.Precedents.Contains(startGuid))
+                     connector.RemovePrecedent(startGuid);
+               }
+               if (explorerForm != null)
+               {
+                  explorerForm.SymbolChange(ChangeActionType.SymbolChanged, startGuid);
+               }
+            }
+            if (endGuid != string.Empty)
+            {
+               SASymbol endShape = (SASymbol)_saSymbols[endGuid];
+               if (endShape != null)
+               {
+                  if (endShape.Precedents.Contains(conGuid))
+                     endShape.RemovePrecedent(conGuid);
+               }
+               if (connector != null)
+               {
+
+                  if (connector.Dependents.Contains(endGuid))
+                     connector.RemoveDependent(endGuid);
+
+                  SADesignerError strError = new SADesignerError();
+               }
+               if (explorerForm != null)
+               {
+                  explorerForm.SymbolChange(ChangeActionType.SymbolChanged, endGuid);
+               }
+            }
+
+            if (myRuleEngine != null && connector != null)
+            {
+               removeError(connector.Guid);
+               connector.ClearErrors();
+               //Check common rules for connector
+
+               string errorMessage = null;
+               string errorMessage1 = null;
+               string errorMessage2 = null;
+               string errorMessage3 = null;
+
+               SADesignerError[] arrErrors = myRuleEngine.CheckRule(0, connector.MinorTypeNumber, 0, ref errorMessage, ref errorMessage1, ref errorMessage2, ref errorMessage3);
+               foreach (SADesignerError error in arrErrors)
+               {
+                  if (error.ErrorSeverity == ErrorSeverity.None)
+                     continue;
+                  error.AssociatedShapeGuid = connector.Guid;
+                  connector.AddError(error);
+                  logError(error);
+               }
+
+               //Check special connectivity rules for startShape, endShape and connecto
+
+               SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity((SASymbol)_saSymbols[startGuid], (SASymbol)_saSymbols[endGuid], (SASymbol)_saSymbols[conGuid]);
+               if (chkError1.ErrorSeverity != ErrorSeverity.None)
+               {
+                  chkError1.AssociatedShapeGuid = conGuid;
+                  connector.AddError(chkError1);
+                  logError(chkError1);
+               }
+
+               //check parent containment rules. Here the start symbol and end symbol should be having the same parent
+               SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck((SASymbol)_saSymbols[startGuid], (SASymbol)_saSymbols[conGuid], (SASymbol)_saSymbols[endGuid]);
+
+               if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+               {
+                  containmentError1.AssociatedShapeGuid = connector.Guid;
+                  connector.AddError(containmentError1);
+                  logError(containmentError1);
+               }
+
+               if (errorsForm != null)
+               {
+                  errorsForm.finishErrorLogging();
+               }
+
+            }         
+
+
+         }
+         catch (System.Exception)
+         {
+         }
+         // Restore processing
+         visioApplication.EventsEnabled = originalEventsEnabledFlag;
+         suspendEvents = false;
+      }
+
+      private void setConnection(string conGuid, string startGuid, string endGuid)
+      {
+         // Suspend processing
+
+         suspendEvents = true;
+         short originalEventsEnabledFlag;
+
+         //Get events enabled flag
+         originalEventsEnabledFlag = visioApplication.EventsEnabled;
+         //Disable events
+         visioApplication.EventsEnabled = 0;
+
+         try
+         {
+            StringValueInCell fnconversion = new StringValueInCell();
+
+            SASymbol connector = (SASymbol)_saSymbols[conGuid];
+
+            //Here we need to handle a special case for error updation.
+            //Consider that the user is changing a connection from one shape type to another shape type whiled keeping the connector as it is
+            //In this case the symbol can be reused for the second time as well . But we need to recheck errors for the symbol
+
+            SASymbol startShape = null;
+            if (startGuid != string.Empty)
+            {
+               startShape = (SASymbol)_saSymbols[startGuid];
+            }
+
+            SASymbol endShape = null;
+            if (endGuid != string.Empty)
+            {
+               endShape = (SASymbol)_saSymbols[endGuid];
+            }
+
+            SADesignerError[] arrErrors;
+            SADesignerError MyErrors = null;
+
+            if (startShape != null && endShape != null && connector != null && myRuleEngine != null)
+            {
+               //check the rule engine
+
+               string errorMessage = null;
+               string errorMessage1 = null;
+               string errorMessage2 = null;
+               string errorMessage3 = null;
+
+               arrErrors = myRuleEngine.CheckRule(startShape.MinorTypeNumber, connector.MinorTypeNumber, endShape.MinorTypeNumber, ref errorMessage, ref errorMessage1, ref errorMessage2, ref errorMessage3);
+               removeError(connector.Guid);
+               connector.ClearErrors();
+               foreach (SADesignerError error in arrErrors)
+               {
+                  if (error.ErrorSeverity == ErrorSeverity.None)
+                     continue;
+                  error.AssociatedShapeGuid = connector.Guid;
+                  connector.AddError(error);
+                  logError(error);
+               }
+
+               //Check special connectivity rules for startShape, endShape and connecto
+               SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity(startShape, endShape, connector);
+               if (chkError1.ErrorSeverity != ErrorSeverity.None)
+               {
+                  chkError1.AssociatedShapeGuid = connector.Guid;
+                  connector.AddError(chkError1);
+                  logError(chkError1);
+               }
+
+               //check parent containment rules. Here the start symbol and end symbol should be having the same parent
+               SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck(startShape, connector, endShape);
+
+               if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+               {
+                  containmentError1.AssociatedShapeGuid = connector.Guid;
+                  connector.AddError(containmentError1);
+                  logError(containmentError1);
+               }
+
+               if (errorsForm != null)
+               {
+                  errorsForm.finishErrorLogging();
+               }
+            }
+            if (MyErrors == null)
+            {
+               if (startShape != null)
+               {
+                  startShape.AddDependent(conGuid);
+               }
+               if (connector != null)
+               {
+                  connector.AddPrecedent(startGuid);
+               }
+               if (explorerForm != null)
+               {
+                  explorerForm.SymbolChange(ChangeActionType.SymbolChanged, startGuid);
+               }
+               if (endShape != null)
+               {
+                  endShape.AddPrecedent(conGuid);
+               }
+               if (connector != null)
+               {
+                  connector.AddDependent(endGuid);
+               }
+
+               if (explorerForm != null)
+               {
+                  explorerForm.SymbolChange(ChangeActionType.SymbolChanged, endGuid);
+               }
+            }
+         }
+         catch (System.Exception)
+         {
+         }
+         // Restore processing
+         visioApplication.EventsEnabled = originalEventsEnabledFlag;
+         suspendEvents = false;
+      }
+
+
+      //Function handles the FormulaChange Event and handles it asynchronously
+      private void handleFormulaChange_Asynch(Shape aSubjectShape)
+      {
+         try
+         {
+            updateSymbolFromShape(aSubjectShape);
+         }
+         catch (System.Exception)
+         {
+            throw;
+         }
+      }
+
+      //Function handles the shape moved event
+      private void handleShapeMoved_Asynch(Shape aSubjectShape)
+      {
+         try
+         {
+
+            SASymbol aSymbol = null;
+            try
+            {
+               //Get object from hashtable
+               aSymbol = (SASymbol)_saSymbols[aSubjectShape.get_UniqueID((short)1)];
+            }
+            catch
+            {
+            }
+
+            if (aSymbol == null)
+               return;
+
+            handleShapeMove(aSymbol);
+         }
+         catch (System.Exception)
+         {
+         }
+      }
+
+      private void handleShapeResized_Asynch(Shape aSubjectShape)
+      {
+         try
+         {
+            Utilities.VisioEventType visioEventType = Utilities.VisioEventType.ShapeResized;
+            SASymbol aSymbol = null;
+
+            try
+            {
+               //Get object from hashtable
+               aSymbol = (SASymbol)_saSymbols[aSubjectShape.get_UniqueID((short)1)];
+            }
+            catch
+            {
+            }
+
+            if (aSymbol == null)
+               return;
+
+            handleShapeResize(aSymbol);
+            if (aSymbol.Width != aSubjectShape.get_Cells("Width").ResultIU)
+            {
+               aSymbol.Width = aSubjectShape.get_Cells("Width").ResultIU;
+            }
+
+            if (aSymbol.Height != aSubjectShape.get_Cells("Height").ResultIU)
+            {
+               aSymbol.Height = aSubjectShape.get_Cells("Height").ResultIU;
+            }  
+                    
+            saDiagram.ResizePoolIWidthfNeeded(aSymbol, visioEventType);
+         }
+         catch (System.Exception)
+         {
+         }
+      }
+
+      private void handleShapePasted_Asynch(string guid)
+      {
+         try
+         {
+            typeButtonClicked = false;
+            if(guid != string.Empty)
+            {
+               SASymbol newSymb = null;
+               if (_saSymbols.ContainsKey(guid))
+               {
+                  bool positionChanged = false;
+                  newSymb = (SASymbol)_saSymbols[guid];
+                  Shape aSymbol = newSymb.Shape;
+                  _saApplication.LogPasteMessage("Processing the pasted symbol in handleShapePasted_Asynch Function", newSymb.Name);
+                  double X = 0;
+                  double y = 0;
+                  short originalEventsEnabledFlag;
+                  originalEventsEnabledFlag = aSymbol.Application.EventsEnabled;
+                  String parentGuid = "";
+                  parentGuid = newSymb.ParentGuid;
+
+                  X = aSymbol.get_Cells("PinX").get_Result(("inch"));
+                  y = aSymbol.get_Cells("PinY").get_Result(("inch"));
+
+                  if (X != newSymb.PasteXPosition)
+                  {
+                     _saApplication.LogPasteMessage("The X coordinates differ for the current processing symbol.Changing the coordinates for it now", X.ToString());
+                     aSymbol.Application.EventsEnabled = 0;
+                     aSymbol.get_Cells("PinX").ResultIUForce = newSymb.PasteXPosition;
+                     aSymbol.Application.EventsEnabled = originalEventsEnabledFlag;
+                     positionChanged = true;
+                  }
+
+                  if (y != newSymb.PasteYPosition)
+                  {
+                     _saApplication.LogPasteMessage("The Y coordinates differ for the current processing symbol.Changing the coordinates for it now", y.ToString());
+                     aSymbol.Application.EventsEnabled = 0;
+                     aSymbol.get_Cells("PinY").ResultIUForce = newSymb.PasteYPosition;
+                     aSymbol.Application.EventsEnabled = originalEventsEnabledFlag;
+                     positionChanged = true;
+                  }
+
+                  if (parentGuid == string.Empty && !positionChanged)
+                  {
+                     bool parentFound = CheckForNearByParents(newSymb);
+
+
+                     if (parentFound)
+                     {
+                        _saApplication.LogPasteMessage("There are near by parents for the current processing symbol");
+                        positionChanged = true;
+                     }
+                  }
+                  if(positionChanged)
+                  {
+                     UpdateParentageForCutCopy(newSymb);
+                     if (parentGuid != string.Empty)
+                     {
+                        SASymbol currSymbol = (SASymbol)_saSymbols[guid] ;
+                        currSymbol.RefreshChildren();
+                     }
+                  }
+               }
+            }
+         }
+         catch (System.Exception)
+         {
+            throw;
+         }
+      }
+
+      private bool CheckIfSymbolCanbeAdded(SASymbol CurrSymbol)
+      {
+         bool returnvalue = false;
+         if (_xmlreadOperation)
+         {
+            return true;
+         }
+         if (_saApplication != null)
+         {
+            switch (_saApplication.CurrSettingBPMNDiagramType)
+            {
+               case bpmndiagramtype.simple:
+                  {
+                     if ((CurrSymbol.MinorTypeNumber == 6) || (CurrSymbol.MinorTypeNumber == 12) || (CurrSymbol.MinorTypeNumber == 777) || 
+                        (CurrSymbol.MinorTypeNumber == 782) || (CurrSymbol.MinorTypeNumber == 1) || (CurrSymbol.MinorTypeNumber == 2) || (CurrSymbol.MinorTypeNumber == 4))
+                     {
+                        returnvalue = true;
+                     }
+                     break;
+
+                  }
+               case bpmndiagramtype.descriptive:
+                  {
+                     if(CurrSymbol.MinorTypeNumber != 848)
+                     {
+                        returnvalue = true;
+                     }
+                     break;
+                  }
+               case bpmndiagramtype.analytical:
+                  {
+                     returnvalue = true;
+                     break;
+                  }
+            }
+         }
+         return returnvalue;
+      }
+
+
+      private void handleShapeAdded_Asynch(string guid)
+      {
+         try
+         {
+            typeButtonClicked = false;
+            if (guid != string.Empty)
+            {
+               currentpasteoperation = false;
+               SASymbol newSymb = null;
+               if (!_saSymbols.ContainsKey(guid))
+               {
+                  bool dictionary = false;
+               
+                  Shape aSymbol = visioApplication.ActivePage.Shapes.get_Item(guid);
+                  newSymb = new SASymbol(this,_saDiagram);
+                  newSymb.Shape = aSymbol;
+
+                  dictionary = CheckIfSymbolCanbeAdded(newSymb);
+
+                  if (dictionary == true)
+                  {
+                     _saSymbols.Add(guid, newSymb);
+                  }
+                  else
+                  {
+                     aSymbol.Delete();
+                     newSymb = null;
+                     return;      
+                  }
+               }
+               else
+               {
+                  newSymb = (SASymbol)_saSymbols[guid];
+                  Shape aSymbol = newSymb.Shape;
+                  if (newSymb.MinorTypeNumber != 1)
+                  {
+                     aSymbol.Text = newSymb.Name;
+                  }
+
+                  if (newSymb.pasteoperation == true)
+                  {
+                     currentpasteoperation = true;
+                  }
+                  
+               }
+
+               short originalEventsEnabledFlag;
+               originalEventsEnabledFlag = newSymb.Shape.Application.EventsEnabled;
+
+
+               handleShapeAdd(newSymb);
+
+               if (currentpasteoperation == true)
+               {
+                  myShapesPastedQueue.Enqueue(guid);
+               }
+               currentpasteoperation = false;
+
+               if (explorerForm != null)
+               {
+                  explorerForm.SymbolChange(ChangeActionType.SymbolAdded, guid);
+                  explorerForm.SymbolChange(ChangeActionType.SymbolMoved, guid);
+               }
+
+               CheckConnectorErrors(newSymb);
+            }
+            
+            
+            
+            disabelUndo();
+         }
+         catch (System.Exception)
+         {
+            throw;
+         }         
+      }
+      private void CheckConnectorErrors(SASymbol aSymbol)
+      {
+         if (IsConnectorShape(aSymbol.Shape))
+         {
+            removeError(aSymbol.Guid);
+            aSymbol.ClearErrors();
+            //Check common rules for connector
+
+            string errorMessage = null;
+            string errorMessage1 = null;
+            string errorMessage2 = null;
+            string errorMessage3 = null;
+
+            long srcSymbolMinorType = 0;
+            long destSymbolMinorType = 0;
+            SASymbol SourceSymbol = null;
+            SASymbol DestinationSymbol = null;
+            if ((aSymbol.StartGuid != string.Empty))
+            {
+               SourceSymbol = (SASymbol)SASymbols[aSymbol.StartGuid];
+               if (SourceSymbol != null)
+                  srcSymbolMinorType = SourceSymbol.MinorTypeNumber;
+            }
+            if ((aSymbol.EndGuid != string.Empty))
+            {
+               DestinationSymbol = (SASymbol)SASymbols[aSymbol.EndGuid];
+               if (DestinationSymbol != null)
+                  destSymbolMinorType = DestinationSymbol.MinorTypeNumber;
+            }
+
+            SADesignerError[] arrErrors;
+            if (myRuleEngine != null)
+            {
+               arrErrors = myRuleEngine.CheckRule(srcSymbolMinorType, aSymbol.MinorTypeNumber, destSymbolMinorType, ref errorMessage, ref errorMessage1, ref errorMessage2, ref errorMessage3);
+               foreach (SADesignerError error in arrErrors)
+               {
+                  if (error.ErrorSeverity == ErrorSeverity.None)
+                     continue;
+                  error.AssociatedShapeGuid = aSymbol.Guid;
+                  aSymbol.AddError(error);
+                  logError(error);
+               }
+
+               //Check special connectivity rules for startShape, endShape and connecto
+               if (SourceSymbol != null && DestinationSymbol != null)
+               {
+
+                  SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity(SourceSymbol, DestinationSymbol, aSymbol);
+                  if (chkError1.ErrorSeverity != ErrorSeverity.None)
+                  {
+                     chkError1.AssociatedShapeGuid = aSymbol.Guid;
+                     aSymbol.AddError(chkError1);
+                     logError(chkError1);
+                  }
+
+                  //check parent containment rules. Here the start symbol and end symbol should be having the same parent
+                  SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck(SourceSymbol, aSymbol, DestinationSymbol);
+
+                  if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+                  {
+                     containmentError1.AssociatedShapeGuid = aSymbol.Guid;
+                     aSymbol.AddError(containmentError1);
+                     logError(containmentError1);
+                  }
+
+               }
+
+               if (errorsForm != null)
+               {
+                  errorsForm.finishErrorLogging();
+               }
+
+            }             
+
+         }
+      }
+      private void handleShapeDeleted_Asynch(string guid)
+      {
+         try
+         {
+            if (guid != string.Empty)
+            {
+               if (_saSymbols.ContainsKey(guid))
+               {
+                  SASymbol aSymbol = (SASymbol)_saSymbols[guid];
+                  //Add the code for the resize of Pool and lane depending on the deletion of the symbol   
+                  saDiagram.ResizePoolIWidthfNeeded(aSymbol, Utilities.VisioEventType.ShapeDeleted);
+
+                  //Add the code for the elements inside the pools and lanes if there is shape returned and settled in the activity we need to reorder the shapes for that activity
+                  if(aSymbol.ParentGuid != string.Empty)
+                  {
+                     SASymbol parentSymbol = (SASymbol)_saSymbols[aSymbol.ParentGuid];
+                     if (parentSymbol != null)
+                     {
+                        _saDiagram.RepositionSymbolsAccordingToParent(aSymbol, parentSymbol, Utilities.VisioEventType.ShapeDeleted);
+                     }
+                  }
+
+                  //check for updation of the children if the given symbol is an expanded sub process.
+                  if((aSymbol.MinorTypeNumber == 779) || (aSymbol.MinorTypeNumber == 780))
+                  {
+                     updateChildrens(guid, Utilities.VisioEventType.ShapeDeleted);                     
+                  }
+                  //Check if it is a common artifact shape then queue deletion of precedent and dependent connectors else they would create trouble on the diagram.
+                  if(!aSymbol.saMaster.IsConnector)
+                  {
+                     //Queue the delete of the precedents and dependents object from the page
+                     if(aSymbol.Precedents.Count > 0)
+                     {
+                        for (int i=0;i<aSymbol.Precedents.Count;i++)
+                        {
+                           myShapesToDeleteQueue.Enqueue(aSymbol.Precedents[i]);
+                        }
+                     }
+                     if(aSymbol.Dependents.Count > 0)
+                     {
+                        for (int i = 0; i < aSymbol.Dependents.Count; i++)
+                        {
+                           myShapesToDeleteQueue.Enqueue(aSymbol.Dependents[i]);
+                        }
+                     }
+                  }
+                  if (explorerForm != null)
+                  {
+                     explorerForm.SymbolChange(ChangeActionType.SymbolDeleted, guid);
+                  }
+                  _saSymbols.Remove(guid);
+               }
+               removeError(guid);
+               if (errorsForm != null)
+                  errorsForm.removeError(guid);                                              
+            }
+         }
+         catch (System.Exception)
+         {
+            throw;
+         }
+      }
+
+      private bool updateChildrens(string aSymGuid,Utilities.VisioEventType visioEventType)
+      {
+         SASymbol aSym = (SASymbol)_saSymbols[aSymGuid];
+         if(visioEventType == Utilities.VisioEventType.ShapeDeleted)
+         {
+            if(aSym.Children.Count > 0)
+            {
+               string parentGuid = aSym.ParentGuid;
+               foreach(string childGuid in aSym.Children)
+               {
+                  SASymbol child = (SASymbol)_saSymbols[childGuid];
+                  child.ParentGuid = parentGuid;
+                  if (IsValidShape(child.Shape))
+                  {
+                     if (child.Shape.get_Cells("User.ParentShapeId").get_ResultStr("") != string.Empty)
+                     {
+                        suspendEvents = true;
+                        child.Shape.get_Cells("User.ParentShapeId").Formula = "\"\"";
+                        suspendEvents = false;
+                     }
+                  }
+               }
+               RefreshErrors();
+               return true;
+            }
+            return true;
+         }
+         return true;
+      }
+
+      public void RefreshErrors()
+      {
+         if (myRuleEngine != null)
+         {
+            //Refresh the errors of all the shapes in the _saSymbols Hashtable
+            foreach (DictionaryEntry entry in _saSymbols)
+            {
+               SASymbol aSymbol = (SASymbol)(entry.Value);
+               if (IsConnectorShape(aSymbol.Shape) == false)
+               {
+
+                  SASymbol parentShape = (SASymbol)_saSymbols[aSymbol.ParentGuid];
+                  long parentMinorType = 0;
+                  if (parentShape != null)
+                     parentMinorType = parentShape.MinorTypeNumber;
+                  SADesignerError MyError = null;
+
+                  removeError((string)entry.Key);
+                  aSymbol.ClearErrors();
+
+                  string errorMessage = null;
+                  string errorMessage1 = null;
+                  MyError = myRuleEngine.CheckRule(parentMinorType, aSymbol.MinorTypeNumber, ref errorMessage, ref errorMessage1);
+                  if (MyError.ErrorSeverity != ErrorSeverity.None)
+                  {
+                     MyError.AssociatedShapeGuid = aSymbol.Guid;
+                     aSymbol.AddError(MyError);
+                     logError(MyError);
+                  }
+
+                  //check for the connections
+                  //For this we get all the connectors that the present symbol have connections to (both precedents and dependents) and check the rules for all of them
+
+                  foreach (string connectorGuid in aSymbol.Precedents)
+                  {
+                     SASymbol connector = (SASymbol)_saSymbols[connectorGuid];
+                     if (connector != null)
+                     {
+                        Shape Shape1, Shape2;
+                        Shape1 = Shape2 = null;
+                        getStartEndShapes(connector.Shape, ref Shape1, ref Shape2);
+                        if (Shape1 != null)
+                        {
+                           SASymbol StartShape = (SASymbol)_saSymbols[Shape1.get_UniqueID((short)1)];
+                           if (StartShape != null && Shape2 != null)
+                           {
+                              SASymbol EndShape = (SASymbol)_saSymbols[Shape2.get_UniqueID((short)1)];
+                              if (EndShape != null)
+                              {
+                                 removeError(connector.Guid);
+                                 connector.ClearErrors();
+                                 //Check common rules for connector
+
+                                 string strmsg = null;
+                                 string strmsg1 = null;
+                                 string strmsg2 = null;
+                                 string strmsg3 = null;
+
+
+
+
+                                 SADesignerError[] arrErrors = myRuleEngine.CheckRule(StartShape.MinorTypeNumber, connector.MinorTypeNumber, EndShape.MinorTypeNumber, ref strmsg, ref strmsg1, ref strmsg2, ref strmsg3);
+                                 foreach (SADesignerError error in arrErrors)
+                                 {
+                                    if (error.ErrorSeverity == ErrorSeverity.None)
+                                       continue;
+                                    error.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(error);
+                                    logError(error);
+                                 }
+
+                                 //Check special connectivity rules for startShape, endShape and connecto
+                                 SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity(StartShape, EndShape, connector);
+                                 if (chkError1.ErrorSeverity != ErrorSeverity.None)
+                                 {
+                                    chkError1.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(chkError1);
+                                    logError(chkError1);
+                                 }
+
+                                 //check parent containment rules. Here the start symbol and end symbol should be having the same parent
+                                 SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck(StartShape, connector, EndShape);
+
+                                 if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+                                 {
+                                    containmentError1.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(containmentError1);
+                                    logError(containmentError1);
+                                 }
+
+                                 if (errorsForm != null)
+                                 {
+                                    errorsForm.finishErrorLogging();
+                                 }
+
+
+                              }
+                           }
+                        }
+                     }
+                  }
+
+                  foreach (string connectorGuid in aSymbol.Dependents)
+                  {
+                     SASymbol connector = (SASymbol)_saSymbols[connectorGuid];
+                     if (connector != null)
+                     {
+                        Shape Shape1, Shape2;
+                        Shape1 = Shape2 = null;
+                        getStartEndShapes(connector.Shape, ref Shape1, ref Shape2);
+                        if (Shape1 != null)
+                        {
+                           SASymbol StartShape = (SASymbol)_saSymbols[Shape1.get_UniqueID((short)1)];
+                           if (StartShape != null && Shape2 != null)
+                           {
+                              SASymbol EndShape = (SASymbol)_saSymbols[Shape2.get_UniqueID((short)1)];
+                              if (EndShape != null)
+                              {
+                                 removeError(connector.Guid);
+                                 connector.ClearErrors();
+                                 //Check common rules for connector
+
+                                 string strmsg = null;
+                                 string strmsg1 = null;
+                                 string strmsg2 = null;
+                                 string strmsg3 = null;
+
+
+                                 SADesignerError[] arrErrors = myRuleEngine.CheckRule(StartShape.MinorTypeNumber, connector.MinorTypeNumber, EndShape.MinorTypeNumber, ref strmsg, ref strmsg1, ref strmsg2, ref strmsg3);
+                                 foreach (SADesignerError error in arrErrors)
+                                 {
+                                    if (error.ErrorSeverity == ErrorSeverity.None)
+                                       continue;
+                                    error.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(error);
+                                    logError(error);
+                                 }
+
+
+                                 //Check special connectivity rules for startShape, endShape and connecto
+                                 SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity(StartShape, EndShape, connector);
+                                 if (chkError1.ErrorSeverity != ErrorSeverity.None)
+                                 {
+                                    chkError1.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(chkError1);
+                                    logError(chkError1);
+                                 }
+
+                                 //check parent containment rules. Here the start symbol and end symbol should be having the same parent
+                                 SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck(StartShape, connector, EndShape);
+
+                                 if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+                                 {
+                                    containmentError1.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(containmentError1);
+                                    logError(containmentError1);
+                                 }
+
+                                 if (errorsForm != null)
+                                 {
+                                    errorsForm.finishErrorLogging();
+                                 }
+
+                                 if (errorsForm != null)
+                                 {
+                                    errorsForm.finishErrorLogging();
+                                 }
+                              }
+                           }
+                        }
+                     }
+                  }
+               }
+               else
+               {
+                  CheckConnectorErrors(aSymbol);                     
+               }
+            }
+
+            if (errorsForm != null)
+            {
+               errorsForm.finishErrorLogging();
+            }
+         }
+      }
+
+
+      /// <summary>
+      /// Releases all resources (dialog boxes, etc.)/ associated with this document.
+      /// </summary>
+      public void Dispose()
+      {
+         Dispose(true);
+
+         GC.SuppressFinalize(this);
+      }
+
+      /// <summary>
+      /// Dispose unmanaged and managed resources.
+      /// </summary>
+      /// <param name="disposing"></param>
+      private void Dispose(bool disposing)
+      {
+
+         if (!disposed)
+         {
+            // Unregister event handlers
+
+            DocUnAdvise();
+            if (explorerForm != null)
+            {
+               explorerForm.Close();
+               explorerForm.Dispose();
+               explorerForm = null;
+            }
+            if (errorsForm != null)
+            {
+               errorsForm.Close();
+               errorsForm.Dispose();
+               errorsForm = null;
+            }
+            if (myRuleEngine != null)
+            {
+               myRuleEngine = null;
+            }
+
+            if (visioDocument != null)
+            {
+               if (System.Runtime.InteropServices.Marshal.IsComObject(visioDocument))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(visioDocument);
+               visioDocument = null;
+            }
+
+            if (visioApplication != null)
+            {
+               if (System.Runtime.InteropServices.Marshal.IsComObject(visioApplication))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(visioApplication);
+               visioApplication = null;
+            }
+
+            disposed = true;
+
+            Utilities.RemoveTempFile();
+         }
+      }
+
+      #endregion
+
+
+      //OpenProperties
+      public void OpenProperties(string shapeNameId)
+      {
+         Shape aSymbol = visioApplication.ActivePage.Shapes.get_Item(shapeNameId);
+         if (IsValidShape(aSymbol))
+         {
+
+            //get physical symbol object
+
+            SASymbol physSymbol = (SASymbol)_saSymbols[aSymbol.get_UniqueID((short)1)];
+            SAPropertiesForm propForm = new SAPropertiesForm(this);
+
+            propForm.Symbol = physSymbol;
+
+            propForm.ShowDialog();
+            propForm.Dispose();
+            if (physSymbol.MinorTypeNumber == 777)
+            {
+               RefreshErrors();
+            }
+         }
+
+
+
+
+
+
+      }
+
+      //OpenFlyOut
+      public void OpenErrors(string shapeNameId)
+      {
+         Shape aSymbol = visioApplication.ActivePage.Shapes.get_Item(shapeNameId);
+         if (IsValidShape(aSymbol))
+         {
+            OpenErrorAnchorBar(true);
+            SASymbol phySymbol =(SASymbol)_saSymbols[aSymbol.get_UniqueID((short)1)];
+            if (errorsForm != null)
+            {
+               errorsForm.SelectError(phySymbol.Guid);
+            }
+         }
+      }
+
+
+
+
+   }
+}
