@@ -488,8 +488,8 @@ using Microsoft.Office.Interop.Visio;
             {
                case bpmndiagramtype.simple:
                   {
-                     if ((CurrSymbol.MinorTypeNumber == 6) || (CurrSymbol.MinorTypeNumber == 12) || (CurrSymbol.MinorTypeNumber == 777) || 
-                        (CurrSymbol.MinorTypeNumber == 782) || (CurrSymbol.MinorTypeNumber == 1) || (CurrSymbol.MinorTypeNumber == 2) || (CurrSymbol.MinorTypeNumber == 4))
+                     if ((CurrSymbol.MinorTypeNumber == Utilities.SA_GATEWAY_MINORTYPENUM) || (CurrSymbol.MinorTypeNumber == Utilities.SA_EVENT_MINORTYPENUM) || (CurrSymbol.MinorTypeNumber == Utilities.SA_PROCESS_MINORTYPENUM) || 
+                        (CurrSymbol.MinorTypeNumber == Utilities.SA_SEQUENCEFLOW_MINORTYPENUM) || (CurrSymbol.MinorTypeNumber == Utilities.SA_TEXT_MINORTYPE) || (CurrSymbol.MinorTypeNumber == Utilities.SA_RECTANGLE_MINORTYPENUM) || (CurrSymbol.MinorTypeNumber == Utilities.SA_DOCBLOCK_MINORTYPENUM))
                      {
                         returnvalue = true;
                      }
@@ -498,7 +498,7 @@ using Microsoft.Office.Interop.Visio;
                   }
                case bpmndiagramtype.descriptive:
                   {
-                     if(CurrSymbol.MinorTypeNumber != 848)
+                     if(CurrSymbol.MinorTypeNumber != Utilities.SA_GROUP_MINORTYPENUM)
                      {
                         returnvalue = true;
                      }
@@ -549,7 +549,7 @@ using Microsoft.Office.Interop.Visio;
                {
                   newSymb = (SASymbol)_saSymbols[guid];
                   Shape aSymbol = newSymb.Shape;
-                  if (newSymb.MinorTypeNumber != 1)
+                  if (newSymb.MinorTypeNumber != Utilities.SA_TEXT_MINORTYPE)
                   {
                      aSymbol.Text = newSymb.Name;
                   }
@@ -690,7 +690,7 @@ using Microsoft.Office.Interop.Visio;
                   }
 
                   //check for updation of the children if the given symbol is an expanded sub process.
-                  if((aSymbol.MinorTypeNumber == 779) || (aSymbol.MinorTypeNumber == 780))
+                  if((aSymbol.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM) || (aSymbol.MinorTypeNumber == Utilities.SA_LANE_MINORTYPENUM))
                   {
                      updateChildrens(guid, Utilities.VisioEventType.ShapeDeleted);                     
                   }
@@ -1025,7 +1025,7 @@ using Microsoft.Office.Interop.Visio;
 
             propForm.ShowDialog();
             propForm.Dispose();
-            if (physSymbol.MinorTypeNumber == 777)
+            if (physSymbol.MinorTypeNumber == Utilities.SA_PROCESS_MINORTYPENUM)
             {
                RefreshErrors();
             }

@@ -563,7 +563,7 @@ using Microsoft.Office.Interop.Visio;
 
                 if (explorerForm != null)
                     explorerForm.SymbolChange(DocEventSink.ChangeActionType.SymbolChanged, saToChange.Guid);
-                if (saToChange.MinorTypeNumber == 777) RefreshErrors();
+                if (saToChange.MinorTypeNumber == Utilities.SA_PROCESS_MINORTYPENUM) RefreshErrors();
 
 
 

@@ -323,7 +323,7 @@ using eventType = SADesigner.Utilities.VisioEventType;
     /// EventsEnabled is captured first and restored in the finally, on every path including the
     /// early returns after Delete. Shapes added while the application is in scope 1022 are deleted.
     /// Shapes added in scope 1184 are registered directly as symbols and are not queued. Shapes
-    /// that must have a parent survive only when their pin lies inside a symbol of minor type 779.
+    /// that must have a parent survive only when their pin lies inside a pool.
     /// Survivors get a dragged type or a generated name and are queued.
     /// </summary>
     private void handleShapeAdded(Shape aSubjectShape)
@@ -376,8 +376,8 @@ using eventType = SADesigner.Utilities.VisioEventType;
             {
               sasymbol = (SASymbol)symbol.Value;
               // HitTest with tolerance 0 returns 2 when the point lies inside the shape. The pin
-              // counts only if it is strictly inside a symbol of minor type 779.
-              if ((sasymbol.MinorTypeNumber == 779) && (sasymbol.Shape.HitTest(aSubjectShape.get_Cells("PinX").ResultIU, aSubjectShape.get_Cells("PinY").ResultIU, 0.0) == 2))
+              // counts only if it is strictly inside a pool.
+              if ((sasymbol.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM) && (sasymbol.Shape.HitTest(aSubjectShape.get_Cells("PinX").ResultIU, aSubjectShape.get_Cells("PinY").ResultIU, 0.0) == 2))
               {
                 found = true;
                 break;
@@ -726,7 +726,7 @@ using eventType = SADesigner.Utilities.VisioEventType;
     }
 
     /// <summary>
-    /// Acts only on shapes whose User.SAMinorTypeNum is 12 and that have User.EventTypeIndex. With
+    /// Acts only on event symbols (by User.SAMinorTypeNum) that have User.EventTypeIndex. With
     /// event type 2 and TriggerBehaviorIndex 1, the behaviour is set to list entry 0. With event
     /// type 0 and TriggerBehaviorIndex 0, it is set to entry 1. Other combinations, a null shape
     /// and any error leave the shape unchanged.
@@ -741,9 +741,9 @@ using eventType = SADesigner.Utilities.VisioEventType;
           if (aAdjacentShape.get_CellExistsU("User.SAMinorTypeNum", (short)VisExistsFlags.visExistsAnywhere) != 0)
           {
             // Casting ResultIU to long truncates any fractional part before the comparison with
-            // 12.
+            // the event minor type.
             symbolMinorTypeNumber = (long)aAdjacentShape.get_Cells("User.SAMinorTypeNum").ResultIU;
-            if (symbolMinorTypeNumber == 12)
+            if (symbolMinorTypeNumber == Utilities.SA_EVENT_MINORTYPENUM)
             {
               if (aAdjacentShape.get_CellExistsU("User.EventTypeIndex", (short)VisExistsFlags.visExistsAnywhere) != 0)
               {

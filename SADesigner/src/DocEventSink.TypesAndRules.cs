@@ -518,7 +518,7 @@ using System.Diagnostics;
 
             if (shpIn.get_CellExists("User.ParentShapeId", (short)Visio.VisExistsFlags.visExistsAnywhere) != 0)
             { 
-                if (shpIn.get_Cells("User.SAMinorTypeNum").ResultIU == 780)
+                if (shpIn.get_Cells("User.SAMinorTypeNum").ResultIU == Utilities.SA_LANE_MINORTYPENUM)
                 {
                     return true;
                 }

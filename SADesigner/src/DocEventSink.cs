@@ -61,7 +61,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                 if (item.ShapeSAId == lOldMajorId)
                                 {
                                     name = item.ShapeName;
-                                    if (item.ShapeMinorType == 780 || item.ShapeMinorType == 779)    //	MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL
+                                    if (item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM)    //	MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL
                                     {
                                         PinX = item.NewLocationX;
                                     }
@@ -70,7 +70,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                         PinX = item.NewLocationX + item.LocXPosition;
                                     }
 
-                                    if (item.ShapeMinorType == 780 || item.ShapeMinorType == 779) //	MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL
+                                    if (item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM) //	MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL
                                     {
                                         PinY = item.NewLocationY;
                                     }
@@ -174,7 +174,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                 PasteEndList.Add(sUniqIdEnd);
                             }
 
-                            if (minorType != 1)
+                            if (minorType != Utilities.SA_TEXT_MINORTYPE)
                             {
                                 newShp.Text = name;  //	copy name over to pasted shape
                             }
@@ -232,7 +232,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                 if (commentSplitForm != null && commentSplitForm.Length >= 3)
                                 {
                                     string[] commentShapeSplit = commentSplitForm[2].Split('!');
-                                    if (saSymbol.MinorTypeNumber == 1152)
+                                    if (saSymbol.MinorTypeNumber == Utilities.SA_DATASTORE_MINORTYPENUM)
                                     {
                                         saSymbol.Comment = (shape.Shapes.get_Item("Comment")).Text;
                                     }
@@ -301,19 +301,19 @@ using Visio = Microsoft.Office.Interop.Visio;
                     // setup type index of connector (for some reason it is not handled by properties)
                     switch (minorId)
                     {
-                        case 781:
+                        case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
                             {
                                 saSymbol_connector.TypeIndex = 0;
 
                                 break;
                             }
-                        case 782:
+                        case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
                             {
                                 saSymbol_connector.TypeIndex = 1;
 
                                 break;
                             }
-                        case 783:
+                        case Utilities.SA_ASSOCIATION_MINORTYPENUM:
                             {
                                 saSymbol_connector.TypeIndex = 2;
 
@@ -460,7 +460,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                 string Message;
                 foreach (handleShapePaste pasteitem in PasteItemList)
                 {
-                    if (pasteitem.ShapeMinorType == 780 || pasteitem.ShapeMinorType == 779)
+                    if (pasteitem.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM || pasteitem.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM)
                     {
                         posX = pasteitem.NewLocationX;
                     }
@@ -469,7 +469,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                         posX = pasteitem.NewLocationX + pasteitem.LocXPosition;
                     }
 
-                    if (pasteitem.ShapeMinorType == 780 || pasteitem.ShapeMinorType == 779)
+                    if (pasteitem.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM || pasteitem.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM)
                     {
                         posY = pasteitem.NewLocationY;
                     }
@@ -568,7 +568,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                 double lY = 0, hY = 0;
 
                 // compute new bounds of symbol (same lesmaster)
-                if (symbol.MinorTypeNumber == 779 || symbol.MinorTypeNumber == 780)
+                if (symbol.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM || symbol.MinorTypeNumber == Utilities.SA_LANE_MINORTYPENUM)
                 {
                     lY = symbol.PinY - symbol.Height;
                     hY = symbol.PinY;
@@ -662,11 +662,11 @@ using Visio = Microsoft.Office.Interop.Visio;
                         parentshapeid = shape.get_Cells("User.ParentShapeId").get_ResultStr("");
                     }
 
-                    if (minorid == 779)  //	MINOR_TYPE_SWIMLANE_HORIZONTAL)
+                    if (minorid == Utilities.SA_POOL_MINORTYPENUM)  //	MINOR_TYPE_SWIMLANE_HORIZONTAL)
                     {
                         ypos = PinY - height;
                     }
-                    else if (minorid == 780 && parentshapeid == "")    //	MINOR_TYPE_SWIMLANE_VERTICAL)
+                    else if (minorid == Utilities.SA_LANE_MINORTYPENUM && parentshapeid == "")    //	MINOR_TYPE_SWIMLANE_VERTICAL)
                     {
                         ypos = PinY - height;
                     }
@@ -690,7 +690,7 @@ using Visio = Microsoft.Office.Interop.Visio;
             {
                 double lowerypos = 0, upperypos = 0;
 
-                if (item.ShapeMinorType == 779 || item.ShapeMinorType == 780)    //	MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL)
+                if (item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM)    //	MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL)
                 {
                     lowerypos = item.NewLocationY - item.ShapeHeight;
                     upperypos = item.NewLocationY;
@@ -721,7 +721,7 @@ using Visio = Microsoft.Office.Interop.Visio;
 
                 //MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL)
                 //calculating lower y and upper y position for each item
-                if (item.ShapeMinorType == 779 || item.ShapeMinorType == 780)
+                if (item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM)
                 {
                     shapeLower = item.NewLocationY - item.ShapeHeight;
                     shapeUpper = item.NewLocationY;
