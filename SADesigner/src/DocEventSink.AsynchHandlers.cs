@@ -351,7 +351,7 @@ using Microsoft.Office.Interop.Visio;
             try
             {
                //Get object from hashtable
-               aSymbol = (SASymbol)_saSymbols[aSubjectShape.get_UniqueID((short)1)];
+               aSymbol = (SASymbol)_saSymbols[aSubjectShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
             }
             catch
             {
@@ -377,7 +377,7 @@ using Microsoft.Office.Interop.Visio;
             try
             {
                //Get object from hashtable
-               aSymbol = (SASymbol)_saSymbols[aSubjectShape.get_UniqueID((short)1)];
+               aSymbol = (SASymbol)_saSymbols[aSubjectShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
             }
             catch
             {
@@ -803,10 +803,10 @@ using Microsoft.Office.Interop.Visio;
                         getStartEndShapes(connector.Shape, ref Shape1, ref Shape2);
                         if (Shape1 != null)
                         {
-                           SASymbol StartShape = (SASymbol)_saSymbols[Shape1.get_UniqueID((short)1)];
+                           SASymbol StartShape = (SASymbol)_saSymbols[Shape1.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
                            if (StartShape != null && Shape2 != null)
                            {
-                              SASymbol EndShape = (SASymbol)_saSymbols[Shape2.get_UniqueID((short)1)];
+                              SASymbol EndShape = (SASymbol)_saSymbols[Shape2.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
                               if (EndShape != null)
                               {
                                  removeError(connector.Guid);
@@ -872,10 +872,10 @@ using Microsoft.Office.Interop.Visio;
                         getStartEndShapes(connector.Shape, ref Shape1, ref Shape2);
                         if (Shape1 != null)
                         {
-                           SASymbol StartShape = (SASymbol)_saSymbols[Shape1.get_UniqueID((short)1)];
+                           SASymbol StartShape = (SASymbol)_saSymbols[Shape1.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
                            if (StartShape != null && Shape2 != null)
                            {
-                              SASymbol EndShape = (SASymbol)_saSymbols[Shape2.get_UniqueID((short)1)];
+                              SASymbol EndShape = (SASymbol)_saSymbols[Shape2.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
                               if (EndShape != null)
                               {
                                  removeError(connector.Guid);
@@ -1018,7 +1018,7 @@ using Microsoft.Office.Interop.Visio;
 
             //get physical symbol object
 
-            SASymbol physSymbol = (SASymbol)_saSymbols[aSymbol.get_UniqueID((short)1)];
+            SASymbol physSymbol = (SASymbol)_saSymbols[aSymbol.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
             SAPropertiesForm propForm = new SAPropertiesForm(this);
 
             propForm.Symbol = physSymbol;
@@ -1045,7 +1045,7 @@ using Microsoft.Office.Interop.Visio;
          if (IsValidShape(aSymbol))
          {
             OpenErrorAnchorBar(true);
-            SASymbol phySymbol =(SASymbol)_saSymbols[aSymbol.get_UniqueID((short)1)];
+            SASymbol phySymbol =(SASymbol)_saSymbols[aSymbol.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
             if (errorsForm != null)
             {
                errorsForm.SelectError(phySymbol.Guid);

@@ -63,7 +63,7 @@ using Visio = Microsoft.Office.Interop.Visio;
             if (canHaveParent(shapeMove))
             {
                 long parentNum = 0;
-                string guid = shapeMove.get_UniqueID(1);
+                string guid = shapeMove.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
                 SASymbol newParent = null;
                 SASymbol oldParent = null;
 
@@ -216,7 +216,7 @@ using Visio = Microsoft.Office.Interop.Visio;
             if (canHaveParent(shapeResize))
             {
                 long parentNum = 0;
-                string guid = shapeResize.get_UniqueID(1);
+                string guid = shapeResize.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
                 SASymbol newParent = null;
                 SASymbol oldParent = null;
 
@@ -285,7 +285,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                 //Check errors with embed shapes
                 string message1 = null, message2 = null;
                 error = myRuleEngine.CheckRule(embedsTypeNum, saSymbol.MinorTypeNumber, ref message1, ref message2);
-                if (error.ErrorSeverity != 0)
+                if (error.ErrorSeverity != ErrorSeverity.None)
                 {
                     error.AssociatedShapeGuid = saSymbol.Guid;
                     saSymbol.AddError(error);
@@ -301,12 +301,12 @@ using Visio = Microsoft.Office.Interop.Visio;
                         getStartEndShapes(dependent.Shape, ref startShape, ref endShape);
                         if (startShape != null)
                         {
-                            SASymbol saStart = _saSymbols[startShape.get_UniqueID(1)] as SASymbol;
+                            SASymbol saStart = _saSymbols[startShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)] as SASymbol;
                             if (saStart != null)
                             {
                                 if (endShape != null)
                                 {
-                                    SASymbol saEnd = _saSymbols[endShape.get_UniqueID(1)] as SASymbol;
+                                    SASymbol saEnd = _saSymbols[endShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)] as SASymbol;
                                     if (saEnd != null)
                                     {
                                         removeError(dependent.Guid);
@@ -317,7 +317,7 @@ using Visio = Microsoft.Office.Interop.Visio;
 
                                         foreach (SADesignerError err in errors)
                                         {
-                                            if (err.ErrorSeverity != 0)
+                                            if (err.ErrorSeverity != ErrorSeverity.None)
                                             {
                                                 err.AssociatedShapeGuid = dependent.Guid;
                                                 dependent.AddError(err);
@@ -326,7 +326,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                         }
 
                                         SADesignerError error2 = myRuleEngine.CheckSpecialConnectivity(saStart, saEnd, dependent);
-                                        if (error2.ErrorSeverity != 0)
+                                        if (error2.ErrorSeverity != ErrorSeverity.None)
                                         {
                                             error2.AssociatedShapeGuid = dependent.Guid;
                                             dependent.AddError(error2);
@@ -334,7 +334,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                         }
 
                                         SADesignerError error3 = myRuleEngine.ParentContainmentCheck(saStart, dependent, saEnd);
-                                        if (error3.ErrorSeverity != 0)
+                                        if (error3.ErrorSeverity != ErrorSeverity.None)
                                         {
                                             error3.AssociatedShapeGuid = dependent.Guid;
                                             dependent.AddError(error3);
@@ -360,12 +360,12 @@ using Visio = Microsoft.Office.Interop.Visio;
                         getStartEndShapes(precedent.Shape, ref startShape, ref endShape);
                         if (startShape != null)
                         {
-                            SASymbol saStart = _saSymbols[startShape.get_UniqueID(1)] as SASymbol;
+                            SASymbol saStart = _saSymbols[startShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)] as SASymbol;
                             if (saStart != null)
                             {
                                 if (endShape != null)
                                 {
-                                    SASymbol saEnd = _saSymbols[endShape.get_UniqueID(1)] as SASymbol;
+                                    SASymbol saEnd = _saSymbols[endShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)] as SASymbol;
                                     if (saEnd != null)
                                     {
                                         removeError(precedent.Guid);
@@ -376,7 +376,7 @@ using Visio = Microsoft.Office.Interop.Visio;
 
                                         foreach (SADesignerError err in errors)
                                         {
-                                            if (err.ErrorSeverity != 0)
+                                            if (err.ErrorSeverity != ErrorSeverity.None)
                                             {
                                                 err.AssociatedShapeGuid = precedent.Guid;
                                                 precedent.AddError(err);
@@ -385,7 +385,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                         }
 
                                         SADesignerError error2 = myRuleEngine.CheckSpecialConnectivity(saStart, saEnd, precedent);
-                                        if (error2.ErrorSeverity != 0)
+                                        if (error2.ErrorSeverity != ErrorSeverity.None)
                                         {
                                             error2.AssociatedShapeGuid = precedent.Guid;
                                             precedent.AddError(error2);
@@ -393,7 +393,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                         }
 
                                         SADesignerError error3 = myRuleEngine.ParentContainmentCheck(saStart, precedent, saEnd);
-                                        if (error3.ErrorSeverity != 0)
+                                        if (error3.ErrorSeverity != ErrorSeverity.None)
                                         {
                                             error3.AssociatedShapeGuid = precedent.Guid;
                                             precedent.AddError(error3);

@@ -362,7 +362,7 @@ using Microsoft.Office.Interop.Visio;
                         String newErrLocStr = null;
                         myError = myRuleEngine.CheckRule(parMinType, saSymToChange.MinorTypeNumber, ref errLocStr, ref newErrLocStr);
 
-                        if (myError.ErrorSeverity != 0) {
+                        if (myError.ErrorSeverity != ErrorSeverity.None) {
                             myError.AssociatedShapeGuid = saSymToChange.Guid;
                             saSymToChange.AddError(myError);
                             logError(myError);
@@ -392,7 +392,7 @@ using Microsoft.Office.Interop.Visio;
                                                     ref errLocStr, ref newErrLocStr, ref srclockerDesc, ref dstlockerDesc);
 
                                                 foreach (SADesignerError newError in myDependentErrors) {
-                                                    if (newError.ErrorSeverity != 0) {
+                                                    if (newError.ErrorSeverity != ErrorSeverity.None) {
                                                         newError.AssociatedShapeGuid = connSym.Guid;
                                                         connSym.AddError(newError);
                                                         logError(newError);
@@ -401,7 +401,7 @@ using Microsoft.Office.Interop.Visio;
 
                                                 SADesignerError specialConstraintError = myRuleEngine.CheckSpecialConnectivity(startSym, endSym, connSym);
 
-                                                if (specialConstraintError.ErrorSeverity != 0) {
+                                                if (specialConstraintError.ErrorSeverity != ErrorSeverity.None) {
                                                     specialConstraintError.AssociatedShapeGuid = connSym.Guid;
                                                     connSym.AddError(specialConstraintError);
                                                     logError(specialConstraintError);
@@ -409,7 +409,7 @@ using Microsoft.Office.Interop.Visio;
 
                                                 SADesignerError parentContConstraintError = myRuleEngine.ParentContainmentCheck(startSym, connSym, endSym);
 
-                                                if (parentContConstraintError.ErrorSeverity != 0) {
+                                                if (parentContConstraintError.ErrorSeverity != ErrorSeverity.None) {
                                                     parentContConstraintError.AssociatedShapeGuid = connSym.Guid;
                                                     connSym.AddError(parentContConstraintError);
                                                     logError(parentContConstraintError);
@@ -446,7 +446,7 @@ using Microsoft.Office.Interop.Visio;
                                                     ref errLocStr, ref newErrLocStr, ref srclockerDesc, ref dstlockerDesc);
 
                                                 foreach (SADesignerError newError in myDependentErrors) {
-                                                    if (newError.ErrorSeverity != 0) {
+                                                    if (newError.ErrorSeverity != ErrorSeverity.None) {
                                                         newError.AssociatedShapeGuid = connSym.Guid;
                                                         connSym.AddError(newError);
                                                         logError(newError);
@@ -455,7 +455,7 @@ using Microsoft.Office.Interop.Visio;
 
                                                 SADesignerError specialConstraintError = myRuleEngine.CheckSpecialConnectivity(startSym, endSym, connSym);
 
-                                                if (specialConstraintError.ErrorSeverity != 0) {
+                                                if (specialConstraintError.ErrorSeverity != ErrorSeverity.None) {
                                                     specialConstraintError.AssociatedShapeGuid = connSym.Guid;
                                                     connSym.AddError(specialConstraintError);
                                                     logError(specialConstraintError);
@@ -463,7 +463,7 @@ using Microsoft.Office.Interop.Visio;
 
                                                 SADesignerError parentContConstraintError = myRuleEngine.ParentContainmentCheck(startSym, connSym, endSym);
 
-                                                if (parentContConstraintError.ErrorSeverity != 0) {
+                                                if (parentContConstraintError.ErrorSeverity != ErrorSeverity.None) {
                                                     parentContConstraintError.AssociatedShapeGuid = connSym.Guid;
                                                     connSym.AddError(parentContConstraintError);
                                                     logError(parentContConstraintError);
@@ -627,13 +627,13 @@ using Microsoft.Office.Interop.Visio;
                     if (deselectFirst)
                         visioApplication.ActiveWindow.DeselectAll();
 
-                    visioApplication.ActiveWindow.Select(myShape, 2);
+                    visioApplication.ActiveWindow.Select(myShape, (short)VisSelectArgs.visSelect);
                 }
                 else {
                     if (deselectFirst)
                         visioApplication.ActiveWindow.DeselectAll();
 
-                    visioApplication.ActiveWindow.Select(myShape, 2); //select shape without deselecting anything else if this is a CTRL click
+                    visioApplication.ActiveWindow.Select(myShape, (short)VisSelectArgs.visSelect); //select shape without deselecting anything else if this is a CTRL click
                 }
             }
             catch (Exception e) {

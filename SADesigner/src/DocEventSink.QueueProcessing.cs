@@ -321,7 +321,7 @@ using eventType = SADesigner.Utilities.VisioEventType;
 
     /// <summary>
     /// EventsEnabled is captured first and restored in the finally, on every path including the
-    /// early returns after Delete. Shapes added while the application is in scope 1022 are deleted.
+    /// early returns after Delete. Shapes added while the application is in the paste scope are deleted.
     /// Shapes added in scope 1184 are registered directly as symbols and are not queued. Shapes
     /// that must have a parent survive only when their pin lies inside a pool.
     /// Survivors get a dragged type or a generated name and are queued.
@@ -333,7 +333,7 @@ using eventType = SADesigner.Utilities.VisioEventType;
       {
         if (IsValidShape(aSubjectShape))
         {
-          if (aSubjectShape.Application.get_IsInScope(1022))
+          if (aSubjectShape.Application.get_IsInScope((int)visExtendedScope.visScopePaste))
           {
             aSubjectShape.Delete();
             return;
@@ -375,9 +375,9 @@ using eventType = SADesigner.Utilities.VisioEventType;
             foreach (DictionaryEntry symbol in _saSymbols)
             {
               sasymbol = (SASymbol)symbol.Value;
-              // HitTest with tolerance 0 returns 2 when the point lies inside the shape. The pin
+              // HitTest with tolerance 0 returns visHitInside when the point lies inside the shape. The pin
               // counts only if it is strictly inside a pool.
-              if ((sasymbol.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM) && (sasymbol.Shape.HitTest(aSubjectShape.get_Cells("PinX").ResultIU, aSubjectShape.get_Cells("PinY").ResultIU, 0.0) == 2))
+              if ((sasymbol.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM) && (sasymbol.Shape.HitTest(aSubjectShape.get_Cells("PinX").ResultIU, aSubjectShape.get_Cells("PinY").ResultIU, 0.0) == (int)VisHitTestResults.visHitInside))
               {
                 found = true;
                 break;

@@ -41,13 +41,13 @@ using Visio = Microsoft.Office.Interop.Visio;
             
                 if (VisioPasteObj.ShapeMinorType == (long)enumMinorType.POOL)
                 {
-                    VisioPasteObj.NewLocationX = 0.5;
+                    VisioPasteObj.NewLocationX = Utilities.POOL_STARTING_POINT;
                     VisioPasteObj.NewLocationY = lastyposition;
                     bIsPoolLaneInPasteSel = true;
                 }
                 else if (VisioPasteObj.ShapeMinorType == (long)enumMinorType.LANE)
                 {
-                    VisioPasteObj.NewLocationX = 1.4;
+                    VisioPasteObj.NewLocationX = Utilities.LANE_STARTING_POINT;
                     VisioPasteObj.NewLocationY = lastyposition;
                     bIsPoolLaneInPasteSel = true;
                 }
@@ -113,12 +113,12 @@ using Visio = Microsoft.Office.Interop.Visio;
             // relative Y computed below.
             if ((VisioPasteObj.ShapeMinorType == (long)enumMinorType.LANE))
             {
-                VisioPasteObj.NewLocationX = 1.4;
+                VisioPasteObj.NewLocationX = Utilities.LANE_STARTING_POINT;
                 bIsPoolLaneInPasteSel = true;
             }
             else if (VisioPasteObj.ShapeMinorType == (long)enumMinorType.POOL)
             {
-                VisioPasteObj.NewLocationX = 0.5;
+                VisioPasteObj.NewLocationX = Utilities.POOL_STARTING_POINT;
                 bIsPoolLaneInPasteSel = true;
             }
             else if (deltax > 0)

@@ -723,12 +723,12 @@ using System.Diagnostics;
             {
                 if ((canEmbed(shape)) &&
                     (shape.get_AreaIU(true) > aNewShape.get_AreaIU(true))
-                    && (shape.HitTest(aNewShape.get_Cells("PinX").ResultIU, aNewShape.get_Cells("PinY").ResultIU, 0.0) == 2))
+                    && (shape.HitTest(aNewShape.get_Cells("PinX").ResultIU, aNewShape.get_Cells("PinY").ResultIU, 0.0) == (int)Visio.VisHitTestResults.visHitInside))
                 {
                         possParents.Add(shape.get_UniqueID((int)Visio.VisUniqueIDArgs.visGetOrMakeGUID), shape);
                 }
                 if (canEmbed(aNewShape) && (shape.get_AreaIU(true) < aNewShape.get_AreaIU(true))
-                        && (aNewShape.HitTest(shape.get_Cells("PinX").ResultIU, shape.get_Cells("PinY").ResultIU, 0.0) == 2))
+                        && (aNewShape.HitTest(shape.get_Cells("PinX").ResultIU, shape.get_Cells("PinY").ResultIU, 0.0) == (int)Visio.VisHitTestResults.visHitInside))
                 {
                         possChildren.Add(shape.get_UniqueID((int)Visio.VisUniqueIDArgs.visGetOrMakeGUID), shape);
                 }
