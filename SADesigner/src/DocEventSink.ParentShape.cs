@@ -101,12 +101,12 @@ using Microsoft.Office.Interop.Visio;
 
                         //look for potential new parent
                         if (canEmbed(shp) && shp.AreaIU > shpIn.AreaIU &&
-                            shp.HitTest(shpIn.Cells["PinX"].ResultIU, shpIn.Cells["PinY"].ResultIU, 0.0) == (Int16)VisHitResults.visHitInside) {
+                            shp.HitTest(shpIn.Cells["PinX"].ResultIU, shpIn.Cells["PinY"].ResultIU, 0.0) == (Int16)VisHitTestResults.visHitInside) {
                             candidateParentsHash.Add(shp.UniqueID[(Int16)VisUniqueIDArgs.visGetOrMakeGUID], shp);
                         }
 
                         //look for potential new children 
-                        if (canEmbed(shpIn) && shp.AreaIU < shpIn.AreaIU && shpIn.HitTest(shp.Cells["PinX"].ResultIU, shp.Cells["PinY"].ResultIU, 0.0) == (Int16)VisHitResults.visHitInside) {
+                        if (canEmbed(shpIn) && shp.AreaIU < shpIn.AreaIU && shpIn.HitTest(shp.Cells["PinX"].ResultIU, shp.Cells["PinY"].ResultIU, 0.0) == (Int16)VisHitTestResults.visHitInside) {
                             candidateChildrenHash.Add(shp.UniqueID[(Int16)VisUniqueIDArgs.visGetOrMakeGUID], shp);
                         }
                     }
