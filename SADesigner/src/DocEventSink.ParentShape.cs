@@ -34,10 +34,10 @@ using Microsoft.Office.Interop.Visio;
                 double searchFrame = 0.0;
                 object spatialOption = null;
 
-                searchFrame = ((Microsoft.Office.Interop.Visio.IVApplication)shpIn.Application).ConvertResult
+                searchFrame = shpIn.Application.ConvertResult
                                         (searchFrame, spatialOption, VisUnitCodes.visInches);
                 
-                mySel = (Microsoft.Office.Interop.Visio.Selection)shpIn.SpatialNeighbors[(short)coord, searchFrame,
+                mySel = shpIn.SpatialNeighbors[(short)coord, searchFrame,
                                 (short)flag, outOfRange];
 
                 if (mySel.Count == 0) {
@@ -229,7 +229,7 @@ using Microsoft.Office.Interop.Visio;
                                 //This should only happen for drag and drops.
 
                                 short myEvents = visioApplication.EventsEnabled;
-                                visioApplication.EventsEnabled = (short)0;
+                                visioApplication.EventsEnabled = 0;
 
                                 if (canBeEmbedded(shpIn)) {
                                     if (shpIn.Cells["User.ParentShapeId"].get_ResultStr("") != parShpID) {
@@ -520,10 +520,10 @@ using Microsoft.Office.Interop.Visio;
                 double searchFrame = 0.0;
                 object spatialOption = null;
 
-                searchFrame = ((Microsoft.Office.Interop.Visio.IVApplication)shpIn.Application).ConvertResult
+                searchFrame = shpIn.Application.ConvertResult
                     (searchFrame, spatialOption, VisUnitCodes.visInches);
 
-                mySel = (Microsoft.Office.Interop.Visio.Selection)shpIn.SpatialNeighbors[(short)coord, searchFrame,
+                mySel = shpIn.SpatialNeighbors[(short)coord, searchFrame,
                                 (short)flag, outOfRange];
 
                 foreach (Shape containedShp in mySel) {
@@ -532,7 +532,7 @@ using Microsoft.Office.Interop.Visio;
                     bringContainedShapesToFront(containedShp);
                 }
 
-                SASymbol saToAnalyze = (SASymbol)SASymbols[(string)shpIn.UniqueID[(Int16)VisUniqueIDArgs.visGetOrMakeGUID]];
+                SASymbol saToAnalyze = (SASymbol)SASymbols[shpIn.UniqueID[(Int16)VisUniqueIDArgs.visGetOrMakeGUID]];
 
                 if (saToAnalyze != null)
                     if (saToAnalyze.Children.Count > 0) //there are children, bring them to front
@@ -587,7 +587,7 @@ using Microsoft.Office.Interop.Visio;
         public Shape getShape(string guid) {
             try {
                 if (guid != "") {
-                    Page myPage = (Page)visioApplication.ActivePage;
+                    Page myPage = visioApplication.ActivePage;
 
                     //Page may be non-existant in a lot of real life situations
                     return (myPage.Shapes.get_Item(guid));
@@ -612,7 +612,7 @@ using Microsoft.Office.Interop.Visio;
                 if (visioApplication == null)
                     return;
 
-                Page myPage = (Page)visioApplication.ActivePage;
+                Page myPage = visioApplication.ActivePage;
                 Shape myShape = getShape(guid); //may return null if guid == ""
 
                 if (guid == "" || myShape == null) {

@@ -688,7 +688,7 @@ using eventType = SADesigner.Utilities.VisioEventType;
         // suspendEvents and EventsEnabled are both switched off here and restored once
         // reconciliation completes.
         suspendEvents = true;
-        visioApplication.EventsEnabled = (short)0;
+        visioApplication.EventsEnabled = 0;
         if (canBeStart(start) && canBeEnd(end))
         {
           string startNewGuid = start.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);

@@ -46,7 +46,7 @@ using System.Diagnostics;
             try
             {
                 Object lPosFlags = (Visio.VisWindowStates)402653792;
-                Object lWinType = (Visio.VisWinTypes)Visio.VisWinTypes.visAnchorBarAddon;
+                Object lWinType = Visio.VisWinTypes.visAnchorBarAddon;
                 global::SAVisioUtils.AnchorBarsUsage anchorbars = new SAVisioUtils.AnchorBarsUsage();
                 Visio.Window AnchorWindow = anchorbars.AddAnchorWindow(visioApplication, SADesigner.Properties.Resources.ExplorerAnchorBarTitle, lPosFlags, lWinType);
 
@@ -96,7 +96,7 @@ using System.Diagnostics;
             try
             {
                 Object lPosFlags = (Visio.VisWindowStates)134218248;
-                Object lWinType = (Visio.VisWinTypes)Visio.VisWinTypes.visAnchorBarAddon;
+                Object lWinType = Visio.VisWinTypes.visAnchorBarAddon;
                 global::SAVisioUtils.AnchorBarsUsage anchorbars = new SAVisioUtils.AnchorBarsUsage();
                 AnchorWindow = anchorbars.AddAnchorWindow(visioApplication, SADesigner.Properties.Resources.ErrorsAnchorBarTitle, lPosFlags, lWinType);
 
