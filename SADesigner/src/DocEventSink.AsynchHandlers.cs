@@ -416,33 +416,33 @@ using Microsoft.Office.Interop.Visio;
                {
                   bool positionChanged = false;
                   newSymb = (SASymbol)_saSymbols[guid];
-                  Shape aSymbol = newSymb.Shape;
+                  Shape pastedShape = newSymb.Shape;
                   _saApplication.LogPasteMessage("Processing the pasted symbol in handleShapePasted_Asynch Function", newSymb.Name);
                   double X = 0;
                   double y = 0;
                   short originalEventsEnabledFlag;
-                  originalEventsEnabledFlag = aSymbol.Application.EventsEnabled;
+                  originalEventsEnabledFlag = pastedShape.Application.EventsEnabled;
                   String parentGuid = "";
                   parentGuid = newSymb.ParentGuid;
 
-                  X = aSymbol.get_Cells("PinX").get_Result(("inch"));
-                  y = aSymbol.get_Cells("PinY").get_Result(("inch"));
+                  X = pastedShape.get_Cells("PinX").get_Result(("inch"));
+                  y = pastedShape.get_Cells("PinY").get_Result(("inch"));
 
                   if (X != newSymb.PasteXPosition)
                   {
                      _saApplication.LogPasteMessage("The X coordinates differ for the current processing symbol.Changing the coordinates for it now", X.ToString());
-                     aSymbol.Application.EventsEnabled = 0;
-                     aSymbol.get_Cells("PinX").ResultIUForce = newSymb.PasteXPosition;
-                     aSymbol.Application.EventsEnabled = originalEventsEnabledFlag;
+                     pastedShape.Application.EventsEnabled = 0;
+                     pastedShape.get_Cells("PinX").ResultIUForce = newSymb.PasteXPosition;
+                     pastedShape.Application.EventsEnabled = originalEventsEnabledFlag;
                      positionChanged = true;
                   }
 
                   if (y != newSymb.PasteYPosition)
                   {
                      _saApplication.LogPasteMessage("The Y coordinates differ for the current processing symbol.Changing the coordinates for it now", y.ToString());
-                     aSymbol.Application.EventsEnabled = 0;
-                     aSymbol.get_Cells("PinY").ResultIUForce = newSymb.PasteYPosition;
-                     aSymbol.Application.EventsEnabled = originalEventsEnabledFlag;
+                     pastedShape.Application.EventsEnabled = 0;
+                     pastedShape.get_Cells("PinY").ResultIUForce = newSymb.PasteYPosition;
+                     pastedShape.Application.EventsEnabled = originalEventsEnabledFlag;
                      positionChanged = true;
                   }
 
@@ -526,21 +526,21 @@ using Microsoft.Office.Interop.Visio;
                SASymbol newSymb = null;
                if (!_saSymbols.ContainsKey(guid))
                {
-                  bool dictionary = false;
+                  bool bCanBeAdded = false;
                
-                  Shape aSymbol = visioApplication.ActivePage.Shapes.get_Item(guid);
+                  Shape aShape = visioApplication.ActivePage.Shapes.get_Item(guid);
                   newSymb = new SASymbol(this,_saDiagram);
-                  newSymb.Shape = aSymbol;
+                  newSymb.Shape = aShape;
 
-                  dictionary = CheckIfSymbolCanbeAdded(newSymb);
+                  bCanBeAdded = CheckIfSymbolCanbeAdded(newSymb);
 
-                  if (dictionary == true)
+                  if (bCanBeAdded == true)
                   {
                      _saSymbols.Add(guid, newSymb);
                   }
                   else
                   {
-                     aSymbol.Delete();
+                     aShape.Delete();
                      newSymb = null;
                      return;      
                   }
@@ -548,10 +548,10 @@ using Microsoft.Office.Interop.Visio;
                else
                {
                   newSymb = (SASymbol)_saSymbols[guid];
-                  Shape aSymbol = newSymb.Shape;
+                  Shape aShape = newSymb.Shape;
                   if (newSymb.MinorTypeNumber != Utilities.SA_TEXT_MINORTYPE)
                   {
-                     aSymbol.Text = newSymb.Name;
+                     aShape.Text = newSymb.Name;
                   }
 
                   if (newSymb.pasteoperation == true)
@@ -1012,13 +1012,13 @@ using Microsoft.Office.Interop.Visio;
       //OpenProperties
       public void OpenProperties(string shapeNameId)
       {
-         Shape aSymbol = visioApplication.ActivePage.Shapes.get_Item(shapeNameId);
-         if (IsValidShape(aSymbol))
+         Shape aShape = visioApplication.ActivePage.Shapes.get_Item(shapeNameId);
+         if (IsValidShape(aShape))
          {
 
             //get physical symbol object
 
-            SASymbol physSymbol = (SASymbol)_saSymbols[aSymbol.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
+            SASymbol physSymbol = (SASymbol)_saSymbols[aShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
             SAPropertiesForm propForm = new SAPropertiesForm(this);
 
             propForm.Symbol = physSymbol;
@@ -1041,11 +1041,11 @@ using Microsoft.Office.Interop.Visio;
       //OpenFlyOut
       public void OpenErrors(string shapeNameId)
       {
-         Shape aSymbol = visioApplication.ActivePage.Shapes.get_Item(shapeNameId);
-         if (IsValidShape(aSymbol))
+         Shape aShape = visioApplication.ActivePage.Shapes.get_Item(shapeNameId);
+         if (IsValidShape(aShape))
          {
             OpenErrorAnchorBar(true);
-            SASymbol phySymbol =(SASymbol)_saSymbols[aSymbol.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
+            SASymbol phySymbol =(SASymbol)_saSymbols[aShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
             if (errorsForm != null)
             {
                errorsForm.SelectError(phySymbol.Guid);

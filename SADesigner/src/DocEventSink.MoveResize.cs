@@ -22,8 +22,8 @@ using Visio = Microsoft.Office.Interop.Visio;
             string oldParentId = "";
             string parentId = "";
             List<string> listOfSym;
-            Hashtable possParsAndChildren = null; //maps sym.ID to sym
-            Hashtable possChildrenAtParent = null; //maps sym.ID to sym
+            Hashtable possParents = null; //maps sym.ID to sym
+            Hashtable possChildren = null; //maps sym.ID to sym
 
             if (shapeMove == null) { return; }
             if (canHaveParent(shapeMove))
@@ -43,8 +43,8 @@ using Visio = Microsoft.Office.Interop.Visio;
                 {
                     aSymbolMove.RefreshChildren();
                 }
-                IdentifyPossParentsAndChildren(aSymbolMove, ref selection, ref possParsAndChildren, ref possChildrenAtParent);
-                ArrangeChildrensAndResetParentage(aSymbolMove, ref possParsAndChildren, ref possChildrenAtParent,
+                IdentifyPossParentsAndChildren(aSymbolMove, ref selection, ref possParents, ref possChildren);
+                ArrangeChildrensAndResetParentage(aSymbolMove, ref possParents, ref possChildren,
                                                   Utilities.VisioEventType.ShapeMoved);
 
                 listOfSym = new List<string>(aSymbolMove.Children);
@@ -57,7 +57,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                                              Utilities.VisioEventType.ShapeMoved);
                     }
                 }
-                ArrangeSymbolAndResetParentParentage(aSymbolMove, ref possParsAndChildren, Utilities.VisioEventType.ShapeMoved);
+                ArrangeSymbolAndResetParentParentage(aSymbolMove, ref possParents, Utilities.VisioEventType.ShapeMoved);
             }
 
             if (canHaveParent(shapeMove))
@@ -147,8 +147,8 @@ using Visio = Microsoft.Office.Interop.Visio;
             string oldParentId = "";
             string parentId = "";
             List<string> listOfSym;
-            Hashtable possParsAndChildren = null; //maps sym.ID to shape visio library
-            Hashtable possChildrenAtParent = null; //maps sym.ID to shape visio library
+            Hashtable possParents = null; //maps sym.ID to shape visio library
+            Hashtable possChildren = null; //maps sym.ID to shape visio library
 
             if (shapeResize == null) { return; }
             if (canHaveParent(shapeResize))
@@ -174,28 +174,28 @@ using Visio = Microsoft.Office.Interop.Visio;
                         aSymbolResize.SetShapeProperty("PinY", oldPinY.ToString(), true, true);
                     }
                 }
-                IdentifyPossParentsAndChildren(aSymbolResize, ref selection, ref possParsAndChildren, ref possChildrenAtParent);
-                ArrangeChildrensAndResetParentage(aSymbolResize, ref possParsAndChildren, ref possChildrenAtParent,
+                IdentifyPossParentsAndChildren(aSymbolResize, ref selection, ref possParents, ref possChildren);
+                ArrangeChildrensAndResetParentage(aSymbolResize, ref possParents, ref possChildren,
                                                   Utilities.VisioEventType.ShapeResized);
-                if (oldParentId.Length > 0 && !possParsAndChildren.Contains(oldParentId))
+                if (oldParentId.Length > 0 && !possParents.Contains(oldParentId))
                 {
                     Shape parentShape = aSymbolResize.Shape.ContainingPage.Shapes.get_Item(oldParentId);
-                    possParsAndChildren.Add(oldParentId, parentShape);
-                    double parentPYplusDiff = parentShape.get_Cells("PinY").ResultIU
+                    possParents.Add(oldParentId, parentShape);
+                    double parentTop = parentShape.get_Cells("PinY").ResultIU
                         - parentShape.get_Cells("LocPinY").ResultIU
                         + parentShape.get_Cells("Height").ResultIU;
-                    double pyplusdiff = shapeResize.get_Cells("PinY").ResultIU
+                    double shapeTop = shapeResize.get_Cells("PinY").ResultIU
                         - shapeResize.get_Cells("LocPinY").ResultIU
                         + shapeResize.get_Cells("Height").ResultIU;
-                    if (pyplusdiff > parentPYplusDiff)
+                    if (shapeTop > parentTop)
                     {
                         short eventsEnabled = shapeResize.Application.EventsEnabled;
                         shapeResize.Application.EventsEnabled = 0;
                         SASymbol parentSym = (SASymbol)_saSymbols[oldParentId];
-                        parentSym.SetShapeProperty("PinY", (parentShape.get_Cells("PinY").ResultIU + pyplusdiff - parentPYplusDiff).ToString(), true, true);
+                        parentSym.SetShapeProperty("PinY", (parentShape.get_Cells("PinY").ResultIU + shapeTop - parentTop).ToString(), true, true);
                         shapeResize.Application.EventsEnabled = eventsEnabled;
                         parentSym.SetShapeProperty("Height", (parentShape.get_Cells("Height").ResultIU +
-                                                                     pyplusdiff - parentPYplusDiff).ToString(), true, true);
+                                                                     shapeTop - parentTop).ToString(), true, true);
                     }
                 }
 
@@ -209,7 +209,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                                              Utilities.VisioEventType.ShapeResized);
                     }
                 }
-                ArrangeSymbolAndResetParentParentage(aSymbolResize, ref possParsAndChildren, Utilities.VisioEventType.ShapeResized);
+                ArrangeSymbolAndResetParentParentage(aSymbolResize, ref possParents, Utilities.VisioEventType.ShapeResized);
 
             }
 
@@ -292,66 +292,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                     logError(error);
                 }
 
-                foreach (string dependentID in saSymbol.Precedents)
-                {
-                    SASymbol dependent = _saSymbols[dependentID] as SASymbol;
-                    if (dependent != null)
-                    {
-                        Shape startShape = null, endShape = null;
-                        getStartEndShapes(dependent.Shape, ref startShape, ref endShape);
-                        if (startShape != null)
-                        {
-                            SASymbol saStart = _saSymbols[startShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)] as SASymbol;
-                            if (saStart != null)
-                            {
-                                if (endShape != null)
-                                {
-                                    SASymbol saEnd = _saSymbols[endShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)] as SASymbol;
-                                    if (saEnd != null)
-                                    {
-                                        removeError(dependent.Guid);
-                                        dependent.ClearErrors();
-                                        string error1b = null, error2b = null, error3b = null, error4b = null;
-
-                                        SADesignerError[] errors = myRuleEngine.CheckRule(saStart.MinorTypeNumber, dependent.MinorTypeNumber, saEnd.MinorTypeNumber, ref error1b, ref error2b, ref error3b, ref error4b);
-
-                                        foreach (SADesignerError err in errors)
-                                        {
-                                            if (err.ErrorSeverity != ErrorSeverity.None)
-                                            {
-                                                err.AssociatedShapeGuid = dependent.Guid;
-                                                dependent.AddError(err);
-                                                logError(err);
-                                            }
-                                        }
-
-                                        SADesignerError error2 = myRuleEngine.CheckSpecialConnectivity(saStart, saEnd, dependent);
-                                        if (error2.ErrorSeverity != ErrorSeverity.None)
-                                        {
-                                            error2.AssociatedShapeGuid = dependent.Guid;
-                                            dependent.AddError(error2);
-                                            logError(error2);
-                                        }
-
-                                        SADesignerError error3 = myRuleEngine.ParentContainmentCheck(saStart, dependent, saEnd);
-                                        if (error3.ErrorSeverity != ErrorSeverity.None)
-                                        {
-                                            error3.AssociatedShapeGuid = dependent.Guid;
-                                            dependent.AddError(error3);
-                                            logError(error3);
-                                        }
-                                        if (errorsForm != null)
-                                        {
-                                            errorsForm.finishErrorLogging();
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                    }
-                }
-
-                foreach (string precedentID in saSymbol.Dependents)
+                foreach (string precedentID in saSymbol.Precedents)
                 {
                     SASymbol precedent = _saSymbols[precedentID] as SASymbol;
                     if (precedent != null)
@@ -370,9 +311,9 @@ using Visio = Microsoft.Office.Interop.Visio;
                                     {
                                         removeError(precedent.Guid);
                                         precedent.ClearErrors();
-                                        string error1c = null, error2c = null, error3c = null, error4c = null;
+                                        string error1b = null, error2b = null, error3b = null, error4b = null;
 
-                                        SADesignerError[] errors = myRuleEngine.CheckRule(saStart.MinorTypeNumber, precedent.MinorTypeNumber, saEnd.MinorTypeNumber, ref error1c, ref error2c, ref error3c, ref error4c);
+                                        SADesignerError[] errors = myRuleEngine.CheckRule(saStart.MinorTypeNumber, precedent.MinorTypeNumber, saEnd.MinorTypeNumber, ref error1b, ref error2b, ref error3b, ref error4b);
 
                                         foreach (SADesignerError err in errors)
                                         {
@@ -397,6 +338,65 @@ using Visio = Microsoft.Office.Interop.Visio;
                                         {
                                             error3.AssociatedShapeGuid = precedent.Guid;
                                             precedent.AddError(error3);
+                                            logError(error3);
+                                        }
+                                        if (errorsForm != null)
+                                        {
+                                            errorsForm.finishErrorLogging();
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+
+                foreach (string dependentID in saSymbol.Dependents)
+                {
+                    SASymbol dependent = _saSymbols[dependentID] as SASymbol;
+                    if (dependent != null)
+                    {
+                        Shape startShape = null, endShape = null;
+                        getStartEndShapes(dependent.Shape, ref startShape, ref endShape);
+                        if (startShape != null)
+                        {
+                            SASymbol saStart = _saSymbols[startShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)] as SASymbol;
+                            if (saStart != null)
+                            {
+                                if (endShape != null)
+                                {
+                                    SASymbol saEnd = _saSymbols[endShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)] as SASymbol;
+                                    if (saEnd != null)
+                                    {
+                                        removeError(dependent.Guid);
+                                        dependent.ClearErrors();
+                                        string error1c = null, error2c = null, error3c = null, error4c = null;
+
+                                        SADesignerError[] errors = myRuleEngine.CheckRule(saStart.MinorTypeNumber, dependent.MinorTypeNumber, saEnd.MinorTypeNumber, ref error1c, ref error2c, ref error3c, ref error4c);
+
+                                        foreach (SADesignerError err in errors)
+                                        {
+                                            if (err.ErrorSeverity != ErrorSeverity.None)
+                                            {
+                                                err.AssociatedShapeGuid = dependent.Guid;
+                                                dependent.AddError(err);
+                                                logError(err);
+                                            }
+                                        }
+
+                                        SADesignerError error2 = myRuleEngine.CheckSpecialConnectivity(saStart, saEnd, dependent);
+                                        if (error2.ErrorSeverity != ErrorSeverity.None)
+                                        {
+                                            error2.AssociatedShapeGuid = dependent.Guid;
+                                            dependent.AddError(error2);
+                                            logError(error2);
+                                        }
+
+                                        SADesignerError error3 = myRuleEngine.ParentContainmentCheck(saStart, dependent, saEnd);
+                                        if (error3.ErrorSeverity != ErrorSeverity.None)
+                                        {
+                                            error3.AssociatedShapeGuid = dependent.Guid;
+                                            dependent.AddError(error3);
                                             logError(error3);
                                         }
                                         if (errorsForm != null)

@@ -162,20 +162,20 @@ using Microsoft.Office.Interop.Visio;
                             Shape prntShp = aSymIn.Shape.ContainingPage.Shapes.get_Item(myCurrentParentShapeIDProp);
                             candidateParentsHash.Add(myCurrentParentShapeIDProp, prntShp);
 
-                            double oldHeight = prntShp.Cells["PinY"].ResultIU - prntShp.Cells["LocPinY"].ResultIU +
+                            double parentTop = prntShp.Cells["PinY"].ResultIU - prntShp.Cells["LocPinY"].ResultIU +
                                 prntShp.Cells["Height"].ResultIU;
 
-                            double newHeight = shpIn.Cells["PinY"].ResultIU - shpIn.Cells["LocPinY"].ResultIU +
+                            double shapeTop = shpIn.Cells["PinY"].ResultIU - shpIn.Cells["LocPinY"].ResultIU +
                                 shpIn.Cells["Height"].ResultIU;
 
-                            if (newHeight > oldHeight) {
+                            if (shapeTop > parentTop) {
                                 short oldState1 = shpIn.Application.EventsEnabled;
                                 shpIn.Application.EventsEnabled = 0;
                                 SASymbol saParent = (SASymbol)_saSymbols[myCurrentParentShapeIDProp];
-                                saParent.SetShapeProperty("PinY", ((prntShp.Cells["PinY"].ResultIU + newHeight - oldHeight).ToString()), true, true);
+                                saParent.SetShapeProperty("PinY", ((prntShp.Cells["PinY"].ResultIU + shapeTop - parentTop).ToString()), true, true);
                                 shpIn.Application.EventsEnabled = oldState1;
 
-                                saParent.SetShapeProperty("Height", ((prntShp.Cells["Height"].ResultIU + newHeight - oldHeight).ToString()), true, true);
+                                saParent.SetShapeProperty("Height", ((prntShp.Cells["Height"].ResultIU + shapeTop - parentTop).ToString()), true, true);
 
                             }
                         }
@@ -368,8 +368,8 @@ using Microsoft.Office.Interop.Visio;
                             logError(myError);
                         }
 
-                        foreach (string dependentGUIDStr in saSymToChange.Precedents) {
-                            SASymbol currSymbol = (SASymbol)_saSymbols[dependentGUIDStr];
+                        foreach (string precedentGUIDStr in saSymToChange.Precedents) {
+                            SASymbol currSymbol = (SASymbol)_saSymbols[precedentGUIDStr];
                             if (currSymbol != null) {
                                 Shape startConShape = null; Shape endConShape = null;
                                 getStartEndShapes(currSymbol.Shape, ref startConShape, ref endConShape);

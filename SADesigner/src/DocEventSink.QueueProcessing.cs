@@ -350,15 +350,15 @@ using eventType = SADesigner.Utilities.VisioEventType;
             sasymbol.SetPropertiesFromShape();
             if (IsConnectorShape(aSubjectShape))
             {
-              Shape tempEnd = null;
-              Shape tempStart = null;
-              getStartEndShapes(aSubjectShape, ref tempEnd, ref tempStart);
+              Shape startShape = null;
+              Shape endShape = null;
+              getStartEndShapes(aSubjectShape, ref startShape, ref endShape);
               // Endpoint ids are written only when both ends are found, so a half-glued connector
               // keeps its old cells.
-              if ((tempEnd != null) && (tempStart != null))
+              if ((startShape != null) && (endShape != null))
               {
-                aSubjectShape.get_Cells("User.StartShapeId").Formula = tempEnd.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
-                aSubjectShape.get_Cells("User.EndShapeId").Formula = tempStart.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
+                aSubjectShape.get_Cells("User.StartShapeId").Formula = startShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
+                aSubjectShape.get_Cells("User.EndShapeId").Formula = endShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
               }
             }
             // Passing true also blanks Prop.Description along with the link cells.

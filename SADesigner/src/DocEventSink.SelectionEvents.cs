@@ -318,7 +318,7 @@ using Visio = Microsoft.Office.Interop.Visio;
             // Shapes that should form the active selection when this handler finishes.
             ArrayList ChangedSelection = new ArrayList();
             bool status = true;
-            bool bDelLane = false;
+            bool bChildrenAddedForCut = false;
             // The same object as subject; SelectAllPossChildrenForCut adds shapes to it through
             // its ref argument.
             Microsoft.Office.Interop.Visio.Selection visioselection = subject;
@@ -390,10 +390,10 @@ using Visio = Microsoft.Office.Interop.Visio;
                                             //add all children and sub children to the selection for deletion
                                             if(_saApplication._lastaction == lastaction.cut){
                                                 // On cut, the whole subtree is pulled into the
-                                                // selection and the cut buffer. bDelLane asks for
+                                                // selection and the cut buffer. bChildrenAddedForCut asks for
                                                 // the window selection to be rebuilt from
                                                 // visioselection after the loop.
-                                                bDelLane = true;
+                                                bChildrenAddedForCut = true;
                                                 SelectAllPossChildrenForCut(aSym, ref visioselection);
                                             }
                                             else
@@ -443,7 +443,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                                 // pulls in all descendants, while a delete keeps the
                                                 // symbol selected and queues its unselected
                                                 // descendants.
-                                                bDelLane = true;
+                                                bChildrenAddedForCut = true;
                                                 SelectAllPossChildrenForCut(aSym, ref visioselection);
                                             }
                                             else
@@ -478,7 +478,7 @@ using Visio = Microsoft.Office.Interop.Visio;
 
                     // After a cut with added children, the active selection is cleared and
                     // refilled from visioselection, so the window holds the full subtree.
-                    if (bDelLane) 
+                    if (bChildrenAddedForCut) 
                     {
                         Microsoft.Office.Interop.Visio.Selection visioActiveSelection;
                         visioActiveSelection = visioApplication.ActiveWindow.Selection;
@@ -746,39 +746,39 @@ using Visio = Microsoft.Office.Interop.Visio;
         {
             try
             {
-                Microsoft.Office.Interop.Visio.Shape cnxToDelete = cnx.ToSheet;
-                Microsoft.Office.Interop.Visio.Shape cnxToDeleteFromobj = null; ;
+                Microsoft.Office.Interop.Visio.Shape shapeGluedTo = cnx.ToSheet;
+                Microsoft.Office.Interop.Visio.Shape connectorToDelete = null; ;
                 if (cnx.FromSheet.Parent is Microsoft.Office.Interop.Visio.Shape)
                 {
-                    cnxToDeleteFromobj = (Microsoft.Office.Interop.Visio.Shape)cnx.FromSheet.Parent;
+                    connectorToDelete = (Microsoft.Office.Interop.Visio.Shape)cnx.FromSheet.Parent;
                 }
                 else if (IsValidShape(cnx.FromSheet))
                 {
-                    cnxToDeleteFromobj = cnx.FromSheet;
+                    connectorToDelete = cnx.FromSheet;
                 }
 
-                if (cnxToDeleteFromobj != null)
+                if (connectorToDelete != null)
                 {
                     //Queue Shape object to be deleted
-                    string frmUid=cnxToDeleteFromobj.get_UniqueID((short)Visio.VisUniqueIDArgs.visGetOrMakeGUID);
-                    if (IsValidShape(cnxToDeleteFromobj) && !myShapeDeletedQueue.Contains(frmUid))
+                    string frmUid=connectorToDelete.get_UniqueID((short)Visio.VisUniqueIDArgs.visGetOrMakeGUID);
+                    if (IsValidShape(connectorToDelete) && !myShapeDeletedQueue.Contains(frmUid))
                     {
                         myShapeDeletedQueue.Enqueue(frmUid);
                     }
 
                     Microsoft.Office.Interop.Visio.Shape fromObject = null;
                     Microsoft.Office.Interop.Visio.Shape toObject = null;
-                    getStartEndShapes(cnxToDeleteFromobj, ref fromObject, ref toObject);
+                    getStartEndShapes(connectorToDelete, ref fromObject, ref toObject);
                     if ((fromObject != null) && (toObject != null))
                     {
                         string fromObjUid = "";
                         string toObjUid = "";
                         string connectorUid = "";
-                        getConnectorGuids(cnxToDeleteFromobj, ref connectorUid, ref fromObjUid, ref toObjUid);
+                        getConnectorGuids(connectorToDelete, ref connectorUid, ref fromObjUid, ref toObjUid);
                         resetConnection(connectorUid, fromObjUid, toObjUid);
                     }
                     // Deletion comes last, after the UID and connection data have been read.
-                    cnxToDeleteFromobj.Delete();
+                    connectorToDelete.Delete();
                 }
 
             }
