@@ -157,11 +157,11 @@ using Microsoft.Office.Interop.Visio;
                //Check common rules for connector
 
                string errorMessage = null;
-               string errorMessage1 = null;
-               string errorMessage2 = null;
-               string errorMessage3 = null;
+               string connectorName = null;
+               string startName = null;
+               string endName = null;
 
-               SADesignerError[] arrErrors = myRuleEngine.CheckRule(0, connector.MinorTypeNumber, 0, ref errorMessage, ref errorMessage1, ref errorMessage2, ref errorMessage3);
+               SADesignerError[] arrErrors = myRuleEngine.CheckRule(0, connector.MinorTypeNumber, 0, ref errorMessage, ref connectorName, ref startName, ref endName);
                foreach (SADesignerError error in arrErrors)
                {
                   if (error.ErrorSeverity == ErrorSeverity.None)
@@ -173,22 +173,22 @@ using Microsoft.Office.Interop.Visio;
 
                //Check special connectivity rules for startShape, endShape and connecto
 
-               SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity((SASymbol)_saSymbols[startGuid], (SASymbol)_saSymbols[endGuid], (SASymbol)_saSymbols[conGuid]);
-               if (chkError1.ErrorSeverity != ErrorSeverity.None)
+               SADesignerError connectivityError = myRuleEngine.CheckSpecialConnectivity((SASymbol)_saSymbols[startGuid], (SASymbol)_saSymbols[endGuid], (SASymbol)_saSymbols[conGuid]);
+               if (connectivityError.ErrorSeverity != ErrorSeverity.None)
                {
-                  chkError1.AssociatedShapeGuid = conGuid;
-                  connector.AddError(chkError1);
-                  logError(chkError1);
+                  connectivityError.AssociatedShapeGuid = conGuid;
+                  connector.AddError(connectivityError);
+                  logError(connectivityError);
                }
 
                //check parent containment rules. Here the start symbol and end symbol should be having the same parent
-               SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck((SASymbol)_saSymbols[startGuid], (SASymbol)_saSymbols[conGuid], (SASymbol)_saSymbols[endGuid]);
+               SADesignerError containmentError = myRuleEngine.ParentContainmentCheck((SASymbol)_saSymbols[startGuid], (SASymbol)_saSymbols[conGuid], (SASymbol)_saSymbols[endGuid]);
 
-               if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+               if (containmentError.ErrorSeverity != ErrorSeverity.None)
                {
-                  containmentError1.AssociatedShapeGuid = connector.Guid;
-                  connector.AddError(containmentError1);
-                  logError(containmentError1);
+                  containmentError.AssociatedShapeGuid = connector.Guid;
+                  connector.AddError(containmentError);
+                  logError(containmentError);
                }
 
                if (errorsForm != null)
@@ -250,11 +250,11 @@ using Microsoft.Office.Interop.Visio;
                //check the rule engine
 
                string errorMessage = null;
-               string errorMessage1 = null;
-               string errorMessage2 = null;
-               string errorMessage3 = null;
+               string connectorName = null;
+               string startName = null;
+               string endName = null;
 
-               arrErrors = myRuleEngine.CheckRule(startShape.MinorTypeNumber, connector.MinorTypeNumber, endShape.MinorTypeNumber, ref errorMessage, ref errorMessage1, ref errorMessage2, ref errorMessage3);
+               arrErrors = myRuleEngine.CheckRule(startShape.MinorTypeNumber, connector.MinorTypeNumber, endShape.MinorTypeNumber, ref errorMessage, ref connectorName, ref startName, ref endName);
                removeError(connector.Guid);
                connector.ClearErrors();
                foreach (SADesignerError error in arrErrors)
@@ -267,22 +267,22 @@ using Microsoft.Office.Interop.Visio;
                }
 
                //Check special connectivity rules for startShape, endShape and connecto
-               SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity(startShape, endShape, connector);
-               if (chkError1.ErrorSeverity != ErrorSeverity.None)
+               SADesignerError connectivityError = myRuleEngine.CheckSpecialConnectivity(startShape, endShape, connector);
+               if (connectivityError.ErrorSeverity != ErrorSeverity.None)
                {
-                  chkError1.AssociatedShapeGuid = connector.Guid;
-                  connector.AddError(chkError1);
-                  logError(chkError1);
+                  connectivityError.AssociatedShapeGuid = connector.Guid;
+                  connector.AddError(connectivityError);
+                  logError(connectivityError);
                }
 
                //check parent containment rules. Here the start symbol and end symbol should be having the same parent
-               SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck(startShape, connector, endShape);
+               SADesignerError containmentError = myRuleEngine.ParentContainmentCheck(startShape, connector, endShape);
 
-               if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+               if (containmentError.ErrorSeverity != ErrorSeverity.None)
                {
-                  containmentError1.AssociatedShapeGuid = connector.Guid;
-                  connector.AddError(containmentError1);
-                  logError(containmentError1);
+                  containmentError.AssociatedShapeGuid = connector.Guid;
+                  connector.AddError(containmentError);
+                  logError(containmentError);
                }
 
                if (errorsForm != null)
@@ -600,9 +600,9 @@ using Microsoft.Office.Interop.Visio;
             //Check common rules for connector
 
             string errorMessage = null;
-            string errorMessage1 = null;
-            string errorMessage2 = null;
-            string errorMessage3 = null;
+            string connectorName = null;
+            string startName = null;
+            string endName = null;
 
             long srcSymbolMinorType = 0;
             long destSymbolMinorType = 0;
@@ -624,7 +624,7 @@ using Microsoft.Office.Interop.Visio;
             SADesignerError[] arrErrors;
             if (myRuleEngine != null)
             {
-               arrErrors = myRuleEngine.CheckRule(srcSymbolMinorType, aSymbol.MinorTypeNumber, destSymbolMinorType, ref errorMessage, ref errorMessage1, ref errorMessage2, ref errorMessage3);
+               arrErrors = myRuleEngine.CheckRule(srcSymbolMinorType, aSymbol.MinorTypeNumber, destSymbolMinorType, ref errorMessage, ref connectorName, ref startName, ref endName);
                foreach (SADesignerError error in arrErrors)
                {
                   if (error.ErrorSeverity == ErrorSeverity.None)
@@ -638,22 +638,22 @@ using Microsoft.Office.Interop.Visio;
                if (SourceSymbol != null && DestinationSymbol != null)
                {
 
-                  SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity(SourceSymbol, DestinationSymbol, aSymbol);
-                  if (chkError1.ErrorSeverity != ErrorSeverity.None)
+                  SADesignerError connectivityError = myRuleEngine.CheckSpecialConnectivity(SourceSymbol, DestinationSymbol, aSymbol);
+                  if (connectivityError.ErrorSeverity != ErrorSeverity.None)
                   {
-                     chkError1.AssociatedShapeGuid = aSymbol.Guid;
-                     aSymbol.AddError(chkError1);
-                     logError(chkError1);
+                     connectivityError.AssociatedShapeGuid = aSymbol.Guid;
+                     aSymbol.AddError(connectivityError);
+                     logError(connectivityError);
                   }
 
                   //check parent containment rules. Here the start symbol and end symbol should be having the same parent
-                  SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck(SourceSymbol, aSymbol, DestinationSymbol);
+                  SADesignerError containmentError = myRuleEngine.ParentContainmentCheck(SourceSymbol, aSymbol, DestinationSymbol);
 
-                  if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+                  if (containmentError.ErrorSeverity != ErrorSeverity.None)
                   {
-                     containmentError1.AssociatedShapeGuid = aSymbol.Guid;
-                     aSymbol.AddError(containmentError1);
-                     logError(containmentError1);
+                     containmentError.AssociatedShapeGuid = aSymbol.Guid;
+                     aSymbol.AddError(containmentError);
+                     logError(containmentError);
                   }
 
                }
@@ -781,8 +781,8 @@ using Microsoft.Office.Interop.Visio;
                   aSymbol.ClearErrors();
 
                   string errorMessage = null;
-                  string errorMessage1 = null;
-                  MyError = myRuleEngine.CheckRule(parentMinorType, aSymbol.MinorTypeNumber, ref errorMessage, ref errorMessage1);
+                  string parentName = null;
+                  MyError = myRuleEngine.CheckRule(parentMinorType, aSymbol.MinorTypeNumber, ref errorMessage, ref parentName);
                   if (MyError.ErrorSeverity != ErrorSeverity.None)
                   {
                      MyError.AssociatedShapeGuid = aSymbol.Guid;
@@ -798,15 +798,15 @@ using Microsoft.Office.Interop.Visio;
                      SASymbol connector = (SASymbol)_saSymbols[connectorGuid];
                      if (connector != null)
                      {
-                        Shape Shape1, Shape2;
-                        Shape1 = Shape2 = null;
-                        getStartEndShapes(connector.Shape, ref Shape1, ref Shape2);
-                        if (Shape1 != null)
+                        Shape shpStart, shpEnd;
+                        shpStart = shpEnd = null;
+                        getStartEndShapes(connector.Shape, ref shpStart, ref shpEnd);
+                        if (shpStart != null)
                         {
-                           SASymbol StartShape = (SASymbol)_saSymbols[Shape1.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
-                           if (StartShape != null && Shape2 != null)
+                           SASymbol StartShape = (SASymbol)_saSymbols[shpStart.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
+                           if (StartShape != null && shpEnd != null)
                            {
-                              SASymbol EndShape = (SASymbol)_saSymbols[Shape2.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
+                              SASymbol EndShape = (SASymbol)_saSymbols[shpEnd.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
                               if (EndShape != null)
                               {
                                  removeError(connector.Guid);
@@ -814,14 +814,14 @@ using Microsoft.Office.Interop.Visio;
                                  //Check common rules for connector
 
                                  string strmsg = null;
-                                 string strmsg1 = null;
-                                 string strmsg2 = null;
-                                 string strmsg3 = null;
+                                 string strConnectorName = null;
+                                 string strStartName = null;
+                                 string strEndName = null;
 
 
 
 
-                                 SADesignerError[] arrErrors = myRuleEngine.CheckRule(StartShape.MinorTypeNumber, connector.MinorTypeNumber, EndShape.MinorTypeNumber, ref strmsg, ref strmsg1, ref strmsg2, ref strmsg3);
+                                 SADesignerError[] arrErrors = myRuleEngine.CheckRule(StartShape.MinorTypeNumber, connector.MinorTypeNumber, EndShape.MinorTypeNumber, ref strmsg, ref strConnectorName, ref strStartName, ref strEndName);
                                  foreach (SADesignerError error in arrErrors)
                                  {
                                     if (error.ErrorSeverity == ErrorSeverity.None)
@@ -832,22 +832,22 @@ using Microsoft.Office.Interop.Visio;
                                  }
 
                                  //Check special connectivity rules for startShape, endShape and connecto
-                                 SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity(StartShape, EndShape, connector);
-                                 if (chkError1.ErrorSeverity != ErrorSeverity.None)
+                                 SADesignerError connectivityError = myRuleEngine.CheckSpecialConnectivity(StartShape, EndShape, connector);
+                                 if (connectivityError.ErrorSeverity != ErrorSeverity.None)
                                  {
-                                    chkError1.AssociatedShapeGuid = connector.Guid;
-                                    connector.AddError(chkError1);
-                                    logError(chkError1);
+                                    connectivityError.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(connectivityError);
+                                    logError(connectivityError);
                                  }
 
                                  //check parent containment rules. Here the start symbol and end symbol should be having the same parent
-                                 SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck(StartShape, connector, EndShape);
+                                 SADesignerError containmentError = myRuleEngine.ParentContainmentCheck(StartShape, connector, EndShape);
 
-                                 if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+                                 if (containmentError.ErrorSeverity != ErrorSeverity.None)
                                  {
-                                    containmentError1.AssociatedShapeGuid = connector.Guid;
-                                    connector.AddError(containmentError1);
-                                    logError(containmentError1);
+                                    containmentError.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(containmentError);
+                                    logError(containmentError);
                                  }
 
                                  if (errorsForm != null)
@@ -867,15 +867,15 @@ using Microsoft.Office.Interop.Visio;
                      SASymbol connector = (SASymbol)_saSymbols[connectorGuid];
                      if (connector != null)
                      {
-                        Shape Shape1, Shape2;
-                        Shape1 = Shape2 = null;
-                        getStartEndShapes(connector.Shape, ref Shape1, ref Shape2);
-                        if (Shape1 != null)
+                        Shape shpStart, shpEnd;
+                        shpStart = shpEnd = null;
+                        getStartEndShapes(connector.Shape, ref shpStart, ref shpEnd);
+                        if (shpStart != null)
                         {
-                           SASymbol StartShape = (SASymbol)_saSymbols[Shape1.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
-                           if (StartShape != null && Shape2 != null)
+                           SASymbol StartShape = (SASymbol)_saSymbols[shpStart.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
+                           if (StartShape != null && shpEnd != null)
                            {
-                              SASymbol EndShape = (SASymbol)_saSymbols[Shape2.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
+                              SASymbol EndShape = (SASymbol)_saSymbols[shpEnd.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID)];
                               if (EndShape != null)
                               {
                                  removeError(connector.Guid);
@@ -883,12 +883,12 @@ using Microsoft.Office.Interop.Visio;
                                  //Check common rules for connector
 
                                  string strmsg = null;
-                                 string strmsg1 = null;
-                                 string strmsg2 = null;
-                                 string strmsg3 = null;
+                                 string strConnectorName = null;
+                                 string strStartName = null;
+                                 string strEndName = null;
 
 
-                                 SADesignerError[] arrErrors = myRuleEngine.CheckRule(StartShape.MinorTypeNumber, connector.MinorTypeNumber, EndShape.MinorTypeNumber, ref strmsg, ref strmsg1, ref strmsg2, ref strmsg3);
+                                 SADesignerError[] arrErrors = myRuleEngine.CheckRule(StartShape.MinorTypeNumber, connector.MinorTypeNumber, EndShape.MinorTypeNumber, ref strmsg, ref strConnectorName, ref strStartName, ref strEndName);
                                  foreach (SADesignerError error in arrErrors)
                                  {
                                     if (error.ErrorSeverity == ErrorSeverity.None)
@@ -900,22 +900,22 @@ using Microsoft.Office.Interop.Visio;
 
 
                                  //Check special connectivity rules for startShape, endShape and connecto
-                                 SADesignerError chkError1 = myRuleEngine.CheckSpecialConnectivity(StartShape, EndShape, connector);
-                                 if (chkError1.ErrorSeverity != ErrorSeverity.None)
+                                 SADesignerError connectivityError = myRuleEngine.CheckSpecialConnectivity(StartShape, EndShape, connector);
+                                 if (connectivityError.ErrorSeverity != ErrorSeverity.None)
                                  {
-                                    chkError1.AssociatedShapeGuid = connector.Guid;
-                                    connector.AddError(chkError1);
-                                    logError(chkError1);
+                                    connectivityError.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(connectivityError);
+                                    logError(connectivityError);
                                  }
 
                                  //check parent containment rules. Here the start symbol and end symbol should be having the same parent
-                                 SADesignerError containmentError1 = myRuleEngine.ParentContainmentCheck(StartShape, connector, EndShape);
+                                 SADesignerError containmentError = myRuleEngine.ParentContainmentCheck(StartShape, connector, EndShape);
 
-                                 if (containmentError1.ErrorSeverity != ErrorSeverity.None)
+                                 if (containmentError.ErrorSeverity != ErrorSeverity.None)
                                  {
-                                    containmentError1.AssociatedShapeGuid = connector.Guid;
-                                    connector.AddError(containmentError1);
-                                    logError(containmentError1);
+                                    containmentError.AssociatedShapeGuid = connector.Guid;
+                                    connector.AddError(containmentError);
+                                    logError(containmentError);
                                  }
 
                                  if (errorsForm != null)

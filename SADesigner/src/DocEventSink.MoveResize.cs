@@ -50,8 +50,8 @@ using Visio = Microsoft.Office.Interop.Visio;
                 listOfSym = new List<string>(aSymbolMove.Children);
                 foreach (string guid in listOfSym)
                 {
-                    SASymbol temp = (SASymbol)SASymbols[guid];
-                    if (temp != null)
+                    SASymbol childSymbol = (SASymbol)SASymbols[guid];
+                    if (childSymbol != null)
                     {
                         saDiagram.ResizeParentHeightIfNeeded((SASymbol)SASymbols[guid],
                                                              Utilities.VisioEventType.ShapeMoved);
@@ -202,8 +202,8 @@ using Visio = Microsoft.Office.Interop.Visio;
                 listOfSym = new List<string>(aSymbolResize.Children);
                 foreach (string guid in listOfSym)
                 {
-                    SASymbol temp = (SASymbol)SASymbols[guid];
-                    if (temp != null)
+                    SASymbol childSymbol = (SASymbol)SASymbols[guid];
+                    if (childSymbol != null)
                     {
                         saDiagram.ResizeParentHeightIfNeeded((SASymbol)SASymbols[guid],
                                                              Utilities.VisioEventType.ShapeResized);
@@ -283,8 +283,8 @@ using Visio = Microsoft.Office.Interop.Visio;
                 saSymbol.ClearErrors();
 
                 //Check errors with embed shapes
-                string message1 = null, message2 = null;
-                error = myRuleEngine.CheckRule(embedsTypeNum, saSymbol.MinorTypeNumber, ref message1, ref message2);
+                string message = null, parentName = null;
+                error = myRuleEngine.CheckRule(embedsTypeNum, saSymbol.MinorTypeNumber, ref message, ref parentName);
                 if (error.ErrorSeverity != ErrorSeverity.None)
                 {
                     error.AssociatedShapeGuid = saSymbol.Guid;
@@ -311,9 +311,9 @@ using Visio = Microsoft.Office.Interop.Visio;
                                     {
                                         removeError(precedent.Guid);
                                         precedent.ClearErrors();
-                                        string error1b = null, error2b = null, error3b = null, error4b = null;
+                                        string ruleMessage = null, connectorName = null, startName = null, endName = null;
 
-                                        SADesignerError[] errors = myRuleEngine.CheckRule(saStart.MinorTypeNumber, precedent.MinorTypeNumber, saEnd.MinorTypeNumber, ref error1b, ref error2b, ref error3b, ref error4b);
+                                        SADesignerError[] errors = myRuleEngine.CheckRule(saStart.MinorTypeNumber, precedent.MinorTypeNumber, saEnd.MinorTypeNumber, ref ruleMessage, ref connectorName, ref startName, ref endName);
 
                                         foreach (SADesignerError err in errors)
                                         {
@@ -325,20 +325,20 @@ using Visio = Microsoft.Office.Interop.Visio;
                                             }
                                         }
 
-                                        SADesignerError error2 = myRuleEngine.CheckSpecialConnectivity(saStart, saEnd, precedent);
-                                        if (error2.ErrorSeverity != ErrorSeverity.None)
+                                        SADesignerError connectivityError = myRuleEngine.CheckSpecialConnectivity(saStart, saEnd, precedent);
+                                        if (connectivityError.ErrorSeverity != ErrorSeverity.None)
                                         {
-                                            error2.AssociatedShapeGuid = precedent.Guid;
-                                            precedent.AddError(error2);
-                                            logError(error2);
+                                            connectivityError.AssociatedShapeGuid = precedent.Guid;
+                                            precedent.AddError(connectivityError);
+                                            logError(connectivityError);
                                         }
 
-                                        SADesignerError error3 = myRuleEngine.ParentContainmentCheck(saStart, precedent, saEnd);
-                                        if (error3.ErrorSeverity != ErrorSeverity.None)
+                                        SADesignerError containmentError = myRuleEngine.ParentContainmentCheck(saStart, precedent, saEnd);
+                                        if (containmentError.ErrorSeverity != ErrorSeverity.None)
                                         {
-                                            error3.AssociatedShapeGuid = precedent.Guid;
-                                            precedent.AddError(error3);
-                                            logError(error3);
+                                            containmentError.AssociatedShapeGuid = precedent.Guid;
+                                            precedent.AddError(containmentError);
+                                            logError(containmentError);
                                         }
                                         if (errorsForm != null)
                                         {
@@ -370,9 +370,9 @@ using Visio = Microsoft.Office.Interop.Visio;
                                     {
                                         removeError(dependent.Guid);
                                         dependent.ClearErrors();
-                                        string error1c = null, error2c = null, error3c = null, error4c = null;
+                                        string ruleMessage = null, connectorName = null, startName = null, endName = null;
 
-                                        SADesignerError[] errors = myRuleEngine.CheckRule(saStart.MinorTypeNumber, dependent.MinorTypeNumber, saEnd.MinorTypeNumber, ref error1c, ref error2c, ref error3c, ref error4c);
+                                        SADesignerError[] errors = myRuleEngine.CheckRule(saStart.MinorTypeNumber, dependent.MinorTypeNumber, saEnd.MinorTypeNumber, ref ruleMessage, ref connectorName, ref startName, ref endName);
 
                                         foreach (SADesignerError err in errors)
                                         {
@@ -384,20 +384,20 @@ using Visio = Microsoft.Office.Interop.Visio;
                                             }
                                         }
 
-                                        SADesignerError error2 = myRuleEngine.CheckSpecialConnectivity(saStart, saEnd, dependent);
-                                        if (error2.ErrorSeverity != ErrorSeverity.None)
+                                        SADesignerError connectivityError = myRuleEngine.CheckSpecialConnectivity(saStart, saEnd, dependent);
+                                        if (connectivityError.ErrorSeverity != ErrorSeverity.None)
                                         {
-                                            error2.AssociatedShapeGuid = dependent.Guid;
-                                            dependent.AddError(error2);
-                                            logError(error2);
+                                            connectivityError.AssociatedShapeGuid = dependent.Guid;
+                                            dependent.AddError(connectivityError);
+                                            logError(connectivityError);
                                         }
 
-                                        SADesignerError error3 = myRuleEngine.ParentContainmentCheck(saStart, dependent, saEnd);
-                                        if (error3.ErrorSeverity != ErrorSeverity.None)
+                                        SADesignerError containmentError = myRuleEngine.ParentContainmentCheck(saStart, dependent, saEnd);
+                                        if (containmentError.ErrorSeverity != ErrorSeverity.None)
                                         {
-                                            error3.AssociatedShapeGuid = dependent.Guid;
-                                            dependent.AddError(error3);
-                                            logError(error3);
+                                            containmentError.AssociatedShapeGuid = dependent.Guid;
+                                            dependent.AddError(containmentError);
+                                            logError(containmentError);
                                         }
                                         if (errorsForm != null)
                                         {

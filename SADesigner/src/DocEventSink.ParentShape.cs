@@ -169,11 +169,11 @@ using Microsoft.Office.Interop.Visio;
                                 shpIn.Cells["Height"].ResultIU;
 
                             if (shapeTop > parentTop) {
-                                short oldState1 = shpIn.Application.EventsEnabled;
+                                short oldState = shpIn.Application.EventsEnabled;
                                 shpIn.Application.EventsEnabled = 0;
                                 SASymbol saParent = (SASymbol)_saSymbols[myCurrentParentShapeIDProp];
                                 saParent.SetShapeProperty("PinY", ((prntShp.Cells["PinY"].ResultIU + shapeTop - parentTop).ToString()), true, true);
-                                shpIn.Application.EventsEnabled = oldState1;
+                                shpIn.Application.EventsEnabled = oldState;
 
                                 saParent.SetShapeProperty("Height", ((prntShp.Cells["Height"].ResultIU + shapeTop - parentTop).ToString()), true, true);
 

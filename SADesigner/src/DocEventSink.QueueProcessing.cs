@@ -54,11 +54,11 @@ using eventType = SADesigner.Utilities.VisioEventType;
                   // Events are off so the two writes below do not re-enter this handler; the old
                   // value is restored right after.
                   aSubjectCell.Application.EventsEnabled = 0;
-                  double len1 = 10.6;
-                  double len2 = 9.7;
+                  double defaultMaxX = 10.6;
+                  double defaultLastX = 9.7;
                   // ResultIUForce sets the result even when the cell's formula is guarded.
-                  aSubjectCell.Shape.ContainingPage.PageSheet.get_Cells("User.MaxX").ResultIUForce = len1;
-                  aSubjectCell.Shape.ContainingPage.PageSheet.get_Cells("User.LastX").FormulaU = len2.ToString();
+                  aSubjectCell.Shape.ContainingPage.PageSheet.get_Cells("User.MaxX").ResultIUForce = defaultMaxX;
+                  aSubjectCell.Shape.ContainingPage.PageSheet.get_Cells("User.LastX").FormulaU = defaultLastX.ToString();
                   aSubjectCell.Application.EventsEnabled = oldValue;
                 }
                 break;

@@ -518,7 +518,7 @@ using Visio = Microsoft.Office.Interop.Visio;
         {
             Visio.Selection ShapeSelection = app.ActiveWindow.Selection;
             bool bIsPoolLaneInPasteSel = false;
-            bool bISBIsAllSymbolSelected = false;
+            bool bAllSymbolsSelected = false;
 
             _saApplication.ClearPasteBuffer();
             _saApplication.LogPasteMessage("Entered PopulatePasteSelection function");
@@ -530,9 +530,9 @@ using Visio = Microsoft.Office.Interop.Visio;
 
             DoPasteCalculation(ShapeSelection, ref bIsPoolLaneInPasteSel);
 
-            bISBIsAllSymbolSelected = IsAllSymbolSelected(ShapeSelection);
+            bAllSymbolsSelected = IsAllSymbolSelected(ShapeSelection);
 
-            if (bIsPoolLaneInPasteSel && !bISBIsAllSymbolSelected)
+            if (bIsPoolLaneInPasteSel && !bAllSymbolsSelected)
             {
                 bool bCoordinateClash = false;
                 bCoordinateClash = TestForPasteCoordinateClash(ShapeSelection);
