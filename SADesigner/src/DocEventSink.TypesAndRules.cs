@@ -185,8 +185,7 @@ using System.Diagnostics;
                                 SATypeFound.MinorTypeName = nav.Value;
                                 doMoveNext = nav.MoveToParent();
                             }
-                            long t = SATypeFound.MajorTypeNum;
-                            key = t.ToString() + "," + SATypeFound.MinorTypeNum;
+                            key = SATypeFound.MajorTypeNum.ToString() + "," + SATypeFound.MinorTypeNum;
                             if (!_saTypes.ContainsKey(key))
                             {
                                 _saTypes.Add(key, SATypeFound);
