@@ -47,7 +47,7 @@ using System.Diagnostics;
             {
                 Object lPosFlags = (Visio.VisWindowStates)402653792;
                 Object lWinType = Visio.VisWinTypes.visAnchorBarAddon;
-                global::SAVisioUtils.AnchorBarsUsage anchorbars = new SAVisioUtils.AnchorBarsUsage();
+                AnchorBarsUsage anchorbars = new AnchorBarsUsage();
                 Visio.Window AnchorWindow = anchorbars.AddAnchorWindow(visioApplication, SADesigner.Properties.Resources.ExplorerAnchorBarTitle, lPosFlags, lWinType);
 
                 ExplorerAnchorBarForm frm = new ExplorerAnchorBarForm();
@@ -97,7 +97,7 @@ using System.Diagnostics;
             {
                 Object lPosFlags = (Visio.VisWindowStates)134218248;
                 Object lWinType = Visio.VisWinTypes.visAnchorBarAddon;
-                global::SAVisioUtils.AnchorBarsUsage anchorbars = new SAVisioUtils.AnchorBarsUsage();
+                AnchorBarsUsage anchorbars = new AnchorBarsUsage();
                 AnchorWindow = anchorbars.AddAnchorWindow(visioApplication, SADesigner.Properties.Resources.ErrorsAnchorBarTitle, lPosFlags, lWinType);
 
                 frm.ParentVisioApplication = visioApplication;
