@@ -1032,7 +1032,7 @@ namespace SADesigner
         /// </summary>
         public static string LoadString(string resourceName)
         {
-            return (string)SADesigner.Properties.Resources.ResourceManager.GetString(resourceName,
+            return SADesigner.Properties.Resources.ResourceManager.GetString(resourceName,
                 System.Globalization.CultureInfo.CurrentUICulture);
         }
 
