@@ -148,7 +148,7 @@ namespace SADesigner
             if (lease == null && _SAServerInfiniteTimeOut == false)
                  _SAServerInfiniteTimeOut = true;
            
-            if (lease != null && ((System.Runtime.Remoting.Lifetime.ILease)(lease)).CurrentState == LeaseState.Active)
+            if (lease != null && lease.CurrentState == LeaseState.Active)
             {
                 return lease.CurrentLeaseTime;
             }
