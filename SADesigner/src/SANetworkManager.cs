@@ -208,15 +208,15 @@ namespace SADesigner
 
         public void GetRemoteSA()
         {
-            System.Boolean b =false;
+            System.Boolean bClientRegistered =false;
             TcpClientChannel channel=(TcpClientChannel)ChannelServices.GetChannel("tcp");
 
 
             if (this._remoteSAObject != null)
             {
-                bool isTimedOut = true;
-                isTimedOut = ChecksessionValid();
-                if (isTimedOut == false)
+                bool isSessionValid = true;
+                isSessionValid = ChecksessionValid();
+                if (isSessionValid == false)
                 {
                     ChannelServices.UnregisterChannel(channel);
                     this._remoteSAObject = null;
@@ -238,8 +238,8 @@ namespace SADesigner
                     if (conString == null)
                     {
                         MessageBox.Show("SA Process Integrator Server needs to be configured.", "SA Process Integrator", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        ConfigurationForm f=new  ConfigurationForm();
-                        f.ShowDialog();
+                        ConfigurationForm configurationForm=new  ConfigurationForm();
+                        configurationForm.ShowDialog();
                         conString = getRemoteSAConnectionString();
                     }
                     if (conString != null)
@@ -270,14 +270,14 @@ namespace SADesigner
                     _isSAAvailable = true;
                     _networkManager.RemoteSAErrorInfo = _remoteSAObject.RegisterClient();
                     if (_remoteSAErrorInfo.iError == IME_OK && _remoteSAErrorInfo.strOutput != "")
-                        b = System.Boolean.Parse(_remoteSAErrorInfo.strOutput);
+                        bClientRegistered = System.Boolean.Parse(_remoteSAErrorInfo.strOutput);
                     else
                     {
-                        b = false;
+                        bClientRegistered = false;
                         _isSAAvailable = false;
                     }
 
-                    if (!b)
+                    if (!bClientRegistered)
                     {
                         string strMessage = "Connection to SA server failed.";
                         if (this._remoteSAErrorInfo.strerrormessage != "")
