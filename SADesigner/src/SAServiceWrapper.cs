@@ -522,7 +522,7 @@ namespace SADesigner
                 if (_networkManager.RemoteSAObject != null)
                 {
                     _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.CheckDiagramAlreadyExists(diagramname, minortype);
-                    if (_networkManager.RemoteSAErrorInfo.iError == 0)
+                    if (_networkManager.RemoteSAErrorInfo.iError == IME_OK)
                         return _networkManager.RemoteSAErrorInfo.strOutput;
                     else
                         return null;
@@ -553,7 +553,7 @@ namespace SADesigner
             try
             {
                 _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.CreateDiagram(diagramname, minortype);
-                if (_networkManager.RemoteSAErrorInfo.iError == 0)
+                if (_networkManager.RemoteSAErrorInfo.iError == IME_OK)
                     DiagramID = long.Parse(_networkManager.RemoteSAErrorInfo.strOutput);
                 else
                     DiagramID = -1;
@@ -1049,7 +1049,7 @@ namespace SADesigner
                 if (_networkManager.IsSAAvailable)
                 {
                     _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.UnRegisterClient();
-                    if (_networkManager.RemoteSAErrorInfo.iError == 0)
+                    if (_networkManager.RemoteSAErrorInfo.iError == IME_OK)
                     {
                         if (_networkManager.HANDLE != null)
                         {
