@@ -584,12 +584,12 @@ namespace SADesigner
             {
                 if (_networkManager.IsSAAvailable)
                 {
-                    string strReportDef = string.Empty, strPrefix = string.Empty, strPostfix = string.Empty;
-                    strPrefix = "\t\t\tSELECT Type WHERE \"Class Number\" = #ClassNumber#\r\n";
-                    strPostfix = STR_RPT_PREFIX + strPrefix + STR_RPT_POSTFIX;
+                    string strReportDef = string.Empty, strSelect = string.Empty, strReport = string.Empty;
+                    strSelect = "\t\t\tSELECT Type WHERE \"Class Number\" = #ClassNumber#\r\n";
+                    strReport = STR_RPT_PREFIX + strSelect + STR_RPT_POSTFIX;
 
                     strReportDef = "#ClassNumber#|" + MajorType.ToString();
-                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.RunReport(strPostfix, strReportDef);
+                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.RunReport(strReport, strReportDef);
                     if (_networkManager.RemoteSAErrorInfo.iError == IME_OK)
                     {
                         if (_networkManager.RemoteSAErrorInfo.strOutput != null)
@@ -668,12 +668,12 @@ namespace SADesigner
             {
                 if (_networkManager.IsSAAvailable)
                 {
-                    string strReportDef = string.Empty, strPrefix = string.Empty, strPostfix = string.Empty;
-                    strPrefix = "\t\t\tSELECT \"SAQualifiedName\" WHERE \"Class Number\" = #ClassNumber# WHERE \"Type Number\" = #TypeNumber#\r\n";
-                    strPostfix = STR_RPT_PREFIX + strPrefix + STR_RPT_POSTFIX;
+                    string strReportDef = string.Empty, strSelect = string.Empty, strReport = string.Empty;
+                    strSelect = "\t\t\tSELECT \"SAQualifiedName\" WHERE \"Class Number\" = #ClassNumber# WHERE \"Type Number\" = #TypeNumber#\r\n";
+                    strReport = STR_RPT_PREFIX + strSelect + STR_RPT_POSTFIX;
 
                     strReportDef = "#ClassNumber#|" + MajorType.ToString() + "|#TypeNumber#|" + minortype.ToString();
-                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.RunReport(strPostfix, strReportDef);
+                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.RunReport(strReport, strReportDef);
                     if (_networkManager.RemoteSAErrorInfo.iError == IME_OK)
                     {
                         if (_networkManager.RemoteSAErrorInfo.strOutput != null)
@@ -754,12 +754,12 @@ namespace SADesigner
             {
                 if (_networkManager.IsSAAvailable)
                 {
-                    string strReportDef = string.Empty, strPrefix = string.Empty, strPostfix = string.Empty;
-                    strPrefix = "\t\t\tSELECT \"SAQualifiedName\" WHERE \"Class Number\" = #ClassNumber# WHERE \"Type Number\" = #TypeNumber#\r\n";
-                    strPostfix = STR_RPT_PREFIX + strPrefix + STR_RPT_POSTFIX;
+                    string strReportDef = string.Empty, strSelect = string.Empty, strReport = string.Empty;
+                    strSelect = "\t\t\tSELECT \"SAQualifiedName\" WHERE \"Class Number\" = #ClassNumber# WHERE \"Type Number\" = #TypeNumber#\r\n";
+                    strReport = STR_RPT_PREFIX + strSelect + STR_RPT_POSTFIX;
 
                     strReportDef = "#ClassNumber#|" + MajorType.ToString() + "|#TypeNumber#|" + minortype.ToString();
-                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.RunReport(strPostfix, strReportDef);
+                    _networkManager.RemoteSAErrorInfo = _networkManager.RemoteSAObject.RunReport(strReport, strReportDef);
                     if (_networkManager.RemoteSAErrorInfo.iError == IME_OK)
                     {
                         if (_networkManager.RemoteSAErrorInfo.strOutput != null)
