@@ -250,7 +250,7 @@ namespace SADesigner
             XmlDocument doc = new System.Xml.XmlDocument();
             doc.LoadXml(File.ReadAllText(EncyFile));
             string query;
-            if (aNodeType == 1)
+            if (aNodeType == DiagramItems.Diagram)
             {
                 Tags = "//SADiagram";
                 ParentTag = "//SADiagrams";
@@ -344,7 +344,7 @@ namespace SADesigner
             XmlDocument doc = new System.Xml.XmlDocument();
             doc.LoadXml(File.ReadAllText(EncyFile));
             string query;
-            if (aXMLType == 1)
+            if (aXMLType == DiagramItems.Diagram)
             {
                 Tags = "//SADiagram";
                 ParentTag = "//SADiagrams";
@@ -401,7 +401,7 @@ namespace SADesigner
             XmlDocument doc = new System.Xml.XmlDocument();
             doc.LoadXml(File.ReadAllText(encyFolder));
             string query;
-            if (aXMLType == 1)
+            if (aXMLType == DiagramItems.Diagram)
             {
                 Tags = "//SADiagram";
                 ParentTag = "//SADiagrams";
@@ -461,7 +461,7 @@ namespace SADesigner
             XmlDocument doc = new System.Xml.XmlDocument();
             doc.LoadXml(File.ReadAllText(encyFolder));
             string query;
-            if (aXMLType == 1)
+            if (aXMLType == DiagramItems.Diagram)
             {
                 Tags = "//SADiagram";
                 ParentTag = "//SADiagrams";
@@ -520,7 +520,7 @@ namespace SADesigner
             XmlDocument doc = new System.Xml.XmlDocument();
             doc.LoadXml(File.ReadAllText(encyFolder));
             string query;
-            if (aXMLType == 1)
+            if (aXMLType == DiagramItems.Diagram)
             {
                 Tags = "//SADiagram";
                 ParentTag = "//SADiagrams";
@@ -678,7 +678,7 @@ namespace SADesigner
             XmlDocument doc = new System.Xml.XmlDocument();
             doc.LoadXml(File.ReadAllText(encyFolder));
             string query;
-            if (aXMLType == 1)
+            if (aXMLType == DiagramItems.Diagram)
             {
                 Tags = "//SADiagram";
                 ParentTag = "//SADiagrams";
