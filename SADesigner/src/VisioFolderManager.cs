@@ -859,7 +859,7 @@ namespace SADesigner
             {
                 switch(aDigType)
                 {
-                    case 142:
+                    case Utilities.SA_DIAGRAM_BPMN_ID:
                         {
                             subFolder = @"Business Process";
                             break;
