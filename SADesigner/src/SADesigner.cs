@@ -19,7 +19,7 @@ namespace SADesigner
         {
             //Basic Shape Information
             documentid = ShapeCutCopied.Document.ID;
-            ShapeGuid = ShapeCutCopied.get_UniqueID((short)1);
+            ShapeGuid = ShapeCutCopied.get_UniqueID((short)Microsoft.Office.Interop.Visio.VisUniqueIDArgs.visGetOrMakeGUID);
             // SAObjId is the key that paste handling matches on; the cell's double result is
             // truncated to long.
             SAObjId = (long)ShapeCutCopied.get_Cells("User.SAObjId").ResultIU;
@@ -55,7 +55,7 @@ namespace SADesigner
             // Uses the same key as the buffer entries; matching compares exact long values.
             ShapeSAId = (long)ShapeCutCopied.get_Cells("User.SAObjId").get_Result("");
             //handle PIN Shift
-                ShapeGuid = ShapeCutCopied.get_UniqueID((short)1);
+                ShapeGuid = ShapeCutCopied.get_UniqueID((short)Microsoft.Office.Interop.Visio.VisUniqueIDArgs.visGetOrMakeGUID);
                 //Cut Copy Buffer contains nodes which are beeing cutcoppied
 
                 if (docsink.saApplication._cutcopybuffer.Count >= 1)
