@@ -92,7 +92,7 @@ namespace SADesigner
             ShapeHeight = ShapeCutCopied.get_Cells("Height").get_Result("");
             ShapeWidth = ShapeCutCopied.get_Cells("Width").get_Result("");
             //Get Fill Color
-            if (ShapeCutCopied.get_CellExistsU("FillForegnd", 0) != 0)
+            if (ShapeCutCopied.get_CellExistsU("FillForegnd", (short)Microsoft.Office.Interop.Visio.VisExistsFlags.visExistsAnywhere) != 0)
             {
                 Microsoft.Office.Interop.Visio.Cell fillcell;
 
