@@ -1114,21 +1114,21 @@ namespace SADesigner
         public ArrayList GetOfflineSupportedDiagramType()
         {
             ArrayList supportedDiagramList = new ArrayList();
-            string ErrorDoc = "<Supported>" +
+            string SupportedDoc = "<Supported>" +
                                         @"<Diagram><Type>Business Process</Type><MinorType>142</MinorType><Class>1</Class></Diagram>" +
                                     @"</Supported>";
 
             XmlDocument Doc = new XmlDocument();
-            Doc.LoadXml(ErrorDoc);
+            Doc.LoadXml(SupportedDoc);
 
-            XmlNodeList actors = Doc.SelectNodes(@"//Supported/Diagram");
-            foreach (XmlNode actor in actors)
+            XmlNodeList diagramNodes = Doc.SelectNodes(@"//Supported/Diagram");
+            foreach (XmlNode diagramNode in diagramNodes)
             {
                 SAObjectInfo diag = new SAObjectInfo();
 
-                XmlNode typeNode = actor.SelectSingleNode("Type");
-                XmlNode minorTypeNode = actor.SelectSingleNode("MinorType");
-                XmlNode classNode = actor.SelectSingleNode("Class");
+                XmlNode typeNode = diagramNode.SelectSingleNode("Type");
+                XmlNode minorTypeNode = diagramNode.SelectSingleNode("MinorType");
+                XmlNode classNode = diagramNode.SelectSingleNode("Class");
                 
                 
 
