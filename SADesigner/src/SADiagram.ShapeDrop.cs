@@ -1,0 +1,819 @@
+namespace SADesigner
+{
+#region  Imports
+
+using System;
+using Microsoft.Office.Interop.Visio;
+using System.Windows.Forms;
+using System.Xml;
+
+#endregion
+	/// <summary>
+	/// This classes is used to create a new diagram.  It will also parse out a sadiagram XML document and create a 
+	/// diagram based on its contents.  THe diagram is made up of symbols.  So this creates symbols, and then sets
+	/// the properties of the shape based on values set in the SA XML Document.
+	/// 
+	/// The symbols on the diagram are represented by the SASymbol.cs class.
+	/// </summary>
+	public partial class SADiagram:SABase
+	{
+
+        private SASymbol HandleShapeDrop(System.Xml.XmlNode aSymNode, Document aVisioDocObj, Document aVisioStencilObj)
+        {
+            SASymbol tempSym = null;
+            try
+            {   
+                SAMaster saMaster = (SAMaster)_docSink.SAMasters[System.Convert.ToInt64(aSymNode.Attributes["SAObjMinorTypeNum"].Value)];
+                Master aMasterObj = saMaster.Master;
+
+                XmlAttributeCollection n = aSymNode.Attributes;
+                Pages objPages = aVisioDocObj.Pages;
+                Page objPage = objPages[1];
+                double pagewidth, pageheight, lmargin, bmargin, rmargin, tmargin;
+                getPageProperties(objPage.PageSheet, out pagewidth, out pageheight, out lmargin, out bmargin, out rmargin, out tmargin);
+
+
+                double width=0, height=0, PinX=0, PinY=0;
+                if (n["SASymSizeX"] != null)
+                {
+                    width = ConvertPixalToInch(n["SASymSizeX"].Value);
+                }
+                if (n["SASymSizeY"] != null)
+                {
+                    height = ConvertPixalToInch(n["SASymSizeY"].Value);
+                }
+                if (n["SASymLocX"] != null)
+                {
+                    PinX = ConvertPixalToInch(n["SASymLocX"].Value) - width + lmargin + saMaster.LocPinX / saMaster.Width * width;
+                }
+                if (n["SASymLocY"] != null)
+                {
+                    PinY = pageheight - lmargin - ConvertPixalToInch(n["SASymLocY"].Value) + height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * height;
+                }
+
+
+                Shape sDropShape = objPage.Drop(aMasterObj, PinX, PinY);
+
+                tempSym = new SASymbol(_SAApplication, this);
+                tempSym.DocSink = _docSink;
+
+                tempSym.saMaster = saMaster;
+
+                tempSym.MinorTypeNumber = saMaster.MinorTypeNumber;
+                if (n["SASymSizeX"] != null)
+                {
+                    tempSym.Width = ConvertPixalToInch(n["SASymSizeX"].Value);
+                }
+                if (n["SASymSizeY"] != null)
+                {
+                    tempSym.Height = ConvertPixalToInch(n["SASymSizeY"].Value);
+                }
+                if (n["SASymLocX"] != null)
+                {
+                    tempSym.PinX = ConvertPixalToInch(n["SASymLocX"].Value) - tempSym.Width + lmargin + saMaster.LocPinX / saMaster.Width * tempSym.Width;
+                }
+                if (n["SASymLocY"] != null)
+                {
+                    tempSym.PinY = pageheight - lmargin - ConvertPixalToInch(n["SASymLocY"].Value) + tempSym.Height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * tempSym.Height;
+                }
+
+                if (!saMaster.IsConnector)
+                {
+                    tempSym.LocPinX = tempSym.Width * (saMaster.LocPinX / saMaster.Width);
+                    tempSym.LocPinY = tempSym.Height * (saMaster.LocPinY / saMaster.Height);
+                }
+                else  //for connector shapes, set the begin and end 
+                {
+                    long minortype = System.Convert.ToInt64(aSymNode.Attributes["SAObjMinorTypeNum"].Value);
+
+                    tempSym.LocPinX = tempSym.Width * 0.5;
+                    tempSym.LocPinY = tempSym.Height * 0.5;
+                    
+                    XmlNode beginlocNode = aSymNode.SelectSingleNode("SALocation[@SALocType='1']");
+                    if (beginlocNode != null)  //if they contian begin and end.
+                    {
+                        tempSym.ConnectorBeginX = ConvertPixalToInch(beginlocNode.Attributes["SALocX"].Value) - tempSym.Width + lmargin;
+                        tempSym.ConnectorBeginY = pageheight - lmargin - ConvertPixalToInch(beginlocNode.Attributes["SALocY"].Value);
+                    } 
+                    XmlNode endlocNode = aSymNode.SelectSingleNode("SALocation[@SALocType='0']");
+                    if ( endlocNode != null)
+                    {
+                        tempSym.ConnectorEndX = ConvertPixalToInch(endlocNode.Attributes["SALocX"].Value) - tempSym.Width + lmargin;
+                        tempSym.ConnectorEndY = pageheight - lmargin - ConvertPixalToInch(endlocNode.Attributes["SALocY"].Value);
+                    }
+                    switch (minortype)
+                    {
+                        case 782L:
+                            tempSym.TypeIndex = 1;
+                            break;
+                        case 781L:
+                            tempSym.TypeIndex = 0;
+                            break;
+                        case 783L:
+                            tempSym.TypeIndex = 2;
+                            break;
+                    }
+                }
+
+                tempSym.Shape = sDropShape;
+
+                string id = n["SAObjId"].Value;
+                if (id.StartsWith("_"))
+                {
+                    tempSym.Id = System.Convert.ToInt32(id.Split('_')[1]);
+                }
+                else
+                {
+                    tempSym.Id = System.Convert.ToInt32(id);
+                }
+
+
+                string defn = null;
+                if (n["SASymIdDef"] != null) // v6.2 attribute
+                    defn = n["SASymIdDef"].Value;
+
+                if (defn != null && !_xmlimport)
+                {
+                    string defidstr;
+                    if (defn.StartsWith("_"))
+                        defidstr = defn.Split('_')[1];
+                    else
+                        defidstr = defn;
+
+                    tempSym.DefinitionId = System.Convert.ToInt32(defidstr);
+
+
+                    // create a new definition, since one does not res already.
+                    SADefinition definition = new SADefinition(_docSink);
+                    definition.Shape = tempSym.Shape;
+                    definition.Id = tempSym.DefinitionId;
+                    if (n["SAObjName"] != null) 
+                        definition.Name = n["SAObjName"].Value;
+
+                    if (n["SAObjMajorTypeNum"] != null) 
+                        definition.MajorTypeNumber = System.Convert.ToInt64(n["SAObjMajorTypeNum"].Value);
+                    if (n["SAObjMajorTypeName"] != null) 
+                        definition.MajorTypeName = n["SAObjMajorTypeName"].Value;
+                    if (n["SAObjMinorTypeName"] != null) 
+                        definition.MinorTypeName = n["SAObjMinorTypeName"].Value;
+
+                    if (n["SAObjFQName"] != null) 
+                        definition.FQName = n["SAObjFQName"].Value;
+                    if (n["SAObjAuditId"] != null) 
+                        definition.AuditId = n["SAObjAuditId"].Value;
+                    if (n["SAObjUpdateTime"] != null) 
+                        definition.UpdateTime = n["SAObjUpdateTime"].Value;
+                    if (n["SAObjUpdateDate"] != null) 
+                        definition.UpdateDate = n["SAObjUpdateDate"].Value;
+
+                    // we set the definition 
+                    if (!_docSink.SADefSymbols.ContainsKey(definition.Id))
+                    {
+                        _docSink.SADefSymbols.Add(definition.Id, definition);
+                    }
+                    
+                    tempSym.Definition = definition;
+
+                    
+                    //get the additional definition properties from the SA Server
+                    if (tempSym.DefinitionId > 1 && _servicewrapper != null)
+                    {
+                        string rxml = "";
+                        string defxml = _servicewrapper.GetDefinitionXMLFromSA(tempSym.DefinitionId, ref rxml);
+                        // check for errors
+                        if (string.IsNullOrEmpty(rxml) && !string.IsNullOrEmpty(defxml))
+                        {
+                            try
+                            {
+                                System.Xml.XmlDocument defdoc = new XmlDocument();
+                                defdoc.LoadXml(defxml);
+
+                                System.Xml.XmlNode descnode = defdoc.SelectSingleNode("//SAProperty[@SAPrpName='Description']");
+                                if (descnode != null && descnode.Attributes["SAPrpValue"] != null)
+                                {
+                                    tempSym.Description = descnode.Attributes["SAPrpValue"].Value;
+                                }
+                            }
+                            catch { }
+
+                        }
+                    }
+
+                    
+                   
+                }
+                else if (_xmlimport) // import defintions
+                {
+                    SADefinition definition = new SADefinition(_docSink);
+                    definition.Shape = tempSym.Shape;
+
+                    string name = n["SAObjName"].Value;
+                    
+                    // the name is split at its double quotes into an XPath concat(), so any name matches as written
+                    string identifier = "//Classes/Class/SADefinition[@SAObjName=concat(\"" + name.Replace("\"", "\",'\"',\"") + "\",\"\")]";
+
+                    XmlNode symdefn = aSymNode.OwnerDocument.SelectSingleNode(identifier);
+                    if (symdefn != null)
+                    {
+                        long minortypenumber = System.Convert.ToInt64(symdefn.Attributes["SAObjMinorTypeNum"].Value);
+
+                        switch (minortypenumber)
+                        {
+                            case 601L://Gateway
+                                HandleGatewayDrop(symdefn, tempSym);
+                                break;
+                            case 603L://Proces
+                                HandleProcessDrop(symdefn, tempSym);
+                                break;
+
+                            case 602L://Event
+                                HandleEventDrop(symdefn, tempSym);
+                                break;
+
+                            case 610L: //Pool
+                                HandlePool(symdefn, tempSym);
+                                break;
+
+                            case 778L: //Data Object
+                                HandleDataObject(symdefn, tempSym);
+                                break;
+
+                            case 1L:
+                            case 6L:
+                            case 604L:
+                            case 607L:
+                            case 608L:
+                            case 609L:
+                            case 801L:
+                                HandleSymbolDescription(symdefn, tempSym);
+                                break;
+                        }
+                    }
+
+                }
+
+
+
+                #region get the label name and type position offsets
+
+                if (n["SAObjName"] != null) 
+                    tempSym.Name = n["SAObjName"].Value;
+                if (n["SASymZPDesc"] != null) 
+                    tempSym.Comment = n["SASymZPDesc"].Value;
+
+                //set the index of the type value.
+                // the TypeIndex cennot be set for Sequence flows. They are hardcoded to an index of 2.
+                if (saMaster.TypeList != null && sDropShape.get_CellExistsU(saMaster.TypeIndexCell, 0) != 0)
+                {
+                    XmlNode nodetype = aSymNode.SelectSingleNode("SAProperty[@SAPrpName='" + saMaster.TypeLabel + "']");
+                    // try to find one without the type prefix
+                    if (nodetype == null)
+                        nodetype = aSymNode.SelectSingleNode("SAProperty[@SAPrpName='" + saMaster.DefinitionTypeName + " " + saMaster.TypeLabel + "']");
+
+                    // set the type from the node found.
+                    if (nodetype != null)
+                    {
+                        string typevalue = nodetype.Attributes["SAPrpValue"].Value;
+                        for (int i = 0; i < saMaster.TypeList.Length; i++)
+                        {
+                            if (saMaster.TypeList[i].ToLower() == typevalue.ToLower())
+                            {
+                                tempSym.TypeIndex = i;
+                                break;
+                            }
+                        }
+                    }
+
+                    // if the connector type index is not set, but the definition type name matches an item in the list, then set that
+                    if (saMaster.IsConnector)
+                    {
+                        for (int i = 0; i < saMaster.TypeList.Length; i++)
+                        {
+                            if (saMaster.DefinitionTypeName != null && saMaster.TypeList[i].ToLower() == saMaster.DefinitionTypeName.ToLower())
+                            {
+                                tempSym.TypeIndex = i;
+                                break;
+                            }
+                        }
+                    }
+
+                }
+
+                // Trigger Index
+                if (saMaster.SubTypeList != null && sDropShape.get_CellExistsU(saMaster.SubTypeIndexCell, 0) != 0)
+                {
+
+                    XmlNode nodetype = aSymNode.SelectSingleNode("SAProperty[@SAPrpName='" + saMaster.SubTypeLabel + "']");
+
+                    // try to find one without the type prefix
+                    if (nodetype == null)
+                        nodetype = aSymNode.SelectSingleNode("SAProperty[@SAPrpName='" + saMaster.DefinitionTypeName + " " + saMaster.SubTypeLabel + "']");
+
+                    if (nodetype != null)
+                    {
+
+                        string typevalue = string.Empty;
+                        if (nodetype.Attributes["SAPrpValue"] != null)
+                        {
+                            typevalue = nodetype.Attributes["SAPrpValue"].Value;
+                        }
+
+                        for (int i = 0; i < saMaster.SubTypeList.Length; i++)
+                        {
+                            if (saMaster.SubTypeList[i].ToLower() == typevalue.ToLower() ||
+                                (typevalue.ToLower() == "t" && saMaster.SubTypeList[i].ToLower() == "true"))
+                            {
+                                tempSym.SubTypeIndex = i;
+                                break;
+                            }
+                        }
+                    }
+                }
+
+                // Mechanism Index
+                if (saMaster.SubTypeList1 != null && sDropShape.get_CellExistsU(saMaster.SubTypeIndexCell1, 0) != 0)
+                {
+                    XmlNode nodetype = aSymNode.SelectSingleNode("SAProperty[@SAPrpName='" + saMaster.SubTypeLabel1 + "']");
+
+                    // try to find one without the type prefix
+                    if (nodetype == null)
+                        nodetype = aSymNode.SelectSingleNode("SAProperty[@SAPrpName='" + saMaster.DefinitionTypeName + " " + saMaster.SubTypeLabel1 + "']");
+
+                    if (nodetype != null)
+                    {
+
+                        string typevalue = string.Empty;
+                        if (nodetype.Attributes["SAPrpValue"] != null)
+                        {
+                            typevalue = nodetype.Attributes["SAPrpValue"].Value;
+                        }
+
+                        for (int i = 0; i < saMaster.SubTypeList1.Length; i++)
+                        {
+                            if (saMaster.SubTypeList1[i].ToLower() == typevalue.ToLower())
+                            {
+                                tempSym.SubTypeIndex1 = i;
+                                break;
+                            }
+                        }
+                    }
+                }
+
+                // Sequential/Concurrent - store in the index 
+                if (sDropShape.get_CellExists("Prop.Sequential",0) != 0)
+                {
+                    string proplabel = sDropShape.Cells["Prop.Sequential.Label"].get_ResultStr("");
+                    XmlNode nodetype = aSymNode.SelectSingleNode("SAProperty[@SAPrpName='" + proplabel + "']");
+                    // probably no need to test this again above, but just to make sure.
+                    if (nodetype == null)
+                        nodetype = aSymNode.SelectSingleNode("SAProperty[@SAPrpName='" + saMaster.DefinitionTypeName + " " + proplabel + "']");
+
+                    if (nodetype != null)
+                    {
+                        string typevalue = string.Empty;
+                        if (nodetype.Attributes["SAPrpValue"] != null)
+                        {
+                            typevalue = nodetype.Attributes["SAPrpValue"].Value;
+                            if(typevalue == "T" || typevalue == "t" || typevalue == "True" || typevalue == "1")
+                            {
+                                sDropShape.Cells["Prop.Sequential"].ResultIU = 1;
+                                tempSym.SubTypeIndex2 = 1;
+                            }
+                            else
+                            {
+                                sDropShape.Cells["Prop.Sequential"].ResultIU = 0;
+                                tempSym.SubTypeIndex2 = 0;
+                            }
+                        }
+                    }
+                }
+
+
+                if (n["SAObjName"] != null) 
+                    tempSym.Name = n["SAObjName"].Value;
+                if (n["SASymZPDesc"] != null) 
+                    tempSym.Comment = n["SASymZPDesc"].Value;
+
+                string sFillString;
+                if (n["SASymFillColorRed"] != null ||
+                    n["SASymFillColorGreen"] != null ||
+                    n["SASymFillColorBlue"] != null)
+                {
+                    sFillString = "RGB(" + (n["SASymFillColorRed"] != null ? n["SASymFillColorRed"].Value.ToString() : "0")
+                                              + "," + (n["SASymFillColorGreen"] != null ? n["SASymFillColorGreen"].Value.ToString() : "0")
+                                              + "," + (n["SASymFillColorBlue"] != null ? n["SASymFillColorBlue"].Value.ToString() : "0") + ")";
+                }
+                else
+                {
+                    sFillString = "";
+                }
+
+                tempSym.FillColor = sFillString;
+                if (n["SASymNameSizeX"] != null) 
+                    tempSym.LabelWidth = ConvertPixalToInch(n["SASymNameSizeX"].Value);
+                if (n["SASymNameSizeY"] != null) 
+                    tempSym.LabelHeight = ConvertPixalToInch(n["SASymNameSizeY"].Value);
+                if (n["SASymDescSizeX"] != null)
+                {
+                    string val = n["SASymDescSizeX"].Value;
+                    if (val != "")
+                        tempSym.CommentWidth = ConvertPixalToInch(n["SASymDescSizeX"].Value);
+                }
+                if (n["SASymDescSizeY"] != null)
+                {
+                    string val = n["SASymDescSizeY"].Value;
+                    if (val != "")
+                        tempSym.CommentHeight = ConvertPixalToInch(n["SASymDescSizeY"].Value);
+                }
+                if (!saMaster.IsConnector)
+                {
+
+                    // find out if the label name should be inside the symbol or not
+                    if (tempSym.Name != null)
+                    {
+                        if (n["SASymTextFlags"] != null && n["SASymTextFlags"].Value != "0x082a")
+                        {
+                            tempSym.IsLabelInsideShape = false;
+
+                            tempSym.LabelPosX = ConvertPixalToInch(n["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + lmargin;
+                            tempSym.LabelPosY = ConvertPixalToInch(n["SASymLocY"].Value) - ConvertPixalToInch(n["SASymNameLocY"].Value) + tempSym.LabelHeight * 0.5;
+                        }
+                        else
+                        {
+                            tempSym.IsLabelInsideShape = true;
+                        }
+                    }
+
+                    if (tempSym.Comment != null)
+                    {
+                        try
+                        {
+
+                            if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocY"].Value != "0")
+                            {
+                                if (tempSym.Comment.Length > 0)
+                                {
+                                    tempSym.CommentPosX = ConvertPixalToInch(n["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + lmargin;
+                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - lmargin - ConvertPixalToInch(n["SASymDescLocY"].Value);
+                                }
+                            }
+                        }
+                        catch (System.Exception)
+                        {
+                            //Dont do anything, just skip description position
+                        }
+                    }
+                }
+                else  //connector shapes
+                {
+
+                    if (tempSym.Name != null)
+                    {
+                        tempSym.LabelPosX = ConvertPixalToInch(n["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + lmargin;
+                        tempSym.LabelPosY = ConvertPixalToInch(n["SASymLocY"].Value) - ConvertPixalToInch(n["SASymNameLocY"].Value) + tempSym.LabelHeight * 0.5;
+                    }
+                    
+                    if (tempSym.Comment != null)
+                    {
+                        try
+                        {
+
+                            if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocY"].Value != "0")
+                            {
+                                if (tempSym.Comment.Length > 0)
+                                {
+                                    tempSym.CommentPosX = ConvertPixalToInch(n["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + lmargin;
+                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - lmargin - ConvertPixalToInch(n["SASymDescLocY"].Value);
+                                }
+                            }
+                        }
+                        catch (System.Exception)
+                        {
+                            //Dont do anything, just skip description position
+                        }
+                    }
+                    
+
+                }
+
+                #endregion
+
+                // set the sequence number
+                try
+                {
+                    long mnum = tempSym.saMaster.MinorTypeNumber;
+                    // only add to sequence if it's expecting a sequence number.
+
+                    if (tempSym.Name != null)
+                    {
+                        long num = FindSequenceNumber(mnum, tempSym.Name);
+                        if (num != -1)
+                        {
+                            long nextnum = num + 1;
+                            if (_symbolsequencenum.Contains(mnum))
+                            {
+                                long expectednum = (long)_symbolsequencenum[mnum];
+                                // if we found a number greater than our expected number,
+                                // we then assume it's been changed by the user, and there
+                                // we use it, and set our expected number to the next one,
+                                // so if the flow has more lower numbers we skip them.
+                                if (nextnum > expectednum)
+                                {
+                                    _symbolsequencenum[mnum] = nextnum;
+                                }
+
+                                
+
+                            }
+                        }
+                    }
+                    // we have different values here, because we have to perform
+                    // calculations below on the xml values as real double values
+                    // then OffSetAllSymbol() will convert the xml values to Visio inch values.
+                    if (!_xmlvisiorouting)
+                    {
+                        if (!saMaster.IsConnector)
+                        {
+                            tempSym.SAXMLLocPinX = GetDoubleValue(n["SASymLocX"].Value);
+                            tempSym.SAXMLLocPinY = GetDoubleValue(n["SASymLocY"].Value);
+                            tempSym.SAXMLSizeX = GetDoubleValue(n["SASymSizeX"].Value);
+                            tempSym.SAXMLSizeY = GetDoubleValue(n["SASymSizeY"].Value);
+                        }
+                        else
+                        {
+                            tempSym.SAXMLConnectorEndLocX = GetDoubleValue(n["SASymEndLocX"].Value);
+                            tempSym.SAXMLConnectorEndLocY = GetDoubleValue(n["SASymEndLocY"].Value);
+                            tempSym.SAXMLConnectorStartLocX = GetDoubleValue(n["SASymStartLocX"].Value);
+                            tempSym.SAXMLConnectorStartLocY = GetDoubleValue(n["SASymStartLocY"].Value);
+
+                        }
+                    }
+                }
+                catch (System.Exception)
+                {
+                    // dont ruin the diagram, just don't change these values
+                }
+
+            }
+            catch (System.Exception)
+            {
+                
+            }
+
+            return tempSym;
+        }
+
+        /// <summary>
+        /// used to convert SA XML values to double values, returning 0 when the value cannot be converted.
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        private double GetDoubleValue(string value)
+        {
+            double retvalue = 0;
+            try
+            {
+                retvalue = System.Convert.ToDouble(value);
+            }
+            catch { }
+            return retvalue;
+        }
+
+        private SASymbol HandleTextDrop(System.Xml.XmlNode aSymNode, string aMasterName, Document aVisioDocObj, Document aVisioStencilObj)
+        {
+            Master aMasterObj = aVisioStencilObj.Masters[aMasterName];
+
+            XmlAttributeCollection n = aSymNode.Attributes;
+
+            Pages objPages = aVisioDocObj.Pages;
+            Page objPage = objPages[1];
+
+            double pagewidth, pageheight, lmargin, bmargin, rmargin, tmargin;
+            getPageProperties(objPage.PageSheet, out pagewidth, out pageheight, out lmargin, out bmargin, out rmargin, out tmargin);
+
+
+            SASymbol tempSym = new SASymbol(_SAApplication, this); ;
+
+            tempSym.PinX = ConvertPixalToInch(n["SASymLocX"].Value);
+            tempSym.PinY = pageheight - ConvertPixalToInch(n["SASymLocY"].Value);
+
+            Shape sDropShape = objPage.Drop(aMasterObj, tempSym.PinX, tempSym.PinY);
+
+            tempSym.DocSink = (DocEventSink)AppEventSink.myDocSinkHash[aVisioDocObj];
+
+            tempSym.Shape = sDropShape;
+
+            tempSym.Width = ConvertPixalToInch(n["SASymSizeX"].Value);
+            tempSym.Height = ConvertPixalToInch(n["SASymSizeY"].Value);
+
+            try
+            {
+                if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocY"].Value != "0")
+                {
+                    tempSym.Comment = n["SASymZPDesc"].Value;
+                }
+            }
+            catch (System.Exception)
+            {
+                //Dont do anything, just skip comment display
+            }
+            return tempSym;
+        }
+
+
+        public SASymbol HandleProcessDrop(System.Xml.XmlNode aSymNode, SASymbol aTempSym)
+        {
+            XmlNodeList Childnodes = aSymNode.ChildNodes;
+            foreach (XmlNode childnode in Childnodes)
+            {
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Description")
+                {
+                   aTempSym.Description = childnode.Attributes["SAPrpValue"].Value;
+                }
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Is Execution Sequential?"
+                    && aTempSym.Shape != null && aTempSym.Shape.get_CellExists("Prop.Sequential",0) != 0)
+                {
+                    if (childnode.Attributes["SAPrpValue"].Value == "T")
+                    {
+                        aTempSym.Shape.Cells["Prop.Sequential"].ResultIU = 1;
+                    }
+                    else
+                    {
+                        aTempSym.Shape.Cells["Prop.Sequential"].ResultIU = 0;
+                    }
+                }
+
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Task Type")
+                {
+                    //subType is Process_Task_Type
+                    switch (childnode.Attributes["SAPrpValue"].Value.ToLower())
+                    {
+                        case ("none"):
+                            aTempSym.SubTypeIndex1 = 0;
+                            break;
+                        case ("user"):
+                            aTempSym.SubTypeIndex1 = 1;
+                            break;
+                        case ("service"):
+                            aTempSym.SubTypeIndex1 = 2;
+                            break;
+                        case ("send"):
+                            aTempSym.SubTypeIndex1 = 3;
+                            break;
+                        case ("receive"):
+                            aTempSym.SubTypeIndex1 = 4;
+                            break;
+                        case ("script"):
+                            aTempSym.SubTypeIndex1 = 5;
+                            break;
+                        case ("abstract"):
+                            aTempSym.SubTypeIndex1 = 6;
+                            break;
+                        case ("manual"):
+                            aTempSym.SubTypeIndex1 = 7;
+                            break;
+                        case ("reference"):
+                            aTempSym.SubTypeIndex1 = 8;
+                            break;
+                        case ("business rule"):
+                            aTempSym.SubTypeIndex1 = 9;
+                            break;
+                        default:
+                            aTempSym.SubTypeIndex1 = 0;
+                            break;
+                    }
+                }
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Process Stereotype")
+                {
+                    switch (childnode.Attributes["SAPrpValue"].Value.ToLower())
+                    {
+                        case ("none"):
+                            aTempSym.TypeIndex = 0;
+                            break;
+                        case ("compensation"):
+                            aTempSym.TypeIndex = 1;
+                            break;
+                        case ("process"):
+                            aTempSym.TypeIndex = 2;
+                            break;
+                        case ("transaction"):
+                            aTempSym.TypeIndex = 3;
+                            break;
+                    }
+                }
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Process Character")
+                {
+                    //subType is Process_Character
+                    switch (childnode.Attributes["SAPrpValue"].Value.ToLower())
+                    {
+                        case ("iterative"):
+                            aTempSym.SubTypeIndex = 0;
+                            break;
+                        case ("neither iterative nor parallel"):
+                            aTempSym.SubTypeIndex = 1;
+                            break;
+                        case ("parallel"):
+                            aTempSym.SubTypeIndex = 2;
+                            break;
+                    }
+                }
+            }
+            return aTempSym;
+        }
+
+        public SASymbol HandleSymbolDescription(System.Xml.XmlNode aSymNode, SASymbol aTempSym)
+        {
+            XmlNodeList Childnodes = aSymNode.ChildNodes;
+            foreach (XmlNode childnode in Childnodes)
+            {
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Description")
+                {
+                    aTempSym.Description = childnode.Attributes["SAPrpValue"].Value;
+                }
+
+            }
+            return aTempSym;
+
+        }
+
+        public SASymbol HandleDataObject(System.Xml.XmlNode aSymNode, SASymbol aTempSym)
+        {
+            XmlNodeList Childnodes = aSymNode.ChildNodes;
+            foreach (XmlNode childnode in Childnodes)
+            {
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Description")
+                {
+                    aTempSym.Description = childnode.Attributes["SAPrpValue"].Value;
+                }
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Data Stereotype")
+                {
+                    switch (childnode.Attributes["SAPrpValue"].Value.ToLower())
+                    {
+                        case ("datainput"):
+                            aTempSym.SubTypeIndex = 0;
+                            break;
+                        case ("dataoutput"):
+                            aTempSym.SubTypeIndex = 1;
+                            break;
+                        case ("none"):
+                            aTempSym.SubTypeIndex = 2;
+                            break;
+                    }
+                }
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Collection"
+                    && aTempSym.Shape != null && aTempSym.Shape.get_CellExists("Prop.Collection",0) != 0)
+                {
+                    if (childnode.Attributes["SAPrpValue"].Value == "T" || childnode.Attributes["SAPrpValue"].Value == "True" ||
+                    childnode.Attributes["SAPrpValue"].Value == "1")
+                    {
+                        Microsoft.Office.Interop.Visio.Shape visioShape =
+                                              (Microsoft.Office.Interop.Visio.Shape)(aTempSym.Shape);
+                        visioShape.Cells["Prop.Collection"].ResultIU = 1;
+                    }
+                    else
+                    {
+                        Microsoft.Office.Interop.Visio.Shape visioShape =
+                                              (Microsoft.Office.Interop.Visio.Shape)(aTempSym.Shape);
+                        visioShape.Cells["Prop.Collection"].ResultIU = 0;
+                    }
+                }
+
+            }
+            return aTempSym;
+
+        }
+
+        public SASymbol HandlePool(System.Xml.XmlNode aSymNode, SASymbol aTempSym)
+        {
+            XmlNodeList Childnodes = aSymNode.ChildNodes;
+            foreach (XmlNode childnode in Childnodes)
+            {
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Description")
+                {
+                    aTempSym.Description = childnode.Attributes["SAPrpValue"].Value;
+                }
+                if (childnode.Name == "SAProperty" && childnode.Attributes["SAPrpName"].Value == "Collection"
+                    && aTempSym.Shape != null && aTempSym.Shape.get_CellExists("Prop.Collection",0) != 0)
+                {
+                    if (childnode.Attributes["SAPrpValue"].Value == "T" || childnode.Attributes["SAPrpValue"].Value == "True" ||
+                        childnode.Attributes["SAPrpValue"].Value == "1")
+                    {
+                        Microsoft.Office.Interop.Visio.Shape visioShape =
+                                              (Microsoft.Office.Interop.Visio.Shape)(aTempSym.Shape);
+                        visioShape.Cells["Prop.Collection"].ResultIU = 1;
+                    }
+                    else
+                    {
+                        Microsoft.Office.Interop.Visio.Shape visioShape =
+                                              (Microsoft.Office.Interop.Visio.Shape)(aTempSym.Shape);
+                        visioShape.Cells["Prop.Collection"].ResultIU = 0;
+                    }
+                }
+
+            }
+            return aTempSym;
+
+        }
+
+	}
+}
