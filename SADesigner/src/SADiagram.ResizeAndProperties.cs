@@ -71,10 +71,10 @@ using System.Diagnostics;
                     {
                         WidthVal = s.Shape.get_Cells("Width").ResultIU;
                     }
-                    // 779 (Name: Lane) - 780(Name: Pool): This checking is needed because Pools and lanes are already wider then former max for reach x, therefore 
+                    // 779 (Name: Pool) - 780 (Name: Lane): This checking is needed because Pools and lanes are already wider then former max for reach x, therefore 
                     // for those ones we are not doing recalculation here (our pune table has negative Pin value because Visio puts it oppo side of the screen)       
 
-                    if (s.MinorTypeNumber != 780 && s.MinorTypeNumber != 779)
+                    if (s.MinorTypeNumber != Utilities.SA_LANE_MINORTYPENUM && s.MinorTypeNumber != Utilities.SA_POOL_MINORTYPENUM)
                     {
 
 
@@ -149,7 +149,7 @@ using System.Diagnostics;
 
             #region  "Some initial checks for the type of the shape and type of the visio event captured"
                 /// we DO not waant to do any resizing when lanes or pools are inserted in a page
-            if (aSym.MinorTypeNumber == 779 || aSym.MinorTypeNumber == 780)
+            if (aSym.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_LANE_MINORTYPENUM)
             {
                 return true;
             }
@@ -178,7 +178,7 @@ using System.Diagnostics;
                     SASymbol pSym = (SASymbol)_docSink.SASymbols[aSym.ParentGuid];
 
                     /// we make sure it is a poo or a lane
-                    if (pSym.MinorTypeNumber == 779 || pSym.MinorTypeNumber == 780)
+                    if (pSym.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM || pSym.MinorTypeNumber == Utilities.SA_LANE_MINORTYPENUM)
                     {
 
 
@@ -230,7 +230,7 @@ using System.Diagnostics;
                                 pSym.SetShapeProperty("Height", (pSym.Height + difSummary).ToString(), false, false);
                                 //if  parent resize (grow) we need somehow to change its as well location pin which contains the id of its parent directly! in visio it means
                                 /// we may have some hirarachical setting that is preditermined for our sake when we dragging svg's from the MB.
-                                if (pSym.MinorTypeNumber == 780)
+                                if (pSym.MinorTypeNumber == Utilities.SA_LANE_MINORTYPENUM)
                                 {
                                     SASymbol ppSym = (SASymbol)_docSink.SASymbols[pSym.ParentGuid];
                                     if (ppSym != null)
@@ -283,7 +283,7 @@ using System.Diagnostics;
 
                                 /// 11/09/2012 (19)    If we move a shape in a lane, the pool (also the lane) shift or grow ABOVE will have now to resize equably between however 
                                 //all the lanes intact and evenly share the hit screen with those lanes !! Let's see how that could be done!!
-                                if (pSym.MinorTypeNumber == 780)
+                                if (pSym.MinorTypeNumber == Utilities.SA_LANE_MINORTYPENUM)
                                 {
                                     ppSym = (SASymbol)_docSink.SASymbols[pSym.ParentGuid];
                                     if (ppSym != null)
@@ -355,7 +355,7 @@ using System.Diagnostics;
 
                 if (sym != null)
                 {
-                    if (sym.MinorTypeNumber == 779 || sym.MinorTypeNumber == 780)
+                    if (sym.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM || sym.MinorTypeNumber == Utilities.SA_LANE_MINORTYPENUM)
                     {
                         double aSymBottom = aSym.PinY - (aSym.LocPinY);
                         double symTop = sym.PinY;
@@ -458,23 +458,23 @@ using System.Diagnostics;
             bool display = true;
             switch (MinorTypeNumber)
             {
-                case 1:
-                case 2:
-                case 4:
-                case 6:
-                case 12:
+                case Utilities.SA_TEXT_MINORTYPE:
+                case Utilities.SA_RECTANGLE_MINORTYPENUM:
+                case Utilities.SA_DOCBLOCK_MINORTYPENUM:
+                case Utilities.SA_GATEWAY_MINORTYPENUM:
+                case Utilities.SA_EVENT_MINORTYPENUM:
                     display = false;
                     break;
-                case 777:
+                case Utilities.SA_PROCESS_MINORTYPENUM:
                     display = true;
                     break;
-                case 778:
-                case 779:
-                case 780:
-                case 781:
-                case 782:
-                case 783:
-                case 848:
+                case Utilities.SA_DATAOBJECT_MINORTYPENUM:
+                case Utilities.SA_POOL_MINORTYPENUM:
+                case Utilities.SA_LANE_MINORTYPENUM:
+                case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
+                case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
+                case Utilities.SA_ASSOCIATION_MINORTYPENUM:
+                case Utilities.SA_GROUP_MINORTYPENUM:
                     display = false;
                     break;
             }
@@ -504,23 +504,23 @@ using System.Diagnostics;
             bool display = true;
             switch (MinorTypeNumber)
             {
-                case 1:
-                case 2:
-                case 4:
-                case 6:
+                case Utilities.SA_TEXT_MINORTYPE:
+                case Utilities.SA_RECTANGLE_MINORTYPENUM:
+                case Utilities.SA_DOCBLOCK_MINORTYPENUM:
+                case Utilities.SA_GATEWAY_MINORTYPENUM:
                     display = false;
                     break;
-                case 12:
-                case 777:
+                case Utilities.SA_EVENT_MINORTYPENUM:
+                case Utilities.SA_PROCESS_MINORTYPENUM:
                     display = true;
                     break;
-                case 778:
-                case 779:
-                case 780:
-                case 781:
-                case 782:
-                case 783:
-                case 848:
+                case Utilities.SA_DATAOBJECT_MINORTYPENUM:
+                case Utilities.SA_POOL_MINORTYPENUM:
+                case Utilities.SA_LANE_MINORTYPENUM:
+                case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
+                case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
+                case Utilities.SA_ASSOCIATION_MINORTYPENUM:
+                case Utilities.SA_GROUP_MINORTYPENUM:
                     display = false;
                     break;
             }
@@ -550,23 +550,23 @@ using System.Diagnostics;
             bool display = true;
             switch (MinorTypeNumber)
             {
-                case 1:
-                case 2:
-                case 4:
-                case 6:
-                case 12:
+                case Utilities.SA_TEXT_MINORTYPE:
+                case Utilities.SA_RECTANGLE_MINORTYPENUM:
+                case Utilities.SA_DOCBLOCK_MINORTYPENUM:
+                case Utilities.SA_GATEWAY_MINORTYPENUM:
+                case Utilities.SA_EVENT_MINORTYPENUM:
                     display = false;
                     break;
-                case 777:
-                case 778:
-                case 779:
-                case 782:
+                case Utilities.SA_PROCESS_MINORTYPENUM:
+                case Utilities.SA_DATAOBJECT_MINORTYPENUM:
+                case Utilities.SA_POOL_MINORTYPENUM:
+                case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
                     display = true;
                     break;
-                case 780:
-                case 781:
-                case 783:
-                case 848:
+                case Utilities.SA_LANE_MINORTYPENUM:
+                case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
+                case Utilities.SA_ASSOCIATION_MINORTYPENUM:
+                case Utilities.SA_GROUP_MINORTYPENUM:
                     display = false;
                     break;
             }
@@ -595,21 +595,21 @@ using System.Diagnostics;
             bool display = true;
             switch (MinorTypeNumber)
             {
-                case 1:
-                case 4:
+                case Utilities.SA_TEXT_MINORTYPE:
+                case Utilities.SA_DOCBLOCK_MINORTYPENUM:
                     display = false;
                     break;
-                case 2:
-                case 6:
-                case 12:
-                case 777:
-                case 778:
-                case 779:
-                case 780:
-                case 781:
-                case 782:
-                case 783:
-                case 848:
+                case Utilities.SA_RECTANGLE_MINORTYPENUM:
+                case Utilities.SA_GATEWAY_MINORTYPENUM:
+                case Utilities.SA_EVENT_MINORTYPENUM:
+                case Utilities.SA_PROCESS_MINORTYPENUM:
+                case Utilities.SA_DATAOBJECT_MINORTYPENUM:
+                case Utilities.SA_POOL_MINORTYPENUM:
+                case Utilities.SA_LANE_MINORTYPENUM:
+                case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
+                case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
+                case Utilities.SA_ASSOCIATION_MINORTYPENUM:
+                case Utilities.SA_GROUP_MINORTYPENUM:
                     display = true;
                     break;
             }
@@ -670,7 +670,7 @@ using System.Diagnostics;
                     case bpmndiagramtype.simple:
                         break;
                     case bpmndiagramtype.descriptive:
-                        if (MinorTypeNumber == 777)
+                        if (MinorTypeNumber == Utilities.SA_PROCESS_MINORTYPENUM)
                         {
                             display = true;
                         }
@@ -706,7 +706,7 @@ using System.Diagnostics;
                         break;
                     case bpmndiagramtype.descriptive:
                         //Condition for ExpandedSubprocess
-                        if (MinorTypeNumber == 12)
+                        if (MinorTypeNumber == Utilities.SA_EVENT_MINORTYPENUM)
                         {
                             display = true;
                         }
@@ -739,13 +739,13 @@ using System.Diagnostics;
                 switch (_SAApplication.CurrSettingBPMNDiagramType)
                 {
                     case bpmndiagramtype.simple:
-                        if (MinorTypeNumber == 6)
+                        if (MinorTypeNumber == Utilities.SA_GATEWAY_MINORTYPENUM)
                         {
                             display = true;
                         }
                         break;
                     case bpmndiagramtype.descriptive:
-                        if (MinorTypeNumber == 6 || MinorTypeNumber == 12)
+                        if (MinorTypeNumber == Utilities.SA_GATEWAY_MINORTYPENUM || MinorTypeNumber == Utilities.SA_EVENT_MINORTYPENUM)
                         {
                             display = true;
                         }
@@ -778,22 +778,22 @@ using System.Diagnostics;
 
             switch (MinorTypeNumber)
             {
-                case 1:
-                case 2:
+                case Utilities.SA_TEXT_MINORTYPE:
+                case Utilities.SA_RECTANGLE_MINORTYPENUM:
                 case 3:
-                case 4:
+                case Utilities.SA_DOCBLOCK_MINORTYPENUM:
                 case 5:
-                case 6:
-                case 12:
-                case 777:
-                case 778:
-                case 779:
-                case 780:
+                case Utilities.SA_GATEWAY_MINORTYPENUM:
+                case Utilities.SA_EVENT_MINORTYPENUM:
+                case Utilities.SA_PROCESS_MINORTYPENUM:
+                case Utilities.SA_DATAOBJECT_MINORTYPENUM:
+                case Utilities.SA_POOL_MINORTYPENUM:
+                case Utilities.SA_LANE_MINORTYPENUM:
                     display = true;
                     break;
-                case 781:
-                case 782:
-                case 783:
+                case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
+                case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
+                case Utilities.SA_ASSOCIATION_MINORTYPENUM:
                     display = false;
                     break;
             }
@@ -915,21 +915,21 @@ using System.Diagnostics;
             bool display = true;
             switch (MinorTypeNumber)
             {
-                case 1:
-                case 4:
+                case Utilities.SA_TEXT_MINORTYPE:
+                case Utilities.SA_DOCBLOCK_MINORTYPENUM:
                     display = false;
                     break;
-                case 2:
-                case 6:
-                case 12:
-                case 777:
-                case 778:
-                case 779:
-                case 780:
-                case 781:
-                case 782:
-                case 783:
-                case 848:
+                case Utilities.SA_RECTANGLE_MINORTYPENUM:
+                case Utilities.SA_GATEWAY_MINORTYPENUM:
+                case Utilities.SA_EVENT_MINORTYPENUM:
+                case Utilities.SA_PROCESS_MINORTYPENUM:
+                case Utilities.SA_DATAOBJECT_MINORTYPENUM:
+                case Utilities.SA_POOL_MINORTYPENUM:
+                case Utilities.SA_LANE_MINORTYPENUM:
+                case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
+                case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
+                case Utilities.SA_ASSOCIATION_MINORTYPENUM:
+                case Utilities.SA_GROUP_MINORTYPENUM:
                     display = true;
                     break;
             }

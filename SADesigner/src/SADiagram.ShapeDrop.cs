@@ -103,13 +103,13 @@ using System.Xml;
                     }
                     switch (minortype)
                     {
-                        case 782L:
+                        case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
                             tempSym.TypeIndex = 1;
                             break;
-                        case 781L:
+                        case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
                             tempSym.TypeIndex = 0;
                             break;
-                        case 783L:
+                        case Utilities.SA_ASSOCIATION_MINORTYPENUM:
                             tempSym.TypeIndex = 2;
                             break;
                     }

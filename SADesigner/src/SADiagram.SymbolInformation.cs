@@ -18,7 +18,7 @@ using SAVisioUtils;
             {
                 XmlDocument Symdoc = new XmlDocument();
                 bool isFillColorOn = true;
-                if (aSym.MinorTypeNumber == 783 || aSym.MinorTypeNumber == 782 || aSym.MinorTypeNumber == 781)
+                if (aSym.MinorTypeNumber == Utilities.SA_ASSOCIATION_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_SEQUENCEFLOW_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_MESSAGEFLOW_MINORTYPENUM)
                 {
                     Symdoc.LoadXml("<SASymbol SAObjId=\"\" SAVisioGuid=\"\" SAObjName=\"\" SAObjMinorTypeName=\"\" SAObjMinorTypeNum=\"\" SAObjMajorTypeNum=\"\" SAObjFQName=\"\" SASymIdDgm=\"\" SASymArrangement=\"0\" SASymOtherSymbology=\"0\" SASymOrder=\"0\" SASymXPEntity=\"0\" SASymXPLink=\"65535\" SASymXPGroup=\"65535\" SASymXPSibling=\"65535\" SASymXPSubordinate=\"65535\" SASymPenStyle=\"0x0010\" SASymFontName=\"Arial\" SASymFontHeight=\"0x008c\" SASymFontFlags=\"0x0003\" SASymLineStyle=\"0x0003\" SASymFlags=\"0x8001\" SASymFlags2=\"0x0000\" SASymFlags3=\"0x0000\" SASymFGColor=\"0x00\" SASymSeqNum=\"0\" SASymHidden=\"0\" SASymHasDspMode=\"0\" SASymPenColorOn=\"0\" SASymPenColorRed=\"0\" SASymPenColorGreen=\"0\" SASymPenColorBlue=\"0\" SASymFillColorOn=\"1\" SASymFillColorRed=\"64\" SASymFillColorGreen=\"128\" SASymFillColorBlue=\"128\" SASymFontColorOn=\"1\" SASymFontColorRed=\"0\" SASymFontColorGreen=\"0\" SASymFontColorBlue=\"0\" SASymStartLocX=\"\" SASymStartLocY=\"\" SASymEndLocX=\"\" SASymEndLocY=\"\" SASymHasFromArrow=\"F\" SASymHasToArrow=\"T\" SASymNameLocX=\"\" SASymNameLocY=\"\" SASymNameSizeX=\"\" SASymNameSizeY=\"\" SASymDescLocX=\"\" SASymDescLocY=\"\" SASymDescSizeX=\"\" SASymDescSizeY=\"\" SASymZPDesc=\"\" ></SASymbol>");
                 }
@@ -153,7 +153,7 @@ using SAVisioUtils;
                 //SASymTextFlags
                 if (symAttColl["SASymTextFlags"] != null)
                 {
-                    if (aSym.MinorTypeNumber == 1152)
+                    if (aSym.MinorTypeNumber == Utilities.SA_DATASTORE_MINORTYPENUM)
                         symAttColl["SASymTextFlags"].Value = "0x22";
                     else if( isNameInsideDiagram(aSym))
                         symAttColl["SASymTextFlags"].Value = "0x082a";
@@ -592,12 +592,12 @@ using SAVisioUtils;
 
         private string GetPenStyle(SASymbol aSym)
         {
-            if (aSym.MinorTypeNumber == 12) // Class_Has
+            if (aSym.MinorTypeNumber == Utilities.SA_EVENT_MINORTYPENUM)
             {
                 //Override Visio Line Pattern
                 return Utilities.IntToHex(16);
             }
-            else if (aSym.MinorTypeNumber == 783 || aSym.MinorTypeNumber == 781 || aSym.MinorTypeNumber == 782)
+            else if (aSym.MinorTypeNumber == Utilities.SA_ASSOCIATION_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_MESSAGEFLOW_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_SEQUENCEFLOW_MINORTYPENUM)
             {
                 if (aSym.Shape.get_CellExistsU("LinePattern", 0) != 0)
                 {
@@ -669,7 +669,7 @@ using SAVisioUtils;
 
         private bool isNameInsideDiagram(SASymbol aSym)
         {
-            if (aSym.MinorTypeNumber == 779 || aSym.MinorTypeNumber == 780 || aSym.MinorTypeNumber == 783 || aSym.MinorTypeNumber == 782 || aSym.MinorTypeNumber == 781)
+            if (aSym.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_LANE_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_ASSOCIATION_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_SEQUENCEFLOW_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_MESSAGEFLOW_MINORTYPENUM)
                 return true;
 
             int hit = aSym.Shape.HitTest(aSym.PinX - aSym.LocPinX + aSym.LabelPosX, aSym.PinY - aSym.LocPinY + aSym.LabelPosY, 0);

@@ -27,7 +27,7 @@ using System.Xml.XPath;
                 xmlAttrColl["SAObjId"].Value = DDiD.ToString();
                 xmlAttrColl["SAObjName"].Value = aDigName;
                 xmlAttrColl["SAObjMinorTypeName"].Value = "Business Process";
-                xmlAttrColl["SAObjMinorTypeNum"].Value = 142.ToString();
+                xmlAttrColl["SAObjMinorTypeNum"].Value = Utilities.SA_DIAGRAM_BPMN_ID.ToString();
                 xmlAttrColl["SAObjMajorTypeNum"].Value = "1";
                 xmlAttrColl["SAObjUpdateDate"].Value = ((IVDocument)aVisDocObj).TimeEdited.Date.ToString();
                 xmlAttrColl["SAObjUpdateTime"].Value = ((IVDocument)aVisDocObj).TimeEdited.TimeOfDay.ToString();
@@ -403,13 +403,13 @@ using System.Xml.XPath;
                 {
                     if (_encyclopedia == null)
                     {
-                        sVSDFile = _folderManager.createFilePath(diaName + ".vsd", 142L, "Unassigned Encyclopedia", _SAApplication.Server);
-                        xmlFile = _folderManager.createFilePath(diaName + ".xml", 142L, "Unassigned Encyclopedia", _SAApplication.Server);
+                        sVSDFile = _folderManager.createFilePath(diaName + ".vsd", Utilities.SA_DIAGRAM_BPMN_ID, "Unassigned Encyclopedia", _SAApplication.Server);
+                        xmlFile = _folderManager.createFilePath(diaName + ".xml", Utilities.SA_DIAGRAM_BPMN_ID, "Unassigned Encyclopedia", _SAApplication.Server);
                     }
                     else
                     {
-                        sVSDFile = _folderManager.createFilePath(diaName + ".vsd", 142L, _encyclopedia.EncyclopediaName, _SAApplication.Server);
-                        xmlFile = _folderManager.createFilePath(diaName + ".xml", 142L, _encyclopedia.EncyclopediaName, _SAApplication.Server);
+                        sVSDFile = _folderManager.createFilePath(diaName + ".vsd", Utilities.SA_DIAGRAM_BPMN_ID, _encyclopedia.EncyclopediaName, _SAApplication.Server);
+                        xmlFile = _folderManager.createFilePath(diaName + ".xml", Utilities.SA_DIAGRAM_BPMN_ID, _encyclopedia.EncyclopediaName, _SAApplication.Server);
                     }
 
                     aSAXmlDoc.Save(xmlFile);

@@ -91,7 +91,7 @@ using IVisio = Microsoft.Office.Interop.Visio;
 						{
 							string checkExistance = null;
 
-							checkExistance = _servicewrapper.CheckDiagramAlreadyExists(filename, 142);
+							checkExistance = _servicewrapper.CheckDiagramAlreadyExists(filename, Utilities.SA_DIAGRAM_BPMN_ID);
 							if (checkExistance != null)
 							{
 								checkExist = bool.Parse(checkExistance);
@@ -99,12 +99,12 @@ using IVisio = Microsoft.Office.Interop.Visio;
 								if (checkExist)
 								{
 									bool InOffLineFilesandIsOpened = false;
-									InOffLineFilesandIsOpened = _folderManager.CheckInOfflineXML(_SAApplication.saEncylcopedia.EncyclopediaName, _SAApplication.Server, filename, 142L, DiagramItems.Diagram);
+									InOffLineFilesandIsOpened = _folderManager.CheckInOfflineXML(_SAApplication.saEncylcopedia.EncyclopediaName, _SAApplication.Server, filename, Utilities.SA_DIAGRAM_BPMN_ID, DiagramItems.Diagram);
 									if (InOffLineFilesandIsOpened)
 									{
 										//just diagram ddid need to be compared
 										bool diagramOpenedFromSA = false;
-										diagramOpenedFromSA = _folderManager.IsCheckedOutFromSA(_SAApplication.saEncylcopedia.EncyclopediaName, _SAApplication.Server, filename, 142L, DiagramItems.Diagram);
+										diagramOpenedFromSA = _folderManager.IsCheckedOutFromSA(_SAApplication.saEncylcopedia.EncyclopediaName, _SAApplication.Server, filename, Utilities.SA_DIAGRAM_BPMN_ID, DiagramItems.Diagram);
 										if (!diagramOpenedFromSA)
 										{
 											MessageBox.Show("Diagram with the same name already exists in SA. Please rename the diagram and save.", "SA Process Integrator", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
@@ -115,7 +115,7 @@ using IVisio = Microsoft.Office.Interop.Visio;
 
 											setPropertiesFromPage();
 
-											int objddid =_folderManager.GetDDIDForObjectCheckedOutFromSA(_SAApplication.saEncylcopedia.EncyclopediaName, _SAApplication.Server, filename, 142L, DiagramItems.Diagram);
+											int objddid =_folderManager.GetDDIDForObjectCheckedOutFromSA(_SAApplication.saEncylcopedia.EncyclopediaName, _SAApplication.Server, filename, Utilities.SA_DIAGRAM_BPMN_ID, DiagramItems.Diagram);
 											if (_ddid == objddid)
 											{
 												DialogResult dr = MessageBox.Show("Diagram was opened from SA. Do you wish to save these changes back to SA?", "SA Process Integrator", MessageBoxButtons.OKCancel,MessageBoxIcon.Asterisk);
@@ -193,18 +193,18 @@ using IVisio = Microsoft.Office.Interop.Visio;
 											}
 											switch (currSASymbol.MinorTypeNumber)
 											{
-												case 2:
-												case 6:
-												case 12:
-												case 777:
-												case 778:
-												case 779:
-												case 780:
-												case 848:
-												case 1152:
-												case 781:
-												case 782:
-												case 783:
+												case Utilities.SA_RECTANGLE_MINORTYPENUM:
+												case Utilities.SA_GATEWAY_MINORTYPENUM:
+												case Utilities.SA_EVENT_MINORTYPENUM:
+												case Utilities.SA_PROCESS_MINORTYPENUM:
+												case Utilities.SA_DATAOBJECT_MINORTYPENUM:
+												case Utilities.SA_POOL_MINORTYPENUM:
+												case Utilities.SA_LANE_MINORTYPENUM:
+												case Utilities.SA_GROUP_MINORTYPENUM:
+												case Utilities.SA_DATASTORE_MINORTYPENUM:
+												case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
+												case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
+												case Utilities.SA_ASSOCIATION_MINORTYPENUM:
 													if ((currSASymbol.Name.Length != 0) && (currSASymbol.Name != string.Empty))
 													{
 														xmlResult1 = FillForCheckDefinitioInformation(currSASymbol, DDiD.ToString());
@@ -249,7 +249,7 @@ using IVisio = Microsoft.Office.Interop.Visio;
 							setPropertiesFromPage();
 							if ((DDiD <= 0) || checkExist == false)
 							{
-								DDiD = _servicewrapper.CreateDiagram(filename, 142);
+								DDiD = _servicewrapper.CreateDiagram(filename, Utilities.SA_DIAGRAM_BPMN_ID);
 								setPageFromProperties();
 								if (DDiD > 0)
 								{
@@ -299,9 +299,9 @@ using IVisio = Microsoft.Office.Interop.Visio;
 							long shapeMinorType = sysarchSym.MinorTypeNumber;
 							switch (shapeMinorType)
 							{
-								case 781:
-								case 782:
-								case 783:
+								case Utilities.SA_MESSAGEFLOW_MINORTYPENUM:
+								case Utilities.SA_SEQUENCEFLOW_MINORTYPENUM:
+								case Utilities.SA_ASSOCIATION_MINORTYPENUM:
 									sysarchSym.SetPropertiesFromShape();
 									xmlResult1 = FillSymbolInformation(sysarchSym, DDiD.ToString());
 									_incompleteConHash.Add(sysarchSym.Guid,xmlResult1);
@@ -311,15 +311,15 @@ using IVisio = Microsoft.Office.Interop.Visio;
 										_droppedDefinitionHash.Add(shapeUniqueID, xmlResult1.DocumentElement);
 									}
 									break;
-								case 2:
-								case 6:
-								case 12:
-								case 777:
-								case 778:
-								case 779:
-								case 780:
-								case 848:
-								case 1152:
+								case Utilities.SA_RECTANGLE_MINORTYPENUM:
+								case Utilities.SA_GATEWAY_MINORTYPENUM:
+								case Utilities.SA_EVENT_MINORTYPENUM:
+								case Utilities.SA_PROCESS_MINORTYPENUM:
+								case Utilities.SA_DATAOBJECT_MINORTYPENUM:
+								case Utilities.SA_POOL_MINORTYPENUM:
+								case Utilities.SA_LANE_MINORTYPENUM:
+								case Utilities.SA_GROUP_MINORTYPENUM:
+								case Utilities.SA_DATASTORE_MINORTYPENUM:
 									sysarchSym.SetPropertiesFromShape();
 									xmlResult1 = FillSymbolInformation(sysarchSym, DDiD.ToString());
 									_droppedSymHash.Add(shapeUniqueID, xmlResult1.DocumentElement);
@@ -329,8 +329,8 @@ using IVisio = Microsoft.Office.Interop.Visio;
 										_droppedDefinitionHash.Add(shapeUniqueID, xmlResult1.DocumentElement);
 									}
 									break;
-								case 1:
-								case 4:
+								case Utilities.SA_TEXT_MINORTYPE:
+								case Utilities.SA_DOCBLOCK_MINORTYPENUM:
 									sysarchSym.SetPropertiesFromShape();
 									xmlResult1 = FillSymbolInformation(sysarchSym, DDiD.ToString());
 									_droppedSymHash.Add(shapeUniqueID, xmlResult1.DocumentElement);
@@ -567,14 +567,14 @@ using IVisio = Microsoft.Office.Interop.Visio;
 					string wmffile = null;
 					if (_encyclopedia == null)
 					{
-						newvisiofile = _folderManager.createFilePath(filename + ".vsd", 142L, "Unassigned Encyclopedia", _SAApplication.Server);
-						wmffile = _folderManager.GetaFilePath(filename + ".wmf", 142L, "Unassigned Encyclopedia",_SAApplication.Server);
+						newvisiofile = _folderManager.createFilePath(filename + ".vsd", Utilities.SA_DIAGRAM_BPMN_ID, "Unassigned Encyclopedia", _SAApplication.Server);
+						wmffile = _folderManager.GetaFilePath(filename + ".wmf", Utilities.SA_DIAGRAM_BPMN_ID, "Unassigned Encyclopedia",_SAApplication.Server);
 						
 					}
 					else
 					{
-						newvisiofile = _folderManager.createFilePath(filename + ".vsd", 142L, _encyclopedia.EncyclopediaName,_encyclopedia.ConnectionName);
-						wmffile = _folderManager.GetaFilePath(filename + ".wmf", 142L, _encyclopedia.EncyclopediaName,_encyclopedia.ConnectionName);
+						newvisiofile = _folderManager.createFilePath(filename + ".vsd", Utilities.SA_DIAGRAM_BPMN_ID, _encyclopedia.EncyclopediaName,_encyclopedia.ConnectionName);
+						wmffile = _folderManager.GetaFilePath(filename + ".wmf", Utilities.SA_DIAGRAM_BPMN_ID, _encyclopedia.EncyclopediaName,_encyclopedia.ConnectionName);
 					}
 					if (_docSink.Application != null)
 					{
