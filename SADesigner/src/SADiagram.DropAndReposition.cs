@@ -166,7 +166,7 @@ namespace SADesigner
             double localConvertPixalToInch = 0;
             if (aCoordinate != "")
             {
-                localConvertPixalToInch = Convert.ToDouble(aCoordinate) * 0.010000;
+                localConvertPixalToInch = Convert.ToDouble(aCoordinate) * Utilities.PixelToInchFormat;
             }
 
             return localConvertPixalToInch;

@@ -488,7 +488,7 @@ namespace SADesigner
 			if(DDiD ==0 || DDiD == -1)
 			{
 				Random r = new Random();
-				DDiD = r.Next(1, 32000) * -1;
+				DDiD = r.Next(Utilities.ddidMinValue, Utilities.ddidMaxValue) * -1;
 				aPage.PageSheet.Cells["User.SAObjId"].FormulaU = DDiD.ToString();
 			}
 			else
@@ -510,7 +510,7 @@ namespace SADesigner
 			if(DDiD ==0)
 			{
 				Random r = new Random();
-				DDiD = r.Next(1, 32000) * -1;
+				DDiD = r.Next(Utilities.ddidMinValue, Utilities.ddidMaxValue) * -1;
 				aPage.PageSheet.Cells["User.SAObjId"].FormulaU = DDiD.ToString();
 			}
 		}

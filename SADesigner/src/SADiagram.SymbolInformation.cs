@@ -595,7 +595,7 @@ using SAVisioUtils;
             if (aSym.MinorTypeNumber == Utilities.SA_EVENT_MINORTYPENUM)
             {
                 //Override Visio Line Pattern
-                return Utilities.IntToHex(16);
+                return Utilities.IntToHex(Utilities.PEN_STYLE_1);
             }
             else if (aSym.MinorTypeNumber == Utilities.SA_ASSOCIATION_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_MESSAGEFLOW_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_SEQUENCEFLOW_MINORTYPENUM)
             {
@@ -604,17 +604,17 @@ using SAVisioUtils;
                     string ptrn = ((Visio.IVCell)aSym.Shape.Cells["LinePattern"]).get_ResultStr("");
                     double pattern = Convert.ToDouble(ptrn);
                     if (pattern == 1)
-                        return Utilities.IntToHex(16);
+                        return Utilities.IntToHex(Utilities.PEN_STYLE_1);
                     else if (pattern > 1 && pattern <= 10)
-                        return Utilities.IntToHex(1);
+                        return Utilities.IntToHex(Utilities.PEN_STYLE_6);
                     else if (pattern > 10 && pattern <= 20)
-                        return Utilities.IntToHex(2);
+                        return Utilities.IntToHex(Utilities.PEN_STYLE_7);
                     else if (pattern > 20 && pattern <= 30)
-                        return Utilities.IntToHex(4);
+                        return Utilities.IntToHex(Utilities.PEN_STYLE_9);
                     else if (pattern > 30 )
-                        return Utilities.IntToHex(3);
+                        return Utilities.IntToHex(Utilities.PEN_STYLE_8);
                     else
-                        return Utilities.IntToHex(3);
+                        return Utilities.IntToHex(Utilities.PEN_STYLE_8);
 
                 }
             }
@@ -632,15 +632,15 @@ using SAVisioUtils;
                             double dbPattern = aSym.Shape.Cells["LineWeight"].get_Result("pt");
 
                             if(dbPattern > 0 && dbPattern <= 1) 
-                                return Utilities.IntToHex(16);
+                                return Utilities.IntToHex(Utilities.PEN_STYLE_1);
                             else if (dbPattern > 1 && dbPattern <= 2) 
-                                return Utilities.IntToHex(48);
+                                return Utilities.IntToHex(Utilities.PEN_STYLE_2);
                             else if (dbPattern > 2 && dbPattern <= 3) 
-                                return Utilities.IntToHex(64);
+                                return Utilities.IntToHex(Utilities.PEN_STYLE_3);
                             else if (dbPattern > 3) 
-                                return Utilities.IntToHex(128);
+                                return Utilities.IntToHex(Utilities.PEN_STYLE_4);
                             else 
-                                return Utilities.IntToHex(128);
+                                return Utilities.IntToHex(Utilities.PEN_STYLE_4);
 
                         }
                     }
@@ -649,17 +649,17 @@ using SAVisioUtils;
                     switch (pattern)
                     {
                         case "16":
-                            return Utilities.IntToHex(1);
+                            return Utilities.IntToHex(Utilities.PEN_STYLE_6);
                         case "2":
-                            return Utilities.IntToHex(2);
+                            return Utilities.IntToHex(Utilities.PEN_STYLE_7);
                         case "23":
-                            return Utilities.IntToHex(4);
+                            return Utilities.IntToHex(Utilities.PEN_STYLE_9);
                         case "4":
                         case "5":
                         case "7":
-                            return Utilities.IntToHex(3);
+                            return Utilities.IntToHex(Utilities.PEN_STYLE_8);
                         default:
-                            return Utilities.IntToHex(3);
+                            return Utilities.IntToHex(Utilities.PEN_STYLE_8);
                     }
                 }
             }
