@@ -71,7 +71,7 @@ using Microsoft.Office.Interop.Visio;
                         {
                             XmlNode xmlNode = null;
                             string defid = string.Empty;
-                            SASymbol ssbase = (SADesigner.SASymbol)_docSink.SASymbols[(object)defVisioGuid[j - 1].ToString()];
+                            SASymbol ssbase = (SASymbol)_docSink.SASymbols[defVisioGuid[j - 1].ToString()];
                             xmlDoc.LoadXml(defXML);
                             xmlNode = xmlDoc.SelectSingleNode("//SAEdit");
                             defid = xmlNode.Attributes["ddId"].Value;

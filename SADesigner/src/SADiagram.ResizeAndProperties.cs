@@ -256,7 +256,7 @@ using System.Diagnostics;
 
                                 SASymbol ppSym;
 
-                                double ydifBetweenParentAndChild = ((SASymbol)pSym).PinY - (aSym.PinY);
+                                double ydifBetweenParentAndChild = pSym.PinY - (aSym.PinY);
                                 double difBetweenVariablesDifPointAndCurButtom = symt - pSymt + additionSpace;
                                 /// symbol keeps its own po! by fixing its Y position in the following statment!!
                                 aSym.SetShapeProperty("PinY", aSym.PinY.ToString(), false, false);

@@ -766,15 +766,11 @@ using System.Xml;
                     if (childnode.Attributes["SAPrpValue"].Value == "T" || childnode.Attributes["SAPrpValue"].Value == "True" ||
                     childnode.Attributes["SAPrpValue"].Value == "1")
                     {
-                        Microsoft.Office.Interop.Visio.Shape visioShape =
-                                              (Microsoft.Office.Interop.Visio.Shape)(aTempSym.Shape);
-                        visioShape.Cells["Prop.Collection"].ResultIU = 1;
+                        aTempSym.Shape.Cells["Prop.Collection"].ResultIU = 1;
                     }
                     else
                     {
-                        Microsoft.Office.Interop.Visio.Shape visioShape =
-                                              (Microsoft.Office.Interop.Visio.Shape)(aTempSym.Shape);
-                        visioShape.Cells["Prop.Collection"].ResultIU = 0;
+                        aTempSym.Shape.Cells["Prop.Collection"].ResultIU = 0;
                     }
                 }
 
@@ -798,15 +794,11 @@ using System.Xml;
                     if (childnode.Attributes["SAPrpValue"].Value == "T" || childnode.Attributes["SAPrpValue"].Value == "True" ||
                         childnode.Attributes["SAPrpValue"].Value == "1")
                     {
-                        Microsoft.Office.Interop.Visio.Shape visioShape =
-                                              (Microsoft.Office.Interop.Visio.Shape)(aTempSym.Shape);
-                        visioShape.Cells["Prop.Collection"].ResultIU = 1;
+                        aTempSym.Shape.Cells["Prop.Collection"].ResultIU = 1;
                     }
                     else
                     {
-                        Microsoft.Office.Interop.Visio.Shape visioShape =
-                                              (Microsoft.Office.Interop.Visio.Shape)(aTempSym.Shape);
-                        visioShape.Cells["Prop.Collection"].ResultIU = 0;
+                        aTempSym.Shape.Cells["Prop.Collection"].ResultIU = 0;
                     }
                 }
 

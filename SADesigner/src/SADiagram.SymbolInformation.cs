@@ -185,16 +185,16 @@ using SAVisioUtils;
                 // Get Pen/Line color from GetSymbols returned
                 if (aSym.Shape.get_CellExistsU("LineColor", 0) != 0)
                 {
-                    short penColor = (short)((Visio.IVCell)aSym.Shape.Cells["LineColor"]).ResultIU;
+                    short penColor = (short)aSym.Shape.Cells["LineColor"].ResultIU;
 
                     if (symAttColl["SASymPenColorRed"] != null)
-                        symAttColl["SASymPenColorRed"].Value = ((Visio.IVColor)((Visio.IVColors)((Visio.IVDocument)aSym.Shape.Document).Colors).get_Item16(penColor)).Red.ToString();
+                        symAttColl["SASymPenColorRed"].Value = aSym.Shape.Document.Colors.get_Item16(penColor).Red.ToString();
 
                     if (symAttColl["SASymPenColorGreen"] != null)
-                        symAttColl["SASymPenColorGreen"].Value = ((Visio.IVColor)((Visio.IVColors)((Visio.IVDocument)aSym.Shape.Document).Colors).get_Item16(penColor)).Green.ToString();
+                        symAttColl["SASymPenColorGreen"].Value = aSym.Shape.Document.Colors.get_Item16(penColor).Green.ToString();
 
                     if (symAttColl["SASymPenColorBlue"] != null)
-                        symAttColl["SASymPenColorBlue"].Value = ((Visio.IVColor)((Visio.IVColors)((Visio.IVDocument)aSym.Shape.Document).Colors).get_Item16(penColor)).Blue.ToString();
+                        symAttColl["SASymPenColorBlue"].Value = aSym.Shape.Document.Colors.get_Item16(penColor).Blue.ToString();
 
                 }
 
@@ -204,20 +204,20 @@ using SAVisioUtils;
                     short fillColor = -1;
                     if (aSym.Shape.get_CellExistsU("FillForegnd", 0) != 0)
                     {
-                        if (((Visio.IVCell)aSym.Shape.Cells["FillPattern"]).ResultIU < 2)
-                            fillColor = (short)((Visio.IVCell)aSym.Shape.Cells["FillForegnd"]).ResultIU;
+                        if (aSym.Shape.Cells["FillPattern"].ResultIU < 2)
+                            fillColor = (short)aSym.Shape.Cells["FillForegnd"].ResultIU;
                         else
-                            fillColor = (short)((Visio.IVCell)aSym.Shape.Cells["FillBkgnd"]).ResultIU;
+                            fillColor = (short)aSym.Shape.Cells["FillBkgnd"].ResultIU;
                     }
                      
                     if (symAttColl["SASymFillColorRed"] != null && fillColor > -1)
-                        symAttColl["SASymFillColorRed"].Value = ((Visio.IVColor)((Visio.IVColors)((Visio.IVDocument)aSym.Shape.Document).Colors).get_Item16(fillColor)).Red.ToString();
+                        symAttColl["SASymFillColorRed"].Value = aSym.Shape.Document.Colors.get_Item16(fillColor).Red.ToString();
 
                     if (symAttColl["SASymFillColorGreen"] != null && fillColor > -1)
-                        symAttColl["SASymFillColorGreen"].Value = ((Visio.IVColor)((Visio.IVColors)((Visio.IVDocument)aSym.Shape.Document).Colors).get_Item16(fillColor)).Green.ToString();
+                        symAttColl["SASymFillColorGreen"].Value = aSym.Shape.Document.Colors.get_Item16(fillColor).Green.ToString();
 
                     if (symAttColl["SASymFillColorBlue"] != null && fillColor > -1)
-                        symAttColl["SASymFillColorBlue"].Value = ((Visio.IVColor)((Visio.IVColors)((Visio.IVDocument)aSym.Shape.Document).Colors).get_Item16(fillColor)).Blue.ToString();
+                        symAttColl["SASymFillColorBlue"].Value = aSym.Shape.Document.Colors.get_Item16(fillColor).Blue.ToString();
 
                     if (symAttColl["SASymFillColorBlue"].Value == "255" && symAttColl["SASymFillColorGreen"].Value == "255" && symAttColl["SASymFillColorRed"].Value == "255" )
                         isFillColorOn = false;
@@ -243,16 +243,16 @@ using SAVisioUtils;
 
                 if (aSym.Shape.get_CellExistsU("Char.Color", 0) != 0)
                 {
-                    short penColor = (short)((Visio.IVCell)aSym.Shape.Cells["Char.Color"]).ResultIU;
+                    short penColor = (short)aSym.Shape.Cells["Char.Color"].ResultIU;
 
                     if (symAttColl["SASymFontColorRed"] != null)
-                        symAttColl["SASymFontColorRed"].Value = ((Visio.IVColor)((Visio.IVColors)((Visio.IVDocument)aSym.Shape.Document).Colors).get_Item16(penColor)).Red.ToString();
+                        symAttColl["SASymFontColorRed"].Value = aSym.Shape.Document.Colors.get_Item16(penColor).Red.ToString();
 
                     if (symAttColl["SASymFontColorGreen"] != null)
-                        symAttColl["SASymFontColorGreen"].Value = ((Visio.IVColor)((Visio.IVColors)((Visio.IVDocument)aSym.Shape.Document).Colors).get_Item16(penColor)).Green.ToString();
+                        symAttColl["SASymFontColorGreen"].Value = aSym.Shape.Document.Colors.get_Item16(penColor).Green.ToString();
 
                     if (symAttColl["SASymFontColorBlue"] != null)
-                        symAttColl["SASymFontColorBlue"].Value = ((Visio.IVColor)((Visio.IVColors)((Visio.IVDocument)aSym.Shape.Document).Colors).get_Item16(penColor)).Blue.ToString();
+                        symAttColl["SASymFontColorBlue"].Value = aSym.Shape.Document.Colors.get_Item16(penColor).Blue.ToString();
  
                 }
 
@@ -549,7 +549,7 @@ using SAVisioUtils;
             //From font style to get font Flag
             if (aSym.Shape.get_CellExistsU("Char.Style", 0) != 0)
             {
-                string fontStyle = ((Visio.IVCell)aSym.Shape.Cells["Char.Style"]).FormulaU;
+                string fontStyle = aSym.Shape.Cells["Char.Style"].FormulaU;
 
                 int result = Convert.ToInt32(fontStyle);
 
@@ -601,7 +601,7 @@ using SAVisioUtils;
             {
                 if (aSym.Shape.get_CellExistsU("LinePattern", 0) != 0)
                 {
-                    string ptrn = ((Visio.IVCell)aSym.Shape.Cells["LinePattern"]).get_ResultStr("");
+                    string ptrn = aSym.Shape.Cells["LinePattern"].get_ResultStr("");
                     double pattern = Convert.ToDouble(ptrn);
                     if (pattern == 1)
                         return Utilities.IntToHex(Utilities.PEN_STYLE_1);
@@ -623,7 +623,7 @@ using SAVisioUtils;
 
             if (aSym.Shape.get_CellExistsU("LinePattern", 0) != 0)
             {
-                string pattern = ((Visio.IVCell)aSym.Shape.Cells["LinePattern"]).FormulaU;
+                string pattern = aSym.Shape.Cells["LinePattern"].FormulaU;
                 if(pattern == "1" || pattern == "0" ) 
                     {
                         //Use LineWeight to distinguish

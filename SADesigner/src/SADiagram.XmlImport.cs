@@ -29,8 +29,8 @@ using System.Xml.XPath;
                 xmlAttrColl["SAObjMinorTypeName"].Value = "Business Process";
                 xmlAttrColl["SAObjMinorTypeNum"].Value = Utilities.SA_DIAGRAM_BPMN_ID.ToString();
                 xmlAttrColl["SAObjMajorTypeNum"].Value = "1";
-                xmlAttrColl["SAObjUpdateDate"].Value = ((IVDocument)aVisDocObj).TimeEdited.Date.ToString();
-                xmlAttrColl["SAObjUpdateTime"].Value = ((IVDocument)aVisDocObj).TimeEdited.TimeOfDay.ToString();
+                xmlAttrColl["SAObjUpdateDate"].Value = aVisDocObj.TimeEdited.Date.ToString();
+                xmlAttrColl["SAObjUpdateTime"].Value = aVisDocObj.TimeEdited.TimeOfDay.ToString();
                 xmlAttrColl["SAObjFQName"].Value = "Business Process";
                 xmlAttrColl["SADgmBIsHierarchy"].Value = "0";
                 xmlAttrColl["SADgmBBackgroundColorOn"].Value = "0";
@@ -122,9 +122,9 @@ using System.Xml.XPath;
                 {
                     DocSink = new DocEventSink(aVisioApp, this);
                     DocSink.saApplication = _SAApplication;
-                    DocSink.Document = (Document)lVisioDocObj;
+                    DocSink.Document = lVisioDocObj;
 
-                    AppEventSink.myDocSinkHash.Add((Document)lVisioDocObj, DocSink);
+                    AppEventSink.myDocSinkHash.Add(lVisioDocObj, DocSink);
                     DocSink.DocAddAdvise();
                 }
                 else
@@ -566,7 +566,7 @@ using System.Xml.XPath;
             newShape.PinX = ConvertPixalToInch(symAttrColl["SASymLocX"].Value) - newShape.Width + (pageLMargin) + (itemMaster.LocPinX / ((itemMaster.Width) / newShape.Width));
             newShape.PinY = (pageHeight) - (pageTMargin) - ConvertPixalToInch(symAttrColl["SASymLocY"].Value) + newShape.Height - ((itemMaster.Height - itemMaster.LocPinY) / ((itemMaster.Height) / (newShape.Height)));
 
-            Shape lNewShape = (Shape)activePage.Drop(symMaster, newShape.PinX, newShape.PinY);
+            Shape lNewShape = activePage.Drop(symMaster, newShape.PinX, newShape.PinY);
             newShape.Shape = lNewShape;
 
             newShape.Name = fnav.GetAttribute("SAObjName", string.Empty);
