@@ -39,8 +39,8 @@ using System.Diagnostics;
             aPage = aSym.Shape.ContainingPage;
 
             double maxX = 10.40; // down below we are assuming it is a pool, therefore subtracting -20 for margin from 10.40 is equivelant to adding +20 for margin to 10.60 
-            double margin = aPage.PageSheet.get_CellExists("Prop.Margin", 0);
-            if (margin != 0)
+            double marginExists = aPage.PageSheet.get_CellExists("Prop.Margin", 0);
+            if (marginExists != 0)
             {
                 maxX = aPage.PageSheet.get_Cells("Prop.Margin").ResultIU;
             }

@@ -29,8 +29,8 @@ using System.Xml;
                 XmlAttributeCollection n = aSymNode.Attributes;
                 Pages objPages = aVisioDocObj.Pages;
                 Page objPage = objPages[1];
-                double pagewidth, pageheight, lmargin, bmargin, rmargin, tmargin;
-                getPageProperties(objPage.PageSheet, out pagewidth, out pageheight, out lmargin, out bmargin, out rmargin, out tmargin);
+                double pagewidth, pageheight, margin, laneLeft, drawWidth, drawHeight;
+                getPageProperties(objPage.PageSheet, out pagewidth, out pageheight, out margin, out laneLeft, out drawWidth, out drawHeight);
 
 
                 double width=0, height=0, PinX=0, PinY=0;
@@ -44,11 +44,11 @@ using System.Xml;
                 }
                 if (n["SASymLocX"] != null)
                 {
-                    PinX = ConvertPixalToInch(n["SASymLocX"].Value) - width + lmargin + saMaster.LocPinX / saMaster.Width * width;
+                    PinX = ConvertPixalToInch(n["SASymLocX"].Value) - width + margin + saMaster.LocPinX / saMaster.Width * width;
                 }
                 if (n["SASymLocY"] != null)
                 {
-                    PinY = pageheight - lmargin - ConvertPixalToInch(n["SASymLocY"].Value) + height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * height;
+                    PinY = pageheight - margin - ConvertPixalToInch(n["SASymLocY"].Value) + height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * height;
                 }
 
 
@@ -70,11 +70,11 @@ using System.Xml;
                 }
                 if (n["SASymLocX"] != null)
                 {
-                    tempSym.PinX = ConvertPixalToInch(n["SASymLocX"].Value) - tempSym.Width + lmargin + saMaster.LocPinX / saMaster.Width * tempSym.Width;
+                    tempSym.PinX = ConvertPixalToInch(n["SASymLocX"].Value) - tempSym.Width + margin + saMaster.LocPinX / saMaster.Width * tempSym.Width;
                 }
                 if (n["SASymLocY"] != null)
                 {
-                    tempSym.PinY = pageheight - lmargin - ConvertPixalToInch(n["SASymLocY"].Value) + tempSym.Height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * tempSym.Height;
+                    tempSym.PinY = pageheight - margin - ConvertPixalToInch(n["SASymLocY"].Value) + tempSym.Height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * tempSym.Height;
                 }
 
                 if (!saMaster.IsConnector)
@@ -92,14 +92,14 @@ using System.Xml;
                     XmlNode beginlocNode = aSymNode.SelectSingleNode("SALocation[@SALocType='1']");
                     if (beginlocNode != null)  //if they contian begin and end.
                     {
-                        tempSym.ConnectorBeginX = ConvertPixalToInch(beginlocNode.Attributes["SALocX"].Value) - tempSym.Width + lmargin;
-                        tempSym.ConnectorBeginY = pageheight - lmargin - ConvertPixalToInch(beginlocNode.Attributes["SALocY"].Value);
+                        tempSym.ConnectorBeginX = ConvertPixalToInch(beginlocNode.Attributes["SALocX"].Value) - tempSym.Width + margin;
+                        tempSym.ConnectorBeginY = pageheight - margin - ConvertPixalToInch(beginlocNode.Attributes["SALocY"].Value);
                     } 
                     XmlNode endlocNode = aSymNode.SelectSingleNode("SALocation[@SALocType='0']");
                     if ( endlocNode != null)
                     {
-                        tempSym.ConnectorEndX = ConvertPixalToInch(endlocNode.Attributes["SALocX"].Value) - tempSym.Width + lmargin;
-                        tempSym.ConnectorEndY = pageheight - lmargin - ConvertPixalToInch(endlocNode.Attributes["SALocY"].Value);
+                        tempSym.ConnectorEndX = ConvertPixalToInch(endlocNode.Attributes["SALocX"].Value) - tempSym.Width + margin;
+                        tempSym.ConnectorEndY = pageheight - margin - ConvertPixalToInch(endlocNode.Attributes["SALocY"].Value);
                     }
                     switch (minortype)
                     {
@@ -435,7 +435,7 @@ using System.Xml;
                         {
                             tempSym.IsLabelInsideShape = false;
 
-                            tempSym.LabelPosX = ConvertPixalToInch(n["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + lmargin;
+                            tempSym.LabelPosX = ConvertPixalToInch(n["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + margin;
                             tempSym.LabelPosY = ConvertPixalToInch(n["SASymLocY"].Value) - ConvertPixalToInch(n["SASymNameLocY"].Value) + tempSym.LabelHeight * 0.5;
                         }
                         else
@@ -453,8 +453,8 @@ using System.Xml;
                             {
                                 if (tempSym.Comment.Length > 0)
                                 {
-                                    tempSym.CommentPosX = ConvertPixalToInch(n["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + lmargin;
-                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - lmargin - ConvertPixalToInch(n["SASymDescLocY"].Value);
+                                    tempSym.CommentPosX = ConvertPixalToInch(n["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + margin;
+                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - margin - ConvertPixalToInch(n["SASymDescLocY"].Value);
                                 }
                             }
                         }
@@ -469,7 +469,7 @@ using System.Xml;
 
                     if (tempSym.Name != null)
                     {
-                        tempSym.LabelPosX = ConvertPixalToInch(n["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + lmargin;
+                        tempSym.LabelPosX = ConvertPixalToInch(n["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + margin;
                         tempSym.LabelPosY = ConvertPixalToInch(n["SASymLocY"].Value) - ConvertPixalToInch(n["SASymNameLocY"].Value) + tempSym.LabelHeight * 0.5;
                     }
                     
@@ -482,8 +482,8 @@ using System.Xml;
                             {
                                 if (tempSym.Comment.Length > 0)
                                 {
-                                    tempSym.CommentPosX = ConvertPixalToInch(n["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + lmargin;
-                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - lmargin - ConvertPixalToInch(n["SASymDescLocY"].Value);
+                                    tempSym.CommentPosX = ConvertPixalToInch(n["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + margin;
+                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - margin - ConvertPixalToInch(n["SASymDescLocY"].Value);
                                 }
                             }
                         }
@@ -588,8 +588,8 @@ using System.Xml;
             Pages objPages = aVisioDocObj.Pages;
             Page objPage = objPages[1];
 
-            double pagewidth, pageheight, lmargin, bmargin, rmargin, tmargin;
-            getPageProperties(objPage.PageSheet, out pagewidth, out pageheight, out lmargin, out bmargin, out rmargin, out tmargin);
+            double pagewidth, pageheight, margin, laneLeft, drawWidth, drawHeight;
+            getPageProperties(objPage.PageSheet, out pagewidth, out pageheight, out margin, out laneLeft, out drawWidth, out drawHeight);
 
 
             SASymbol tempSym = new SASymbol(_SAApplication, this); ;

@@ -257,8 +257,8 @@ using SAVisioUtils;
                 }
 
                 //For Connector
-                double pageWidth, pageHeight, pageLeft, pageBottom, pageRight, pageTop;
-                getPageProperties(aSym.Shape.ContainingPage.PageSheet, out pageWidth, out pageHeight, out pageLeft, out pageBottom, out pageRight, out pageTop);
+                double pageWidth, pageHeight, pageMargin, laneLeft, drawWidth, drawHeight;
+                getPageProperties(aSym.Shape.ContainingPage.PageSheet, out pageWidth, out pageHeight, out pageMargin, out laneLeft, out drawWidth, out drawHeight);
 
                 if (aSym.saMaster.IsConnector)
                 {
@@ -268,23 +268,23 @@ using SAVisioUtils;
 
                     if (symAttColl["SASymStartLocX"] != null)
                     {
-                        symAttColl["SASymStartLocX"].Value = ((aSym.ConnectorBeginX - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymStartLocX"].Value = ((aSym.ConnectorBeginX - pageMargin) / 0.01).ToString();
                     }
 
                     if (symAttColl["SASymStartLocY"] != null)
                     {
-                        symAttColl["SASymStartLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymStartLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - pageMargin) / 0.01).ToString();
                     }
 
 
                     if (symAttColl["SASymEndLocX"] != null)
                     {
-                        symAttColl["SASymEndLocX"].Value = ((aSym.ConnectorEndX - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymEndLocX"].Value = ((aSym.ConnectorEndX - pageMargin) / 0.01).ToString();
                     }
 
                     if (symAttColl["SASymEndLocY"] != null)
                     {
-                        symAttColl["SASymEndLocY"].Value = ((pageHeight - aSym.ConnectorEndY - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymEndLocY"].Value = ((pageHeight - aSym.ConnectorEndY - pageMargin) / 0.01).ToString();
                     }
                     
 
@@ -292,11 +292,11 @@ using SAVisioUtils;
                     {
                         if (symAttColl["SASymNameLocX"] != null)
                         {
-                            symAttColl["SASymNameLocX"].Value = ((aSym.ConnectorBeginX + aSym.LabelPosX + aSym.LabelWidth * 0.5 - pageLeft) / 0.01).ToString();
+                            symAttColl["SASymNameLocX"].Value = ((aSym.ConnectorBeginX + aSym.LabelPosX + aSym.LabelWidth * 0.5 - pageMargin) / 0.01).ToString();
                         }
                         if (symAttColl["SASymNameLocY"] != null)
                         {
-                            symAttColl["SASymNameLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.LabelPosY + aSym.LabelHeight * 0.5 - pageLeft) / 0.01).ToString();
+                            symAttColl["SASymNameLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.LabelPosY + aSym.LabelHeight * 0.5 - pageMargin) / 0.01).ToString();
                         }
                         
                         if (symAttColl["SASymNameSizeX"] != null && aSym.LabelWidth != 0)
@@ -308,12 +308,12 @@ using SAVisioUtils;
 
                     if (symAttColl["SASymDescLocX"] != null)
                     {
-                        symAttColl["SASymDescLocX"].Value = ((aSym.ConnectorBeginX + aSym.CommentPosX + aSym.CommentWidth * 0.5 - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymDescLocX"].Value = ((aSym.ConnectorBeginX + aSym.CommentPosX + aSym.CommentWidth * 0.5 - pageMargin) / 0.01).ToString();
                     }
 
                     if (symAttColl["SASymDescLocY"] != null)
                     {
-                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.CommentPosY + aSym.CommentHeight * 0.5 - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.CommentPosY + aSym.CommentHeight * 0.5 - pageMargin) / 0.01).ToString();
                     }
 
                    
@@ -325,12 +325,12 @@ using SAVisioUtils;
                 {
                     if (symAttColl["SASymLocX"] != null)
                     {
-                        symAttColl["SASymLocX"].Value = ((aSym.PinX + aSym.Width - aSym.LocPinX - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymLocX"].Value = ((aSym.PinX + aSym.Width - aSym.LocPinX - pageMargin) / 0.01).ToString();
                     }
 
                     if (symAttColl["SASymLocY"] != null)
                     {
-                        symAttColl["SASymLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - pageMargin) / 0.01).ToString();
                     }
                         
                     
@@ -349,11 +349,11 @@ using SAVisioUtils;
                     {
                         if (symAttColl["SASymNameLocX"] != null)
                         {
-                            symAttColl["SASymNameLocX"].Value = ((aSym.PinX + aSym.LabelPosX - aSym.LocPinX + aSym.LabelWidth * 0.5 - pageLeft) / 0.01).ToString();
+                            symAttColl["SASymNameLocX"].Value = ((aSym.PinX + aSym.LabelPosX - aSym.LocPinX + aSym.LabelWidth * 0.5 - pageMargin) / 0.01).ToString();
                         }
                         if (symAttColl["SASymNameLocY"] != null)
                         {
-                            symAttColl["SASymNameLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - aSym.LabelPosY + aSym.LabelHeight * 0.5 - pageLeft) / 0.01).ToString();
+                            symAttColl["SASymNameLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - aSym.LabelPosY + aSym.LabelHeight * 0.5 - pageMargin) / 0.01).ToString();
                         }
                         if (symAttColl["SASymNameSizeX"] != null && aSym.LabelWidth != 0)
                             symAttColl["SASymNameSizeX"].Value = ((aSym.LabelWidth) / 0.01).ToString();
@@ -367,13 +367,13 @@ using SAVisioUtils;
 
                     if (symAttColl["SASymDescLocX"] != null && aSym.CommentPosX != 0)
                     {
-                        symAttColl["SASymDescLocX"].Value = ((aSym.PinX + aSym.CommentPosX - aSym.LocPinX + aSym.CommentWidth * 0.5 - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymDescLocX"].Value = ((aSym.PinX + aSym.CommentPosX - aSym.LocPinX + aSym.CommentWidth * 0.5 - pageMargin) / 0.01).ToString();
                     }
                     
 
                     if (symAttColl["SASymDescLocY"] != null && aSym.CommentPosY != 0)
                     {
-                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - aSym.CommentPosY - aSym.CommentHeight * 0.5 - pageLeft) / 0.01).ToString();
+                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - aSym.CommentPosY - aSym.CommentHeight * 0.5 - pageMargin) / 0.01).ToString();
                     }
                     
 

@@ -551,8 +551,8 @@ using System.Xml.XPath;
 
             Pages lVisioPages = aVisioDocObj.Pages;
             Page activePage = lVisioPages[1];
-            double pageWidth, pageHeight, pageLMargin, pageBMargin, pageRMargin, pageTMargin;
-            getPageProperties(activePage.PageSheet, out pageWidth, out pageHeight, out pageLMargin, out pageBMargin, out pageRMargin, out pageTMargin);
+            double pageWidth, pageHeight, pageMargin, laneLeft, drawWidth, drawHeight;
+            getPageProperties(activePage.PageSheet, out pageWidth, out pageHeight, out pageMargin, out laneLeft, out drawWidth, out drawHeight);
 
             SASymbol newShape = new SASymbol(_SAApplication, this);
             newShape.DocSink = (DocEventSink)AppEventSink.myDocSinkHash[aVisioDocObj];
@@ -563,8 +563,8 @@ using System.Xml.XPath;
             if (symAttrColl["SASymSizeY"] != null)
                 newShape.Height = ConvertPixalToInch(symAttrColl["SASymSizeY"].Value);
 
-            newShape.PinX = ConvertPixalToInch(symAttrColl["SASymLocX"].Value) - newShape.Width + (pageLMargin) + (itemMaster.LocPinX / ((itemMaster.Width) / newShape.Width));
-            newShape.PinY = (pageHeight) - (pageTMargin) - ConvertPixalToInch(symAttrColl["SASymLocY"].Value) + newShape.Height - ((itemMaster.Height - itemMaster.LocPinY) / ((itemMaster.Height) / (newShape.Height)));
+            newShape.PinX = ConvertPixalToInch(symAttrColl["SASymLocX"].Value) - newShape.Width + (pageMargin) + (itemMaster.LocPinX / ((itemMaster.Width) / newShape.Width));
+            newShape.PinY = (pageHeight) - (drawHeight) - ConvertPixalToInch(symAttrColl["SASymLocY"].Value) + newShape.Height - ((itemMaster.Height - itemMaster.LocPinY) / ((itemMaster.Height) / (newShape.Height)));
 
             Shape lNewShape = activePage.Drop(symMaster, newShape.PinX, newShape.PinY);
             newShape.Shape = lNewShape;
