@@ -71,7 +71,7 @@ using Microsoft.Office.Interop.Visio;
                         {
                             XmlNode xmlNode = null;
                             string defid = string.Empty;
-                            SASymbol ssbase = (SASymbol)_docSink.SASymbols[defVisioGuid[j - 1].ToString()];
+                            SASymbol defSymbol = (SASymbol)_docSink.SASymbols[defVisioGuid[j - 1].ToString()];
                             xmlDoc.LoadXml(defXML);
                             xmlNode = xmlDoc.SelectSingleNode("//SAEdit");
                             defid = xmlNode.Attributes["ddId"].Value;
@@ -79,54 +79,54 @@ using Microsoft.Office.Interop.Visio;
                             foreach (XmlNode childNode in childNodes)
                             {
                                 if (childNode.Name == "SAProperty" && childNode.Attributes["SAPrpName"].Value == "Description")
-                                    ssbase.Description = childNode.Attributes["SAPrpValue"].Value;
-                                if (ssbase.saMaster.TypeLabel != null && childNode.Name == "SAProperty" && childNode.Attributes["SAPrpName"].Value == ssbase.saMaster.TypeLabel)
+                                    defSymbol.Description = childNode.Attributes["SAPrpValue"].Value;
+                                if (defSymbol.saMaster.TypeLabel != null && childNode.Name == "SAProperty" && childNode.Attributes["SAPrpName"].Value == defSymbol.saMaster.TypeLabel)
                                 {
-                                    for (int TypeListCount = 0; TypeListCount < ssbase.saMaster.TypeList.GetLength(0); TypeListCount++)
+                                    for (int TypeListCount = 0; TypeListCount < defSymbol.saMaster.TypeList.GetLength(0); TypeListCount++)
                                     {
-                                        if (childNode.Attributes["SAPrpValue"].Value.ToLower() == ssbase.saMaster.TypeList[TypeListCount].ToLower())
+                                        if (childNode.Attributes["SAPrpValue"].Value.ToLower() == defSymbol.saMaster.TypeList[TypeListCount].ToLower())
                                         {
-                                            ssbase.TypeIndex = TypeListCount;
+                                            defSymbol.TypeIndex = TypeListCount;
                                             break;
                                         }
                                     }
                                 }
-                                if (ssbase.saMaster.SubTypeLabel != null && childNode.Name == "SAProperty" && childNode.Attributes["SAPrpName"].Value == ssbase.saMaster.SubTypeLabel)
+                                if (defSymbol.saMaster.SubTypeLabel != null && childNode.Name == "SAProperty" && childNode.Attributes["SAPrpName"].Value == defSymbol.saMaster.SubTypeLabel)
                                 {
-                                    for (int SubTypeListCount = 0; SubTypeListCount < ssbase.saMaster.SubTypeList.GetLength(0); SubTypeListCount++)
+                                    for (int SubTypeListCount = 0; SubTypeListCount < defSymbol.saMaster.SubTypeList.GetLength(0); SubTypeListCount++)
                                     {
-                                        if (childNode.Attributes["SAPrpValue"].Value.ToLower() == ssbase.saMaster.SubTypeList[SubTypeListCount].ToLower())
+                                        if (childNode.Attributes["SAPrpValue"].Value.ToLower() == defSymbol.saMaster.SubTypeList[SubTypeListCount].ToLower())
                                         {
-                                            ssbase.SubTypeIndex = SubTypeListCount;
+                                            defSymbol.SubTypeIndex = SubTypeListCount;
                                             break;
                                         }
                                     }
                                 }
-                                if (ssbase.saMaster.SubTypeLabel1 != null && childNode.Name == "SAProperty" && childNode.Attributes["SAPrpName"].Value == ssbase.saMaster.SubTypeLabel1)
+                                if (defSymbol.saMaster.SubTypeLabel1 != null && childNode.Name == "SAProperty" && childNode.Attributes["SAPrpName"].Value == defSymbol.saMaster.SubTypeLabel1)
                                 {
-                                    for (int SubTypeListCount = 0; SubTypeListCount < ssbase.saMaster.SubTypeList1.GetLength(0); SubTypeListCount++)
+                                    for (int SubTypeListCount = 0; SubTypeListCount < defSymbol.saMaster.SubTypeList1.GetLength(0); SubTypeListCount++)
                                     {
-                                        if (childNode.Attributes["SAPrpValue"].Value.ToLower() == ssbase.saMaster.SubTypeList1[SubTypeListCount].ToLower())
+                                        if (childNode.Attributes["SAPrpValue"].Value.ToLower() == defSymbol.saMaster.SubTypeList1[SubTypeListCount].ToLower())
                                         {
-                                            ssbase.SubTypeIndex1 = SubTypeListCount;
+                                            defSymbol.SubTypeIndex1 = SubTypeListCount;
                                             break;
                                         }
                                     }
                                 }
-                                if (childNode.Name == "SAProperty" && childNode.Attributes["SAPrpName"].Value == "Is Execution Sequential?" && ssbase.Shape != null && ssbase.Shape.get_CellExists("Prop.Sequential", 0) != 0)
+                                if (childNode.Name == "SAProperty" && childNode.Attributes["SAPrpName"].Value == "Is Execution Sequential?" && defSymbol.Shape != null && defSymbol.Shape.get_CellExists("Prop.Sequential", 0) != 0)
                                 {
                                     if (childNode.Attributes["SAPrpValue"].Value == "T")
                                     {
-                                        ssbase.Shape.Cells["Prop.Sequential"].ResultIU = 1;
+                                        defSymbol.Shape.Cells["Prop.Sequential"].ResultIU = 1;
                                     }
                                     else
                                     {
-                                        ssbase.Shape.Cells["Prop.Sequential"].ResultIU = 0;
+                                        defSymbol.Shape.Cells["Prop.Sequential"].ResultIU = 0;
                                     }
                                 }
                             }
-                            ssbase.DefinitionId = Int64.Parse(defid);
-                            ssbase.Definition.Id = Int64.Parse(defid);
+                            defSymbol.DefinitionId = Int64.Parse(defid);
+                            defSymbol.Definition.Id = Int64.Parse(defid);
                         }
                         else
                             if(reason!="")

@@ -14,19 +14,19 @@ namespace SADesigner
         /// <returns> aTempSym with added master.Subtype to represent catching or throwing etc.</returns>
         public SASymbol HandleEventDrop(XmlNode aSymNode, SASymbol aTempSym)
         {
-            var localChildNodes = aSymNode.ChildNodes;
-            foreach (XmlNode localChildNode in localChildNodes)
+            var childNodes = aSymNode.ChildNodes;
+            foreach (XmlNode childNode in childNodes)
             {
-                if (localChildNode.Name == "SAProperty"
-                    && localChildNode.Attributes["SAPrpName"].Value == "Description")
+                if (childNode.Name == "SAProperty"
+                    && childNode.Attributes["SAPrpName"].Value == "Description")
                 {
-                    aTempSym.Description = localChildNode.Attributes["SAPrpValue"].Value;
+                    aTempSym.Description = childNode.Attributes["SAPrpValue"].Value;
                 }
 
-                if (localChildNode.Name == "SAProperty"
-                    && localChildNode.Attributes["SAPrpName"].Value == "Trigger Behavior")
+                if (childNode.Name == "SAProperty"
+                    && childNode.Attributes["SAPrpName"].Value == "Trigger Behavior")
                 {
-                    switch (localChildNode.Attributes["SAPrpValue"].Value.ToLower())
+                    switch (childNode.Attributes["SAPrpValue"].Value.ToLower())
                     {
                         case "throwing":
                             aTempSym.SubTypeIndex1 = 1;
@@ -40,13 +40,13 @@ namespace SADesigner
                     }
                 }
 
-                if (localChildNode.Name == "SAProperty"
-                    && localChildNode.Attributes["SAPrpName"].Value == "Stereotype")
+                if (childNode.Name == "SAProperty"
+                    && childNode.Attributes["SAPrpName"].Value == "Stereotype")
                 {
                     // Analysis disable once UnusedVariable
                     string[] typeList = aTempSym.saMaster.TypeList;
 
-                    switch (localChildNode.Attributes["SAPrpValue"].Value)
+                    switch (childNode.Attributes["SAPrpValue"].Value)
                     {
                         case "cancel":
                             aTempSym.TypeIndex = 0;
@@ -112,21 +112,21 @@ namespace SADesigner
         /// <returns> aTempSym with defined master.Subtype to  GW specification by user.</returns>
         public SASymbol HandleGatewayDrop(XmlNode aSymNode, SASymbol aTempSym)
         {
-            var localChildNodes = aSymNode.ChildNodes;
-            foreach (XmlNode localChildNode in localChildNodes)
+            var childNodes = aSymNode.ChildNodes;
+            foreach (XmlNode childNode in childNodes)
             {
-                if (localChildNode.Name == "SAProperty"
-                    && localChildNode.Attributes["SAPrpName"].Value == "Description")
+                if (childNode.Name == "SAProperty"
+                    && childNode.Attributes["SAPrpName"].Value == "Description")
                 {
-                    aTempSym.Description = localChildNode.Attributes["SAPrpValue"].Value;
+                    aTempSym.Description = childNode.Attributes["SAPrpValue"].Value;
                 }
 
-                if (localChildNode.Name == "SAProperty"
-                    && localChildNode.Attributes["SAPrpName"].Value == "Stereotype")
+                if (childNode.Name == "SAProperty"
+                    && childNode.Attributes["SAPrpName"].Value == "Stereotype")
                 {
                     // Analysis disable once UnusedVariable
                     string[] typeList = aTempSym.saMaster.TypeList;
-                    switch (localChildNode.Attributes["SAPrpValue"].Value)
+                    switch (childNode.Attributes["SAPrpValue"].Value)
                     {
                         case "":
                             aTempSym.TypeIndex = 0;
@@ -163,13 +163,13 @@ namespace SADesigner
 
         private double ConvertPixalToInch(string aCoordinate)
         {
-            double localConvertPixalToInch = 0;
+            double inches = 0;
             if (aCoordinate != "")
             {
-                localConvertPixalToInch = Convert.ToDouble(aCoordinate) * Utilities.PixelToInchFormat;
+                inches = Convert.ToDouble(aCoordinate) * Utilities.PixelToInchFormat;
             }
 
-            return localConvertPixalToInch;
+            return inches;
         }
 
         /// <summary>
@@ -697,8 +697,8 @@ namespace SADesigner
                 if (aSymParent != null
                     && aSymParent.MinorTypeNumber == (long)Utilities.SATypeNumbers.Pool)
                 {
-                    var localChildren = new List<string>(aSymParent.Children);
-                    foreach (var iChildStr in localChildren)
+                    var poolChildren = new List<string>(aSymParent.Children);
+                    foreach (var iChildStr in poolChildren)
                     {
                         if (!DocSink.IsShapeInMoveCollection(iChildStr))
                         {

@@ -26,7 +26,7 @@ using System.Xml;
                 SAMaster saMaster = (SAMaster)_docSink.SAMasters[System.Convert.ToInt64(aSymNode.Attributes["SAObjMinorTypeNum"].Value)];
                 Master aMasterObj = saMaster.Master;
 
-                XmlAttributeCollection n = aSymNode.Attributes;
+                XmlAttributeCollection symAttrColl = aSymNode.Attributes;
                 Pages objPages = aVisioDocObj.Pages;
                 Page objPage = objPages[1];
                 double pagewidth, pageheight, margin, laneLeft, drawWidth, drawHeight;
@@ -34,21 +34,21 @@ using System.Xml;
 
 
                 double width=0, height=0, PinX=0, PinY=0;
-                if (n["SASymSizeX"] != null)
+                if (symAttrColl["SASymSizeX"] != null)
                 {
-                    width = ConvertPixalToInch(n["SASymSizeX"].Value);
+                    width = ConvertPixalToInch(symAttrColl["SASymSizeX"].Value);
                 }
-                if (n["SASymSizeY"] != null)
+                if (symAttrColl["SASymSizeY"] != null)
                 {
-                    height = ConvertPixalToInch(n["SASymSizeY"].Value);
+                    height = ConvertPixalToInch(symAttrColl["SASymSizeY"].Value);
                 }
-                if (n["SASymLocX"] != null)
+                if (symAttrColl["SASymLocX"] != null)
                 {
-                    PinX = ConvertPixalToInch(n["SASymLocX"].Value) - width + margin + saMaster.LocPinX / saMaster.Width * width;
+                    PinX = ConvertPixalToInch(symAttrColl["SASymLocX"].Value) - width + margin + saMaster.LocPinX / saMaster.Width * width;
                 }
-                if (n["SASymLocY"] != null)
+                if (symAttrColl["SASymLocY"] != null)
                 {
-                    PinY = pageheight - margin - ConvertPixalToInch(n["SASymLocY"].Value) + height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * height;
+                    PinY = pageheight - margin - ConvertPixalToInch(symAttrColl["SASymLocY"].Value) + height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * height;
                 }
 
 
@@ -60,21 +60,21 @@ using System.Xml;
                 tempSym.saMaster = saMaster;
 
                 tempSym.MinorTypeNumber = saMaster.MinorTypeNumber;
-                if (n["SASymSizeX"] != null)
+                if (symAttrColl["SASymSizeX"] != null)
                 {
-                    tempSym.Width = ConvertPixalToInch(n["SASymSizeX"].Value);
+                    tempSym.Width = ConvertPixalToInch(symAttrColl["SASymSizeX"].Value);
                 }
-                if (n["SASymSizeY"] != null)
+                if (symAttrColl["SASymSizeY"] != null)
                 {
-                    tempSym.Height = ConvertPixalToInch(n["SASymSizeY"].Value);
+                    tempSym.Height = ConvertPixalToInch(symAttrColl["SASymSizeY"].Value);
                 }
-                if (n["SASymLocX"] != null)
+                if (symAttrColl["SASymLocX"] != null)
                 {
-                    tempSym.PinX = ConvertPixalToInch(n["SASymLocX"].Value) - tempSym.Width + margin + saMaster.LocPinX / saMaster.Width * tempSym.Width;
+                    tempSym.PinX = ConvertPixalToInch(symAttrColl["SASymLocX"].Value) - tempSym.Width + margin + saMaster.LocPinX / saMaster.Width * tempSym.Width;
                 }
-                if (n["SASymLocY"] != null)
+                if (symAttrColl["SASymLocY"] != null)
                 {
-                    tempSym.PinY = pageheight - margin - ConvertPixalToInch(n["SASymLocY"].Value) + tempSym.Height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * tempSym.Height;
+                    tempSym.PinY = pageheight - margin - ConvertPixalToInch(symAttrColl["SASymLocY"].Value) + tempSym.Height - (saMaster.Height - saMaster.LocPinY) / saMaster.Height * tempSym.Height;
                 }
 
                 if (!saMaster.IsConnector)
@@ -117,7 +117,7 @@ using System.Xml;
 
                 tempSym.Shape = sDropShape;
 
-                string id = n["SAObjId"].Value;
+                string id = symAttrColl["SAObjId"].Value;
                 if (id.StartsWith("_"))
                 {
                     tempSym.Id = System.Convert.ToInt32(id.Split('_')[1]);
@@ -129,8 +129,8 @@ using System.Xml;
 
 
                 string defn = null;
-                if (n["SASymIdDef"] != null) // v6.2 attribute
-                    defn = n["SASymIdDef"].Value;
+                if (symAttrColl["SASymIdDef"] != null) // v6.2 attribute
+                    defn = symAttrColl["SASymIdDef"].Value;
 
                 if (defn != null && !_xmlimport)
                 {
@@ -147,24 +147,24 @@ using System.Xml;
                     SADefinition definition = new SADefinition(_docSink);
                     definition.Shape = tempSym.Shape;
                     definition.Id = tempSym.DefinitionId;
-                    if (n["SAObjName"] != null) 
-                        definition.Name = n["SAObjName"].Value;
+                    if (symAttrColl["SAObjName"] != null) 
+                        definition.Name = symAttrColl["SAObjName"].Value;
 
-                    if (n["SAObjMajorTypeNum"] != null) 
-                        definition.MajorTypeNumber = System.Convert.ToInt64(n["SAObjMajorTypeNum"].Value);
-                    if (n["SAObjMajorTypeName"] != null) 
-                        definition.MajorTypeName = n["SAObjMajorTypeName"].Value;
-                    if (n["SAObjMinorTypeName"] != null) 
-                        definition.MinorTypeName = n["SAObjMinorTypeName"].Value;
+                    if (symAttrColl["SAObjMajorTypeNum"] != null) 
+                        definition.MajorTypeNumber = System.Convert.ToInt64(symAttrColl["SAObjMajorTypeNum"].Value);
+                    if (symAttrColl["SAObjMajorTypeName"] != null) 
+                        definition.MajorTypeName = symAttrColl["SAObjMajorTypeName"].Value;
+                    if (symAttrColl["SAObjMinorTypeName"] != null) 
+                        definition.MinorTypeName = symAttrColl["SAObjMinorTypeName"].Value;
 
-                    if (n["SAObjFQName"] != null) 
-                        definition.FQName = n["SAObjFQName"].Value;
-                    if (n["SAObjAuditId"] != null) 
-                        definition.AuditId = n["SAObjAuditId"].Value;
-                    if (n["SAObjUpdateTime"] != null) 
-                        definition.UpdateTime = n["SAObjUpdateTime"].Value;
-                    if (n["SAObjUpdateDate"] != null) 
-                        definition.UpdateDate = n["SAObjUpdateDate"].Value;
+                    if (symAttrColl["SAObjFQName"] != null) 
+                        definition.FQName = symAttrColl["SAObjFQName"].Value;
+                    if (symAttrColl["SAObjAuditId"] != null) 
+                        definition.AuditId = symAttrColl["SAObjAuditId"].Value;
+                    if (symAttrColl["SAObjUpdateTime"] != null) 
+                        definition.UpdateTime = symAttrColl["SAObjUpdateTime"].Value;
+                    if (symAttrColl["SAObjUpdateDate"] != null) 
+                        definition.UpdateDate = symAttrColl["SAObjUpdateDate"].Value;
 
                     // we set the definition 
                     if (!_docSink.SADefSymbols.ContainsKey(definition.Id))
@@ -207,7 +207,7 @@ using System.Xml;
                     SADefinition definition = new SADefinition(_docSink);
                     definition.Shape = tempSym.Shape;
 
-                    string name = n["SAObjName"].Value;
+                    string name = symAttrColl["SAObjName"].Value;
                     
                     // the name is split at its double quotes into an XPath concat(), so any name matches as written
                     string identifier = "//Classes/Class/SADefinition[@SAObjName=concat(\"" + name.Replace("\"", "\",'\"',\"") + "\",\"\")]";
@@ -256,10 +256,10 @@ using System.Xml;
 
                 #region get the label name and type position offsets
 
-                if (n["SAObjName"] != null) 
-                    tempSym.Name = n["SAObjName"].Value;
-                if (n["SASymZPDesc"] != null) 
-                    tempSym.Comment = n["SASymZPDesc"].Value;
+                if (symAttrColl["SAObjName"] != null) 
+                    tempSym.Name = symAttrColl["SAObjName"].Value;
+                if (symAttrColl["SASymZPDesc"] != null) 
+                    tempSym.Comment = symAttrColl["SASymZPDesc"].Value;
 
                 //set the index of the type value.
                 // the TypeIndex cennot be set for Sequence flows. They are hardcoded to an index of 2.
@@ -389,19 +389,19 @@ using System.Xml;
                 }
 
 
-                if (n["SAObjName"] != null) 
-                    tempSym.Name = n["SAObjName"].Value;
-                if (n["SASymZPDesc"] != null) 
-                    tempSym.Comment = n["SASymZPDesc"].Value;
+                if (symAttrColl["SAObjName"] != null) 
+                    tempSym.Name = symAttrColl["SAObjName"].Value;
+                if (symAttrColl["SASymZPDesc"] != null) 
+                    tempSym.Comment = symAttrColl["SASymZPDesc"].Value;
 
                 string sFillString;
-                if (n["SASymFillColorRed"] != null ||
-                    n["SASymFillColorGreen"] != null ||
-                    n["SASymFillColorBlue"] != null)
+                if (symAttrColl["SASymFillColorRed"] != null ||
+                    symAttrColl["SASymFillColorGreen"] != null ||
+                    symAttrColl["SASymFillColorBlue"] != null)
                 {
-                    sFillString = "RGB(" + (n["SASymFillColorRed"] != null ? n["SASymFillColorRed"].Value.ToString() : "0")
-                                              + "," + (n["SASymFillColorGreen"] != null ? n["SASymFillColorGreen"].Value.ToString() : "0")
-                                              + "," + (n["SASymFillColorBlue"] != null ? n["SASymFillColorBlue"].Value.ToString() : "0") + ")";
+                    sFillString = "RGB(" + (symAttrColl["SASymFillColorRed"] != null ? symAttrColl["SASymFillColorRed"].Value.ToString() : "0")
+                                              + "," + (symAttrColl["SASymFillColorGreen"] != null ? symAttrColl["SASymFillColorGreen"].Value.ToString() : "0")
+                                              + "," + (symAttrColl["SASymFillColorBlue"] != null ? symAttrColl["SASymFillColorBlue"].Value.ToString() : "0") + ")";
                 }
                 else
                 {
@@ -409,21 +409,21 @@ using System.Xml;
                 }
 
                 tempSym.FillColor = sFillString;
-                if (n["SASymNameSizeX"] != null) 
-                    tempSym.LabelWidth = ConvertPixalToInch(n["SASymNameSizeX"].Value);
-                if (n["SASymNameSizeY"] != null) 
-                    tempSym.LabelHeight = ConvertPixalToInch(n["SASymNameSizeY"].Value);
-                if (n["SASymDescSizeX"] != null)
+                if (symAttrColl["SASymNameSizeX"] != null) 
+                    tempSym.LabelWidth = ConvertPixalToInch(symAttrColl["SASymNameSizeX"].Value);
+                if (symAttrColl["SASymNameSizeY"] != null) 
+                    tempSym.LabelHeight = ConvertPixalToInch(symAttrColl["SASymNameSizeY"].Value);
+                if (symAttrColl["SASymDescSizeX"] != null)
                 {
-                    string val = n["SASymDescSizeX"].Value;
+                    string val = symAttrColl["SASymDescSizeX"].Value;
                     if (val != "")
-                        tempSym.CommentWidth = ConvertPixalToInch(n["SASymDescSizeX"].Value);
+                        tempSym.CommentWidth = ConvertPixalToInch(symAttrColl["SASymDescSizeX"].Value);
                 }
-                if (n["SASymDescSizeY"] != null)
+                if (symAttrColl["SASymDescSizeY"] != null)
                 {
-                    string val = n["SASymDescSizeY"].Value;
+                    string val = symAttrColl["SASymDescSizeY"].Value;
                     if (val != "")
-                        tempSym.CommentHeight = ConvertPixalToInch(n["SASymDescSizeY"].Value);
+                        tempSym.CommentHeight = ConvertPixalToInch(symAttrColl["SASymDescSizeY"].Value);
                 }
                 if (!saMaster.IsConnector)
                 {
@@ -431,12 +431,12 @@ using System.Xml;
                     // find out if the label name should be inside the symbol or not
                     if (tempSym.Name != null)
                     {
-                        if (n["SASymTextFlags"] != null && n["SASymTextFlags"].Value != "0x082a")
+                        if (symAttrColl["SASymTextFlags"] != null && symAttrColl["SASymTextFlags"].Value != "0x082a")
                         {
                             tempSym.IsLabelInsideShape = false;
 
-                            tempSym.LabelPosX = ConvertPixalToInch(n["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + margin;
-                            tempSym.LabelPosY = ConvertPixalToInch(n["SASymLocY"].Value) - ConvertPixalToInch(n["SASymNameLocY"].Value) + tempSym.LabelHeight * 0.5;
+                            tempSym.LabelPosX = ConvertPixalToInch(symAttrColl["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + margin;
+                            tempSym.LabelPosY = ConvertPixalToInch(symAttrColl["SASymLocY"].Value) - ConvertPixalToInch(symAttrColl["SASymNameLocY"].Value) + tempSym.LabelHeight * 0.5;
                         }
                         else
                         {
@@ -449,12 +449,12 @@ using System.Xml;
                         try
                         {
 
-                            if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocY"].Value != "0")
+                            if (symAttrColl["SASymDescLocX"].Value != "0" || symAttrColl["SASymDescLocY"].Value != "0")
                             {
                                 if (tempSym.Comment.Length > 0)
                                 {
-                                    tempSym.CommentPosX = ConvertPixalToInch(n["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + margin;
-                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - margin - ConvertPixalToInch(n["SASymDescLocY"].Value);
+                                    tempSym.CommentPosX = ConvertPixalToInch(symAttrColl["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + margin;
+                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - margin - ConvertPixalToInch(symAttrColl["SASymDescLocY"].Value);
                                 }
                             }
                         }
@@ -469,8 +469,8 @@ using System.Xml;
 
                     if (tempSym.Name != null)
                     {
-                        tempSym.LabelPosX = ConvertPixalToInch(n["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + margin;
-                        tempSym.LabelPosY = ConvertPixalToInch(n["SASymLocY"].Value) - ConvertPixalToInch(n["SASymNameLocY"].Value) + tempSym.LabelHeight * 0.5;
+                        tempSym.LabelPosX = ConvertPixalToInch(symAttrColl["SASymNameLocX"].Value) + tempSym.LocPinX - tempSym.PinX - tempSym.LabelWidth * 0.5 + margin;
+                        tempSym.LabelPosY = ConvertPixalToInch(symAttrColl["SASymLocY"].Value) - ConvertPixalToInch(symAttrColl["SASymNameLocY"].Value) + tempSym.LabelHeight * 0.5;
                     }
                     
                     if (tempSym.Comment != null)
@@ -478,12 +478,12 @@ using System.Xml;
                         try
                         {
 
-                            if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocY"].Value != "0")
+                            if (symAttrColl["SASymDescLocX"].Value != "0" || symAttrColl["SASymDescLocY"].Value != "0")
                             {
                                 if (tempSym.Comment.Length > 0)
                                 {
-                                    tempSym.CommentPosX = ConvertPixalToInch(n["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + margin;
-                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - margin - ConvertPixalToInch(n["SASymDescLocY"].Value);
+                                    tempSym.CommentPosX = ConvertPixalToInch(symAttrColl["SASymDescLocX"].Value) - tempSym.PinX + tempSym.LocPinX - tempSym.CommentWidth * 0.5 + margin;
+                                    tempSym.CommentPosY = pageheight - tempSym.PinY + tempSym.LocPinY - tempSym.CommentHeight * 0.5 - margin - ConvertPixalToInch(symAttrColl["SASymDescLocY"].Value);
                                 }
                             }
                         }
@@ -534,17 +534,17 @@ using System.Xml;
                     {
                         if (!saMaster.IsConnector)
                         {
-                            tempSym.SAXMLLocPinX = GetDoubleValue(n["SASymLocX"].Value);
-                            tempSym.SAXMLLocPinY = GetDoubleValue(n["SASymLocY"].Value);
-                            tempSym.SAXMLSizeX = GetDoubleValue(n["SASymSizeX"].Value);
-                            tempSym.SAXMLSizeY = GetDoubleValue(n["SASymSizeY"].Value);
+                            tempSym.SAXMLLocPinX = GetDoubleValue(symAttrColl["SASymLocX"].Value);
+                            tempSym.SAXMLLocPinY = GetDoubleValue(symAttrColl["SASymLocY"].Value);
+                            tempSym.SAXMLSizeX = GetDoubleValue(symAttrColl["SASymSizeX"].Value);
+                            tempSym.SAXMLSizeY = GetDoubleValue(symAttrColl["SASymSizeY"].Value);
                         }
                         else
                         {
-                            tempSym.SAXMLConnectorEndLocX = GetDoubleValue(n["SASymEndLocX"].Value);
-                            tempSym.SAXMLConnectorEndLocY = GetDoubleValue(n["SASymEndLocY"].Value);
-                            tempSym.SAXMLConnectorStartLocX = GetDoubleValue(n["SASymStartLocX"].Value);
-                            tempSym.SAXMLConnectorStartLocY = GetDoubleValue(n["SASymStartLocY"].Value);
+                            tempSym.SAXMLConnectorEndLocX = GetDoubleValue(symAttrColl["SASymEndLocX"].Value);
+                            tempSym.SAXMLConnectorEndLocY = GetDoubleValue(symAttrColl["SASymEndLocY"].Value);
+                            tempSym.SAXMLConnectorStartLocX = GetDoubleValue(symAttrColl["SASymStartLocX"].Value);
+                            tempSym.SAXMLConnectorStartLocY = GetDoubleValue(symAttrColl["SASymStartLocY"].Value);
 
                         }
                     }
@@ -583,7 +583,7 @@ using System.Xml;
         {
             Master aMasterObj = aVisioStencilObj.Masters[aMasterName];
 
-            XmlAttributeCollection n = aSymNode.Attributes;
+            XmlAttributeCollection symAttrColl = aSymNode.Attributes;
 
             Pages objPages = aVisioDocObj.Pages;
             Page objPage = objPages[1];
@@ -594,8 +594,8 @@ using System.Xml;
 
             SASymbol tempSym = new SASymbol(_SAApplication, this); ;
 
-            tempSym.PinX = ConvertPixalToInch(n["SASymLocX"].Value);
-            tempSym.PinY = pageheight - ConvertPixalToInch(n["SASymLocY"].Value);
+            tempSym.PinX = ConvertPixalToInch(symAttrColl["SASymLocX"].Value);
+            tempSym.PinY = pageheight - ConvertPixalToInch(symAttrColl["SASymLocY"].Value);
 
             Shape sDropShape = objPage.Drop(aMasterObj, tempSym.PinX, tempSym.PinY);
 
@@ -603,14 +603,14 @@ using System.Xml;
 
             tempSym.Shape = sDropShape;
 
-            tempSym.Width = ConvertPixalToInch(n["SASymSizeX"].Value);
-            tempSym.Height = ConvertPixalToInch(n["SASymSizeY"].Value);
+            tempSym.Width = ConvertPixalToInch(symAttrColl["SASymSizeX"].Value);
+            tempSym.Height = ConvertPixalToInch(symAttrColl["SASymSizeY"].Value);
 
             try
             {
-                if (n["SASymDescLocX"].Value != "0" || n["SASymDescLocY"].Value != "0")
+                if (symAttrColl["SASymDescLocX"].Value != "0" || symAttrColl["SASymDescLocY"].Value != "0")
                 {
-                    tempSym.Comment = n["SASymZPDesc"].Value;
+                    tempSym.Comment = symAttrColl["SASymZPDesc"].Value;
                 }
             }
             catch (System.Exception)

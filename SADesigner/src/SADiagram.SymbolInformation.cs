@@ -629,15 +629,15 @@ using SAVisioUtils;
                         //Use LineWeight to distinguish
                         if (aSym.Shape.get_CellExistsU("LineWeight", 0) != 0)
                         {
-                            double dbPattern = aSym.Shape.Cells["LineWeight"].get_Result("pt");
+                            double lineWeight = aSym.Shape.Cells["LineWeight"].get_Result("pt");
 
-                            if(dbPattern > 0 && dbPattern <= 1) 
+                            if(lineWeight > 0 && lineWeight <= 1) 
                                 return Utilities.IntToHex(Utilities.PEN_STYLE_1);
-                            else if (dbPattern > 1 && dbPattern <= 2) 
+                            else if (lineWeight > 1 && lineWeight <= 2) 
                                 return Utilities.IntToHex(Utilities.PEN_STYLE_2);
-                            else if (dbPattern > 2 && dbPattern <= 3) 
+                            else if (lineWeight > 2 && lineWeight <= 3) 
                                 return Utilities.IntToHex(Utilities.PEN_STYLE_3);
-                            else if (dbPattern > 3) 
+                            else if (lineWeight > 3) 
                                 return Utilities.IntToHex(Utilities.PEN_STYLE_4);
                             else 
                                 return Utilities.IntToHex(Utilities.PEN_STYLE_4);

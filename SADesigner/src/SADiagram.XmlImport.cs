@@ -178,7 +178,7 @@ using System.Xml.XPath;
                     }
                 }
 
-                TreeView tv123 = new TreeView();
+                TreeView symbolTree = new TreeView();
                 Hashtable nonconnectorSymHash = new Hashtable();
 
                 //first go through the nodes and find all the connectors and write them into their own collection.
@@ -201,7 +201,7 @@ using System.Xml.XPath;
                         }
                         else
                         {
-                            TreeNode tn = tv123.Nodes.Add(objid, objid);
+                            TreeNode tn = symbolTree.Nodes.Add(objid, objid);
                             tn.Tag = symnode;
                             nonconnectorSymHash.Add(objid, symnode);
                         }
@@ -212,23 +212,23 @@ using System.Xml.XPath;
                 XmlNodeList symChildNodes = aSAXmlDoc.SelectNodes("//SASymbol//SARelation[@SARelTypeName='embeds']");
                 foreach (XmlNode node in symChildNodes)
                 {
-                    string sConnectorObjId = string.Empty;
+                    string sChildObjId = string.Empty;
                     if (node.Attributes["SARelId"] != null)
-                        sConnectorObjId = node.Attributes["SARelId"].Value;
+                        sChildObjId = node.Attributes["SARelId"].Value;
                     string sParentObjId = string.Empty;
                     if (node.ParentNode.Attributes["SAObjId"] != null)
                         sParentObjId = node.ParentNode.Attributes["SAObjId"].Value;
-                    TreeNode[] symBaseFoundNodes = tv123.Nodes.Find(sConnectorObjId, true);
-                    TreeNode[] symBaseFoundNodes1 = tv123.Nodes.Find(sParentObjId, true);
-                    if (symBaseFoundNodes1.Length > 0 && symBaseFoundNodes.Length > 0)
+                    TreeNode[] childFoundNodes = symbolTree.Nodes.Find(sChildObjId, true);
+                    TreeNode[] parentFoundNodes = symbolTree.Nodes.Find(sParentObjId, true);
+                    if (parentFoundNodes.Length > 0 && childFoundNodes.Length > 0)
                     {
-                        tv123.Nodes.Remove(symBaseFoundNodes[0]);
-                        symBaseFoundNodes1[0].Nodes.Add(symBaseFoundNodes[0]);
+                        symbolTree.Nodes.Remove(childFoundNodes[0]);
+                        parentFoundNodes[0].Nodes.Add(childFoundNodes[0]);
                     }
 
                 }
 
-                foreach (TreeNode tn in tv123.Nodes)
+                foreach (TreeNode tn in symbolTree.Nodes)
                 {
                     int nDep = 0;
                     getTreeDepth(tn, ref nDep);
@@ -252,7 +252,7 @@ using System.Xml.XPath;
 
                         string lName = (string)myder.Key;
 
-                        TreeNode[] foundNodes = tv123.Nodes.Find(lName, true);
+                        TreeNode[] foundNodes = symbolTree.Nodes.Find(lName, true);
                         if (foundNodes[0].Level == lCounter)
                         {
                             XmlNode symnode = (XmlNode)foundNodes[0].Tag;
