@@ -31,25 +31,25 @@ namespace SADesigner
 					int dictlength = lanes.Count;
 					int lanelength = aSymPool.Children.Count;
 					double heightdiff = 0;
-					double maxYOfY = 0;
-					double maxY = 0;
+					double cellPinY = 0;
+					double cellHeight = 0;
 					//calculate the difference in height which will be added to the pool
 					if(aSymIn.Shape.CellExistsU["Height", 0] != 0)
 					{
 						dictlength = lanes.Count;
-						maxY = aSymIn.Shape.Cells["Height"].Result[""];
-						heightdiff = maxY - aSymIn.Height;
+						cellHeight = aSymIn.Shape.Cells["Height"].Result[""];
+						heightdiff = cellHeight - aSymIn.Height;
 					}
 					if(aSymIn.Shape.CellExistsU["Height", 0] != 0)
 					{
-						maxYOfY = aSymIn.Shape.Cells["PinY"].Result[""];
+						cellPinY = aSymIn.Shape.Cells["PinY"].Result[""];
 					}
-					int i = 0;
+					int laneIdx = 0;
 					foreach (DictionaryEntry de in lanes) 
 					{
 						if( aSymIn.Guid == ((SASymbol)de.Value).Guid )
 						{
-							i = (int)de.Key;
+							laneIdx = (int)de.Key;
 							break;
 						}
 					}
@@ -83,27 +83,27 @@ namespace SADesigner
 								_visioApplication.EventsEnabled = 0;
 								if(bDecreasingY)
 								{
-									double j = 0;
+									double heightAbove = 0;
 									for(int k = 1; k < d; k++)
 									{
-										j += ((SASymbol)lanes[k]).Height;
+										heightAbove += ((SASymbol)lanes[k]).Height;
 									}
-									double i1 = j + aSymIn.Height;
+									double laneOffset = heightAbove + aSymIn.Height;
 									for(int l = d; l < lanes.Count; l++)
 									{
-										if(l != i)
+										if(l != laneIdx)
 										{
 											if(aSymIn.Shape.CellExistsU["PinY", 0] != 0)
 											{	
-												((SASymbol)lanes[l]).Shape.Cells["PinY"].FormulaU = aSymPool.Shape.NameID + "!PinY-" + i1;
+												((SASymbol)lanes[l]).Shape.Cells["PinY"].FormulaU = aSymPool.Shape.NameID + "!PinY-" + laneOffset;
 												((SASymbol)lanes[l]).PinY = ((SASymbol)lanes[l]).Shape.Cells["PinY"].Result[""];
-												i1 += ((SASymbol)lanes[l]).Height;
+												laneOffset += ((SASymbol)lanes[l]).Height;
 											}
 										}
 									}
 									if(aSymIn.Shape.CellExistsU["PinY", 0] != 0)
 									{	
-										aSymIn.Shape.Cells["PinY"].FormulaU = aSymPool.Shape.NameID + "!PinY-" + j ;
+										aSymIn.Shape.Cells["PinY"].FormulaU = aSymPool.Shape.NameID + "!PinY-" + heightAbove ;
 										aSymIn.PinY	= aSymIn.Shape.Cells["PinY"].Result[""];
 									}
 									bSameID = true;
@@ -113,7 +113,7 @@ namespace SADesigner
 									y = 0;
 									for(int h = 1; h <= lanes.Count; h++)
 									{
-										if(h != i)
+										if(h != laneIdx)
 										{
 											if(h == d && aSymIn.Shape.CellExistsU["PinY", 0] != 0)
 											{
@@ -160,49 +160,49 @@ namespace SADesigner
 					else
 					{
 						bool bIncreasingY;
-						if(maxYOfY != aSymIn.PinY )
+						if(cellPinY != aSymIn.PinY )
 							bIncreasingY = true;
-						else if( maxYOfY - maxY != aSymIn.PinY - aSymIn.Height)
+						else if( cellPinY - cellHeight != aSymIn.PinY - aSymIn.Height)
 							bIncreasingY = false;
 						else
 							bIncreasingY = true;
-						int bIY = 1;
+						int yDirection = 1;
 						if(!bIncreasingY)
-							bIY *= -1;
+							yDirection *= -1;
 
 						_visioApplication.EventsEnabled = 0;
 						aSymPool.SetPropertiesFromShape();
-						if((bIncreasingY && i == 1) || (!bIncreasingY && i == lanes.Count))
+						if((bIncreasingY && laneIdx == 1) || (!bIncreasingY && laneIdx == lanes.Count))
 						{
 							double poolheight = 0;
 							double allY = 0;
-							double i2 = 0;
-							for(int j = 1; j < i; j++)
+							double laneOffset = 0;
+							for(int j = 1; j < laneIdx; j++)
 							{
-								SASymbol j1 = (SASymbol)lanes[j];
-								j1.Height = j1.Shape.Cells["Height"].Result[""];
-								allY += j1.Height;
+								SASymbol upperLane = (SASymbol)lanes[j];
+								upperLane.Height = upperLane.Shape.Cells["Height"].Result[""];
+								allY += upperLane.Height;
 							}
 							foreach (DictionaryEntry de in lanes) 
 							{
-								double d = ((SASymbol)de.Value).Shape.Cells["Height"].ResultIU;
-								poolheight += d;
+								double laneHeight = ((SASymbol)de.Value).Shape.Cells["Height"].ResultIU;
+								poolheight += laneHeight;
 							}
 							if( (aSymIn.Height != aSymIn.Shape.Cells["Height"].ResultIU ) && (aSymIn.Shape.Cells["Height"].ResultIU >= findMinLaneHight(aSymIn)))
 							{
 								if(bIncreasingY)
 								{
 									aSymIn.Height = aSymIn.Shape.Cells["Height"].ResultIU;
-									i2 = aSymIn.Height;
+									laneOffset = aSymIn.Height;
 									for(int k = 1; k <= lanes.Count; k++)
 									{
-										if(k != i)
+										if(k != laneIdx)
 										{
 											if(aSymIn.Shape.CellExistsU["PinY", 0] != 0)
 											{	
-												((SASymbol)lanes[k]).Shape.Cells["PinY"].FormulaU = aSymPool.Shape.NameID + "!PinY-" + i2;
+												((SASymbol)lanes[k]).Shape.Cells["PinY"].FormulaU = aSymPool.Shape.NameID + "!PinY-" + laneOffset;
 												((SASymbol)lanes[k]).PinY = ((SASymbol)lanes[k]).Shape.Cells["PinY"].Result[""];
-												i2 += ((SASymbol)lanes[k]).Height;
+												laneOffset += ((SASymbol)lanes[k]).Height;
 											}
 										}
 									}
@@ -214,8 +214,8 @@ namespace SADesigner
 									aSymIn.Height = aSymIn.Shape.Cells["Height"].ResultIU;
 								}
 							}
-							double maxY1 = aSymIn.Shape.Cells["Height"].Result[""];
-							aSymIn.SetShapeProperty("Height", maxY1.ToString(), true, true);
+							double newHeight = aSymIn.Shape.Cells["Height"].Result[""];
+							aSymIn.SetShapeProperty("Height", newHeight.ToString(), true, true);
 							aSymIn.SetShapeProperty("PinY", aSymPool.Shape.NameID + "!PinY-" + allY, true, true);
 							if(aSymPool.Height != poolheight)
 							{
@@ -232,8 +232,8 @@ namespace SADesigner
 
 						curMinY = aSymIn.Shape.Cells["PinY"].Result[""];
 						height = aSymIn.Shape.Cells["Height"].Result[""];
-						previousMinY = ((SASymbol)lanes[i-bIY]).Shape.Cells["PinY"].Result[""];
-						previousHeight = ((SASymbol)lanes[i-bIY]).Shape.Cells["Height"].Result[""];
+						previousMinY = ((SASymbol)lanes[laneIdx-yDirection]).Shape.Cells["PinY"].Result[""];
+						previousHeight = ((SASymbol)lanes[laneIdx-yDirection]).Shape.Cells["Height"].Result[""];
 						previousMinY -= previousHeight;
 
 						if (bIncreasingY && 
@@ -243,34 +243,34 @@ namespace SADesigner
 							||
 							(((height - heightdiff) < findMinLaneHight(aSymIn)) 
 							 ||
-							((previousHeight - heightdiff) < findMinLaneHight((SASymbol)lanes[i-bIY]))))
+							((previousHeight - heightdiff) < findMinLaneHight((SASymbol)lanes[laneIdx-yDirection]))))
 						{
 							//scenario4 : PinY changes to be smaller than PinY of the previous symbol 
 							//or less than minimum height +Height. Lane must not be shrinked more than the minimum height 
-							double j1 = 0;
-							for(int m = 1; m < i; m++)
+							double laneOffset = 0;
+							for(int m = 1; m < laneIdx; m++)
 							{
 								SASymbol aLane = (SASymbol)lanes[m];
 								aLane.Height = aLane.Shape.Cells["Height"].Result[""];
-								j1 += aLane.Height;
+								laneOffset += aLane.Height;
 							}
 							aSymIn.SetShapeProperty("Height", height.ToString() , true, true);
-							for(int m = i; m <= lanes.Count; m++)
+							for(int m = laneIdx; m <= lanes.Count; m++)
 							{
-								SASymbol i2 = (SASymbol)lanes[m];
-								i2.SetShapeProperty("PinY", aSymPool.Shape.NameID + "!PinY-" + j1, true, true);
-								j1 += i2.Height;
+								SASymbol lane = (SASymbol)lanes[m];
+								lane.SetShapeProperty("PinY", aSymPool.Shape.NameID + "!PinY-" + laneOffset, true, true);
+								laneOffset += lane.Height;
 							}
 							return aSymPool;
 						}
-						SASymbol i3 = (SASymbol)lanes[i-bIY];
-						if(i3.Shape.Cells["Height"].FormulaU.Contains("GUARD") == false)
+						SASymbol previousLane = (SASymbol)lanes[laneIdx-yDirection];
+						if(previousLane.Shape.Cells["Height"].FormulaU.Contains("GUARD") == false)
 						{
-							double j1 = i3.Shape.Cells["Height"].Result[""];
-							j1 -= heightdiff;
-							if(_docSink.canEmbed(i3.Shape) == true)
+							double reducedHeight = previousLane.Shape.Cells["Height"].Result[""];
+							reducedHeight -= heightdiff;
+							if(_docSink.canEmbed(previousLane.Shape) == true)
 							{
-								i3.SetShapeProperty("Height", j1.ToString() , true, true);
+								previousLane.SetShapeProperty("Height", reducedHeight.ToString() , true, true);
 							}
 						}
 						if(aSymIn.Shape.Cells["Height"].FormulaU.Contains("GUARD") == false)
@@ -278,27 +278,27 @@ namespace SADesigner
 							aSymIn.Height = aSymIn.Shape.Cells["Height"].Result[""];
 						}
 
-						double k1 = 0;
-						double m1 = 0;
-						for(int m = 1; m <= i; m++)
+						double heightAbove = 0;
+						double heightThrough = 0;
+						for(int m = 1; m <= laneIdx; m++)
 						{
-							SASymbol n = (SASymbol)lanes[m];
-							n.Height = n.Shape.Cells["Height"].Result[""];
-							m1 += n.Height;
-							if(m != i)
-								k1 += n.Height;
+							SASymbol lane = (SASymbol)lanes[m];
+							lane.Height = lane.Shape.Cells["Height"].Result[""];
+							heightThrough += lane.Height;
+							if(m != laneIdx)
+								heightAbove += lane.Height;
 						}
 						if(aSymIn.Shape.Cells["PinY"].FormulaU.Contains("GUARD") == false)
 						{
-							string s = aSymPool.Shape.NameID + "!PinY-"+k1;
+							string s = aSymPool.Shape.NameID + "!PinY-"+heightAbove;
 							aSymIn.Shape.Cells["PinY"].FormulaU = s;
 							aSymIn.PinY	= aSymIn.Shape.Cells["PinY"].Result[""];
 						}
 						if( !bIncreasingY && aSymIn.Shape.Cells["PinY"].FormulaU.Contains("GUARD") == false)
 						{
-							string s = aSymPool.Shape.NameID + "!PinY-"+m1;
-							i3.Shape.Cells["PinY"].FormulaU = s;
-							i3.PinY	= i3.Shape.Cells["PinY"].Result[""];
+							string s = aSymPool.Shape.NameID + "!PinY-"+heightThrough;
+							previousLane.Shape.Cells["PinY"].FormulaU = s;
+							previousLane.PinY	= previousLane.Shape.Cells["PinY"].Result[""];
 						}
 					}
 				}
@@ -391,31 +391,31 @@ namespace SADesigner
 			return laneorder;
 		}
 
-		public void InitialiseSequenceNumber(Hashtable _symbolseqnum)
+		public void InitialiseSequenceNumber(Hashtable symbolSeqNum)
 		{
 			long value = 1;
-			if (_symbolseqnum != null)
+			if (symbolSeqNum != null)
 			{
-				_symbolseqnum.Add(ST_Constants.ST_DataObject,value);
-				_symbolseqnum.Add(ST_Constants.ST_Event,value);
-				_symbolseqnum.Add(ST_Constants.ST_Gateway,value);
-				_symbolseqnum.Add(ST_Constants.ST_Group,value);
-				_symbolseqnum.Add(ST_Constants.ST_Lane,value);
-				_symbolseqnum.Add(ST_Constants.ST_MessageFlow,value);
-				_symbolseqnum.Add(ST_Constants.ST_Pool,value);
-				_symbolseqnum.Add(ST_Constants.ST_Process,value);
-				_symbolseqnum.Add(ST_Constants.SA_Rectangle,value);
-				_symbolseqnum.Add(ST_Constants.ST_SequenceFlow,value);
-				_symbolseqnum.Add(ST_Constants.ST_Association,value);
-				_symbolseqnum.Add(ST_Constants.ST_DataStore,value);
+				symbolSeqNum.Add(ST_Constants.ST_DataObject,value);
+				symbolSeqNum.Add(ST_Constants.ST_Event,value);
+				symbolSeqNum.Add(ST_Constants.ST_Gateway,value);
+				symbolSeqNum.Add(ST_Constants.ST_Group,value);
+				symbolSeqNum.Add(ST_Constants.ST_Lane,value);
+				symbolSeqNum.Add(ST_Constants.ST_MessageFlow,value);
+				symbolSeqNum.Add(ST_Constants.ST_Pool,value);
+				symbolSeqNum.Add(ST_Constants.ST_Process,value);
+				symbolSeqNum.Add(ST_Constants.SA_Rectangle,value);
+				symbolSeqNum.Add(ST_Constants.ST_SequenceFlow,value);
+				symbolSeqNum.Add(ST_Constants.ST_Association,value);
+				symbolSeqNum.Add(ST_Constants.ST_DataStore,value);
 			}
 		}
 		
 		public long FindSequenceNumber(long MinorTypeNum, string strName)
 		{
-			long strRetVal = -1;
+			long seqNum = -1;
 			string strShapeName = string.Empty;
-			string intnum = string.Empty;
+			string numText = string.Empty;
 
 			strShapeName = GetSymbolName(MinorTypeNum);
 			
@@ -423,13 +423,13 @@ namespace SADesigner
 			{
 				int pos = strName.IndexOf(strShapeName);
 				pos = pos + strShapeName.Length;
-				intnum  = strName.Substring(pos);
+				numText  = strName.Substring(pos);
 			}
-			if (long.TryParse(intnum, out strRetVal) == false)
+			if (long.TryParse(numText, out seqNum) == false)
 			{
-				strRetVal = -1;
+				seqNum = -1;
 			}
-			return strRetVal;
+			return seqNum;
 		}
 
 		public string GetSymbolName(long MinorTypeNum)
