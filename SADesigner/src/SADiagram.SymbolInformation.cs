@@ -155,7 +155,7 @@ using SAVisioUtils;
                 {
                     if (aSym.MinorTypeNumber == Utilities.SA_DATASTORE_MINORTYPENUM)
                         symAttColl["SASymTextFlags"].Value = "0x22";
-                    else if( isNameInsideDiagram(aSym))
+                    else if( isNameInsideSymbol(aSym))
                         symAttColl["SASymTextFlags"].Value = "0x082a";
                     else
                         symAttColl["SASymTextFlags"].Value = "0x083a";
@@ -667,7 +667,7 @@ using SAVisioUtils;
             return Utilities.IntToHex(Utilities.PEN_STYLE_1);
         }
 
-        private bool isNameInsideDiagram(SASymbol aSym)
+        private bool isNameInsideSymbol(SASymbol aSym)
         {
             if (aSym.MinorTypeNumber == Utilities.SA_POOL_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_LANE_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_ASSOCIATION_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_SEQUENCEFLOW_MINORTYPENUM || aSym.MinorTypeNumber == Utilities.SA_MESSAGEFLOW_MINORTYPENUM)
                 return true;

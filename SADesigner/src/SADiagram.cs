@@ -23,8 +23,8 @@ using IVisio = Microsoft.Office.Interop.Visio;
 
 			if (aDocument != null)
 			{
-				IVisio.Shape checkshape = aDocument.Pages[1].PageSheet;
-				getPageProperties(checkshape,out pageWidth,out pageHeight, out pageMargin, out laneLeft, out drawWidth, out drawHeight);
+				IVisio.Shape pageSheet = aDocument.Pages[1].PageSheet;
+				getPageProperties(pageSheet,out pageWidth,out pageHeight, out pageMargin, out laneLeft, out drawWidth, out drawHeight);
 			}
 			XmlDocument xmlResult = null;
 			bool unlablednoname = false;
