@@ -350,7 +350,7 @@ using System.Diagnostics;
 
             foreach (Shape shape in shapes)
             {
-                string id = shape.get_UniqueID(1);
+                string id = shape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
                 SASymbol sym = (SASymbol)_docSink.SASymbols[id];
 
                 if (sym != null)

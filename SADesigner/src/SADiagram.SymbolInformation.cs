@@ -268,23 +268,23 @@ using SAVisioUtils;
 
                     if (symAttColl["SASymStartLocX"] != null)
                     {
-                        symAttColl["SASymStartLocX"].Value = ((aSym.ConnectorBeginX - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymStartLocX"].Value = ((aSym.ConnectorBeginX - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
 
                     if (symAttColl["SASymStartLocY"] != null)
                     {
-                        symAttColl["SASymStartLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymStartLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
 
 
                     if (symAttColl["SASymEndLocX"] != null)
                     {
-                        symAttColl["SASymEndLocX"].Value = ((aSym.ConnectorEndX - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymEndLocX"].Value = ((aSym.ConnectorEndX - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
 
                     if (symAttColl["SASymEndLocY"] != null)
                     {
-                        symAttColl["SASymEndLocY"].Value = ((pageHeight - aSym.ConnectorEndY - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymEndLocY"].Value = ((pageHeight - aSym.ConnectorEndY - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
                     
 
@@ -292,28 +292,28 @@ using SAVisioUtils;
                     {
                         if (symAttColl["SASymNameLocX"] != null)
                         {
-                            symAttColl["SASymNameLocX"].Value = ((aSym.ConnectorBeginX + aSym.LabelPosX + aSym.LabelWidth * 0.5 - pageMargin) / 0.01).ToString();
+                            symAttColl["SASymNameLocX"].Value = ((aSym.ConnectorBeginX + aSym.LabelPosX + aSym.LabelWidth * 0.5 - pageMargin) / Utilities.PixelToInchFormat).ToString();
                         }
                         if (symAttColl["SASymNameLocY"] != null)
                         {
-                            symAttColl["SASymNameLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.LabelPosY + aSym.LabelHeight * 0.5 - pageMargin) / 0.01).ToString();
+                            symAttColl["SASymNameLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.LabelPosY + aSym.LabelHeight * 0.5 - pageMargin) / Utilities.PixelToInchFormat).ToString();
                         }
                         
                         if (symAttColl["SASymNameSizeX"] != null && aSym.LabelWidth != 0)
-                            symAttColl["SASymNameSizeX"].Value = ((aSym.LabelWidth) / 0.01).ToString();
+                            symAttColl["SASymNameSizeX"].Value = ((aSym.LabelWidth) / Utilities.PixelToInchFormat).ToString();
                         
                         if (symAttColl["SASymNameSizeY"] != null && aSym.LabelHeight != 0)
-                            symAttColl["SASymNameSizeY"].Value = (aSym.LabelHeight / 0.01).ToString();
+                            symAttColl["SASymNameSizeY"].Value = (aSym.LabelHeight / Utilities.PixelToInchFormat).ToString();
                     }
 
                     if (symAttColl["SASymDescLocX"] != null)
                     {
-                        symAttColl["SASymDescLocX"].Value = ((aSym.ConnectorBeginX + aSym.CommentPosX + aSym.CommentWidth * 0.5 - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymDescLocX"].Value = ((aSym.ConnectorBeginX + aSym.CommentPosX + aSym.CommentWidth * 0.5 - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
 
                     if (symAttColl["SASymDescLocY"] != null)
                     {
-                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.CommentPosY + aSym.CommentHeight * 0.5 - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.ConnectorBeginY - aSym.CommentPosY + aSym.CommentHeight * 0.5 - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
 
                    
@@ -325,55 +325,55 @@ using SAVisioUtils;
                 {
                     if (symAttColl["SASymLocX"] != null)
                     {
-                        symAttColl["SASymLocX"].Value = ((aSym.PinX + aSym.Width - aSym.LocPinX - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymLocX"].Value = ((aSym.PinX + aSym.Width - aSym.LocPinX - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
 
                     if (symAttColl["SASymLocY"] != null)
                     {
-                        symAttColl["SASymLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
                         
                     
                     if (symAttColl["SASymSizeX"] != null)
                     {
-                        symAttColl["SASymSizeX"].Value = (aSym.Width / 0.01).ToString();
+                        symAttColl["SASymSizeX"].Value = (aSym.Width / Utilities.PixelToInchFormat).ToString();
                     }
 
 
                     if (symAttColl["SASymSizeY"] != null)
                     {
-                        symAttColl["SASymSizeY"].Value = (aSym.Height /0.01).ToString();
+                        symAttColl["SASymSizeY"].Value = (aSym.Height / Utilities.PixelToInchFormat).ToString();
                     }
 
                     if (aSym.LabelWidth != 0 || aSym.LabelHeight != 0)
                     {
                         if (symAttColl["SASymNameLocX"] != null)
                         {
-                            symAttColl["SASymNameLocX"].Value = ((aSym.PinX + aSym.LabelPosX - aSym.LocPinX + aSym.LabelWidth * 0.5 - pageMargin) / 0.01).ToString();
+                            symAttColl["SASymNameLocX"].Value = ((aSym.PinX + aSym.LabelPosX - aSym.LocPinX + aSym.LabelWidth * 0.5 - pageMargin) / Utilities.PixelToInchFormat).ToString();
                         }
                         if (symAttColl["SASymNameLocY"] != null)
                         {
-                            symAttColl["SASymNameLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - aSym.LabelPosY + aSym.LabelHeight * 0.5 - pageMargin) / 0.01).ToString();
+                            symAttColl["SASymNameLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - aSym.LabelPosY + aSym.LabelHeight * 0.5 - pageMargin) / Utilities.PixelToInchFormat).ToString();
                         }
                         if (symAttColl["SASymNameSizeX"] != null && aSym.LabelWidth != 0)
-                            symAttColl["SASymNameSizeX"].Value = ((aSym.LabelWidth) / 0.01).ToString();
+                            symAttColl["SASymNameSizeX"].Value = ((aSym.LabelWidth) / Utilities.PixelToInchFormat).ToString();
                           
                         
                         if (symAttColl["SASymNameSizeY"] != null && aSym.LabelHeight != 0)
-                            symAttColl["SASymNameSizeY"].Value = (aSym.LabelHeight /0.01).ToString();
+                            symAttColl["SASymNameSizeY"].Value = (aSym.LabelHeight / Utilities.PixelToInchFormat).ToString();
                     }
 
 
 
                     if (symAttColl["SASymDescLocX"] != null && aSym.CommentPosX != 0)
                     {
-                        symAttColl["SASymDescLocX"].Value = ((aSym.PinX + aSym.CommentPosX - aSym.LocPinX + aSym.CommentWidth * 0.5 - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymDescLocX"].Value = ((aSym.PinX + aSym.CommentPosX - aSym.LocPinX + aSym.CommentWidth * 0.5 - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
                     
 
                     if (symAttColl["SASymDescLocY"] != null && aSym.CommentPosY != 0)
                     {
-                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - aSym.CommentPosY - aSym.CommentHeight * 0.5 - pageMargin) / 0.01).ToString();
+                        symAttColl["SASymDescLocY"].Value = ((pageHeight - aSym.PinY + aSym.LocPinY - aSym.CommentPosY - aSym.CommentHeight * 0.5 - pageMargin) / Utilities.PixelToInchFormat).ToString();
                     }
                     
 

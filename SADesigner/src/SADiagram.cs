@@ -160,7 +160,7 @@ using IVisio = Microsoft.Office.Interop.Visio;
 								foreach (IVisio.Shape aShape in aPage.Shapes)
 								{
 									XmlDocument xmlResult1 = null;
-									string shapeUniqueID = aShape.get_UniqueID((short)1).ToString();
+									string shapeUniqueID = aShape.get_UniqueID((short)IVisio.VisUniqueIDArgs.visGetOrMakeGUID).ToString();
 									SASymbol currSASymbol = (SASymbol)_docSink.SASymbols[shapeUniqueID];
 									if (currSASymbol == null)
 									{
@@ -290,7 +290,7 @@ using IVisio = Microsoft.Office.Interop.Visio;
 
 					foreach (IVisio.Shape aShape in aPage.Shapes)
 					{
-						string shapeUniqueID = aShape.get_UniqueID((short)1).ToString();
+						string shapeUniqueID = aShape.get_UniqueID((short)IVisio.VisUniqueIDArgs.visGetOrMakeGUID).ToString();
 						SASymbol sysarchSym = (SASymbol)_docSink.SASymbols[shapeUniqueID];
 
 						if (sysarchSym != null)
@@ -528,8 +528,8 @@ using IVisio = Microsoft.Office.Interop.Visio;
 							xmldoc1.LoadXml("<SALocation SALocType=\"\" SALocX=\"\" SALocY=\"\"/>");
 							attrscol = xmldoc1.DocumentElement.Attributes;
 							attrscol["SALocType"].Value = stval;
-							attrscol["SALocX"].Value = ((geoX1 - getPageMargin( sasym.Shape.ContainingPage.PageSheet))/ 0.01).ToString();
-							attrscol["SALocY"].Value = ((getPageHeight(sasym.Shape.ContainingPage.PageSheet) - geoY1 - getPageMargin(sasym.Shape.ContainingPage.PageSheet))/ 0.01).ToString();
+							attrscol["SALocX"].Value = ((geoX1 - getPageMargin( sasym.Shape.ContainingPage.PageSheet))/ Utilities.PixelToInchFormat).ToString();
+							attrscol["SALocY"].Value = ((getPageHeight(sasym.Shape.ContainingPage.PageSheet) - geoY1 - getPageMargin(sasym.Shape.ContainingPage.PageSheet))/ Utilities.PixelToInchFormat).ToString();
 							XmlNode newNode = xmldocconnect.ImportNode(xmldoc1.DocumentElement, true);
 							xmldocconnect.SelectSingleNode("//SASymbol").AppendChild(newNode);
 
