@@ -348,14 +348,14 @@ namespace SADesigner
 
                     // Get all Lanes in Pool, if they exist, and calulate the length of the
                     // the parent Pool and position the lane in the Pool accordingly
-                    var lstTaskinPool = new List<SASymbol>();
+                    var lstLanesInPool = new List<SASymbol>();
                     foreach (string iSymKey in aSymParentPool.Children)
                     {
                         var iSASym = (SASymbol)DocSink.SASymbols[iSymKey];
                         if (iSASym != null
                             && iSASym.MinorTypeNumber == (long)Utilities.SATypeNumbers.Lane)
                         {
-                            lstTaskinPool.Add(iSASym);
+                            lstLanesInPool.Add(iSASym);
                         }
 
                         if (aSymIn.Guid == iSymKey)
@@ -365,7 +365,7 @@ namespace SADesigner
                         }
                     }
 
-                    if (lstTaskinPool.Count == 0)
+                    if (lstLanesInPool.Count == 0)
                     {
                         aSymIn.SetShapeProperty(
                             "Height",
@@ -399,22 +399,22 @@ namespace SADesigner
 
                         var heightAbovepinY = 0.0;     // contain all symbol above PinY;
 
-                        foreach (var iSymTask in lstTaskinPool)
+                        foreach (var iSymLane in lstLanesInPool)
                         {
-                            if (lstTaskinPool.Count == 1)
+                            if (lstLanesInPool.Count == 1)
                             {
-                                if (!iSymTask.Shape.Cells["Height"].FormulaU.Contains("GUARD"))
+                                if (!iSymLane.Shape.Cells["Height"].FormulaU.Contains("GUARD"))
                                 {
                                     // Analysis disable once UnusedVariable
-                                    var ltHeight = iSymTask.Shape.Cells["Height"].get_Result("");
+                                    var ltHeight = iSymLane.Shape.Cells["Height"].get_Result("");
                                     // Analysis disable once UnusedVariable
                                     var symInHeight = aSymIn.Height;
                                 }
                             }
 
-                            if (!iSymTask.Shape.Cells["PinY"].FormulaU.Contains("GUARD"))
+                            if (!iSymLane.Shape.Cells["PinY"].FormulaU.Contains("GUARD"))
                             {
-                                heightAbovepinY = heightAbovepinY + iSymTask.Shape.Cells["Height"].get_Result("");
+                                heightAbovepinY = heightAbovepinY + iSymLane.Shape.Cells["Height"].get_Result("");
                             }
                         }
 
@@ -459,16 +459,16 @@ namespace SADesigner
                                 foreach (Shape iShape in _visioApplication.ActivePage.Shapes)
                                 {
                                     var uniqueIDstr = iShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
-                                    var aSASymbol1 = (SASymbol)_docSink.SASymbols[uniqueIDstr];
-                                    if (aSASymbol1 == null)
+                                    var pageSymbol = (SASymbol)_docSink.SASymbols[uniqueIDstr];
+                                    if (pageSymbol == null)
                                     {
                                         continue;
                                     }
-                                    var pinY1 = aSASymbol1.Shape.Cells["PinY"].get_Result("");
+                                    var pinY1 = pageSymbol.Shape.Cells["PinY"].get_Result("");
                                     var pinY2 = aSymIn.Shape.Cells["PinY"].get_Result("");
-                                    if (pinY1 <= pinY2 && aSASymbol1.Guid != aSymIn.Guid)
+                                    if (pinY1 <= pinY2 && pageSymbol.Guid != aSymIn.Guid)
                                     {
-                                        RepositionOnSymbolAdd(aSymIn, aSASymbol1);
+                                        RepositionOnSymbolAdd(aSymIn, pageSymbol);
                                     }
                                 }
                             }
