@@ -580,7 +580,7 @@ using IVisio = Microsoft.Office.Interop.Visio;
 					{
 						_docSink.Application.ActiveDocument.Pages[1].Export(wmffile);
 					}
-					aDocument.SaveAsEx(newvisiofile,(short)IVisio.VisSaveAsWhatFlags.visSaveAsWS);
+					aDocument.SaveAsEx(newvisiofile,(short)IVisio.VisOpenSaveArgs.visSaveAsWS);
 					aDocument.Save();
                     aDocument.Close();
 

@@ -14,9 +14,4 @@ namespace Microsoft.Office.Interop.Visio
     public enum VisBoundingBoxArgs { visBBoxExtents = 4 }
     public enum VisSpatialRelationCodes { visSpatialOverlap = 1, visSpatialContain = 2, visSpatialContainedIn = 4, visSpatialTouching = 8 }
     public enum VisSpatialRelationFlags { visSpatialIgnoreVisible = 0x20 }
-
-    // The add-in names these two as Visio's; they carry the values of VisOpenSaveArgs.visSaveAsWS and
-    // VisHitTestResults.visHitInside.
-    public enum VisSaveAsWhatFlags { visSaveAsWS = 2 }
-    public enum VisHitResults { visHitInside = 2 }
 }
