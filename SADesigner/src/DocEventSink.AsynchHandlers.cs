@@ -397,7 +397,7 @@ using Microsoft.Office.Interop.Visio;
                aSymbol.Height = aSubjectShape.get_Cells("Height").ResultIU;
             }  
                     
-            saDiagram.ResizePoolIWidthfNeeded(aSymbol, visioEventType);
+            saDiagram.ResizePoolWidthIfNeeded(aSymbol, visioEventType);
          }
          catch (System.Exception)
          {
@@ -677,7 +677,7 @@ using Microsoft.Office.Interop.Visio;
                {
                   SASymbol aSymbol = (SASymbol)_saSymbols[guid];
                   //Add the code for the resize of Pool and lane depending on the deletion of the symbol   
-                  saDiagram.ResizePoolIWidthfNeeded(aSymbol, Utilities.VisioEventType.ShapeDeleted);
+                  saDiagram.ResizePoolWidthIfNeeded(aSymbol, Utilities.VisioEventType.ShapeDeleted);
 
                   //Add the code for the elements inside the pools and lanes if there is shape returned and settled in the activity we need to reorder the shapes for that activity
                   if(aSymbol.ParentGuid != string.Empty)

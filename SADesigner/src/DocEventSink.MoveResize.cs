@@ -137,7 +137,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                 RuleEngineCheck(aSymbolMove, parentNum, guid);
                 aSymbolMove.SetShapeProperty("User.ParentShapeId", StringValueInCell.StringToFormulaForString(newParent != null ? newParent.Guid : parentId), true, true);
             }
-            saDiagram.ResizePoolIWidthfNeeded(aSymbolMove, Utilities.VisioEventType.ShapeMoved);
+            saDiagram.ResizePoolWidthIfNeeded(aSymbolMove, Utilities.VisioEventType.ShapeMoved);
         }
 
         public void handleShapeResize(SASymbol aSymbolResize)

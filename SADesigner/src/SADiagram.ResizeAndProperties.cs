@@ -13,7 +13,7 @@ using System.Diagnostics;
 
     public partial class SADiagram : SABase
     {
-        public bool ResizePoolIWidthfNeeded(SASymbol aSym, Utilities.VisioEventType anEventType)
+        public bool ResizePoolWidthIfNeeded(SASymbol aSym, Utilities.VisioEventType anEventType)
         {
 
             Page aPage;
@@ -45,7 +45,7 @@ using System.Diagnostics;
                 maxX = aPage.PageSheet.get_Cells("Prop.Margin").ResultIU;
             }
 
-            Debug.Print("Ver. < 5.2.0.0857 : ResizePoolIWidthfNeeded ---> aPage.PageSheet maxX= " + maxX);
+            Debug.Print("Ver. < 5.2.0.0857 : ResizePoolWidthIfNeeded ---> aPage.PageSheet maxX= " + maxX);
 
 
             foreach (DictionaryEntry item in _docSink.SASymbols)
@@ -88,7 +88,7 @@ using System.Diagnostics;
                     else
                     {
 
-                        Debug.Print("Ver. < 5.2.0.0857 : ResizePoolIWidthfNeeded ---> aPage.PageSheet maxX= " + maxX);
+                        Debug.Print("Ver. < 5.2.0.0857 : ResizePoolWidthIfNeeded ---> aPage.PageSheet maxX= " + maxX);
 
                     }
 
@@ -114,7 +114,7 @@ using System.Diagnostics;
                 if (PageSheetmaxX > maxX)
                 {
 
-                    Debug.Print("Ver. < 5.2.0.0857 : ResizePoolIWidthfNeeded ---> A) aPage.PageSheet.get_Cells(User.MaxX).FormulaU =" + PageSheetmaxX + "--->" + maxX);
+                    Debug.Print("Ver. < 5.2.0.0857 : ResizePoolWidthIfNeeded ---> A) aPage.PageSheet.get_Cells(User.MaxX).FormulaU =" + PageSheetmaxX + "--->" + maxX);
                     Debug.Print("aPage.PageSheet.ToString()");
                     Debug.Print(aPage.PageSheet.ToString());
 
