@@ -765,8 +765,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_PageIndexToID", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int pageID = ocx.get_PageIndexToID(pageIndex);
-            return pageID;
+            return ocx.get_PageIndexToID(pageIndex);
         }
 
         public virtual int get_PageIDToIndex(int pageID)
@@ -775,8 +774,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_PageIDToIndex", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int pageIndex = ocx.get_PageIDToIndex(pageID);
-            return pageIndex;
+            return ocx.get_PageIDToIndex(pageID);
         }
 
         public virtual int get_ShapeIndexToID(int shapeIndex)
@@ -785,8 +783,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_ShapeIndexToID", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int shapeID = ocx.get_ShapeIndexToID(shapeIndex);
-            return shapeID;
+            return ocx.get_ShapeIndexToID(shapeIndex);
         }
 
         public virtual int get_ShapeIDToIndex(int shapeID)
@@ -795,8 +792,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_ShapeIDToIndex", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int shapeIndex = ocx.get_ShapeIDToIndex(shapeID);
-            return shapeIndex;
+            return ocx.get_ShapeIDToIndex(shapeID);
         }
 
         public virtual int get_ParentShape(int shapeIndex)
@@ -805,8 +801,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_ParentShape", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int parentShapeIndex = ocx.get_ParentShape(shapeIndex);
-            return parentShapeIndex;
+            return ocx.get_ParentShape(shapeIndex);
         }
 
         public virtual string get_LayerName(int layerIndex)
@@ -815,8 +810,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_LayerName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string pName = ocx.get_LayerName(layerIndex);
-            return pName;
+            return ocx.get_LayerName(layerIndex);
         }
 
         public virtual bool get_LayerVisible(int layerIndex)
@@ -825,8 +819,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_LayerVisible", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool pVisible = ocx.get_LayerVisible(layerIndex);
-            return pVisible;
+            return ocx.get_LayerVisible(layerIndex);
         }
 
         public virtual void set_LayerVisible(int layerIndex, bool pVisible)
@@ -863,8 +856,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_LayerColorOverride", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool pOverride = ocx.get_LayerColorOverride(layerIndex);
-            return pOverride;
+            return ocx.get_LayerColorOverride(layerIndex);
         }
 
         public virtual void set_LayerColorOverride(int layerIndex, bool pOverride)
@@ -882,8 +874,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_LayerColorTrans", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            double pColorTrans = ocx.get_LayerColorTrans(layerIndex);
-            return pColorTrans;
+            return ocx.get_LayerColorTrans(layerIndex);
         }
 
         public virtual void set_LayerColorTrans(int layerIndex, double pColorTrans)
@@ -901,8 +892,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_LayerDeleted", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool pDeleted = ocx.get_LayerDeleted(layerIndex);
-            return pDeleted;
+            return ocx.get_LayerDeleted(layerIndex);
         }
 
         public virtual int get_SubShapeAtPoint(int x, int y)
@@ -911,8 +901,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_SubShapeAtPoint", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int pSubShapeIndex = ocx.get_SubShapeAtPoint(x, y);
-            return pSubShapeIndex;
+            return ocx.get_SubShapeAtPoint(x, y);
         }
 
         public virtual int get_ReviewerID(int reviewerIndex)
@@ -921,8 +910,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_ReviewerID", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int pReviewerID = ocx.get_ReviewerID(reviewerIndex);
-            return pReviewerID;
+            return ocx.get_ReviewerID(reviewerIndex);
         }
 
         public virtual string get_ReviewerName(int reviewerIndex)
@@ -931,8 +919,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_ReviewerName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string pName = ocx.get_ReviewerName(reviewerIndex);
-            return pName;
+            return ocx.get_ReviewerName(reviewerIndex);
         }
 
         public virtual string get_ReviewerInitial(int reviewerIndex)
@@ -941,8 +928,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_ReviewerInitial", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string pInitial = ocx.get_ReviewerInitial(reviewerIndex);
-            return pInitial;
+            return ocx.get_ReviewerInitial(reviewerIndex);
         }
 
         public virtual System.Drawing.Color get_ReviewerColor(int reviewerIndex)
@@ -961,8 +947,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_ReviewerMarkupVisible", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool pVisible = ocx.get_ReviewerMarkupVisible(reviewerIndex);
-            return pVisible;
+            return ocx.get_ReviewerMarkupVisible(reviewerIndex);
         }
 
         public virtual void set_ReviewerMarkupVisible(int reviewerIndex, bool pVisible)
@@ -980,8 +965,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_CustomPropertyCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int pCount = ocx.get_CustomPropertyCount(shapeIndex);
-            return pCount;
+            return ocx.get_CustomPropertyCount(shapeIndex);
         }
 
         public virtual string get_CustomPropertyName(int shapeIndex, int propertyIndex)
@@ -990,8 +974,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_CustomPropertyName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string pName = ocx.get_CustomPropertyName(shapeIndex, propertyIndex);
-            return pName;
+            return ocx.get_CustomPropertyName(shapeIndex, propertyIndex);
         }
 
         public virtual string get_CustomPropertyValue(int shapeIndex, int propertyIndex)
@@ -1000,8 +983,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_CustomPropertyValue", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string pValue = ocx.get_CustomPropertyValue(shapeIndex, propertyIndex);
-            return pValue;
+            return ocx.get_CustomPropertyValue(shapeIndex, propertyIndex);
         }
 
         public virtual string get_HyperlinkAddress(int shapeIndex, int hyperlinkIndex)
@@ -1010,8 +992,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_HyperlinkAddress", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string address = ocx.get_HyperlinkAddress(shapeIndex, hyperlinkIndex);
-            return address;
+            return ocx.get_HyperlinkAddress(shapeIndex, hyperlinkIndex);
         }
 
         public virtual int get_HyperlinkCount(int shapeIndex)
@@ -1020,8 +1001,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_HyperlinkCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int pCount = ocx.get_HyperlinkCount(shapeIndex);
-            return pCount;
+            return ocx.get_HyperlinkCount(shapeIndex);
         }
 
         public virtual string get_PageName(int pageIndex)
@@ -1030,8 +1010,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_PageName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string pName = ocx.get_PageName(pageIndex);
-            return pName;
+            return ocx.get_PageName(pageIndex);
         }
 
         public virtual int get_ShapeAtPoint(int x, int y)
@@ -1040,8 +1019,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_ShapeAtPoint", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int pShapeIndex = ocx.get_ShapeAtPoint(x, y);
-            return pShapeIndex;
+            return ocx.get_ShapeAtPoint(x, y);
         }
 
         public virtual string get_ShapeName(int shapeIndex)
@@ -1050,8 +1028,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("get_ShapeName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string pName = ocx.get_ShapeName(shapeIndex);
-            return pName;
+            return ocx.get_ShapeName(shapeIndex);
         }
 
         public virtual void DisplayAbout()
@@ -1117,8 +1094,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("GetErrorMessage", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string message = ocx.GetErrorMessage(errorCode);
-            return message;
+            return ocx.GetErrorMessage(errorCode);
         }
 
         public virtual void GetPageView(out double pageXAtViewCenter, out double pageYAtViewCenter, out double zoomFactor)
@@ -1154,8 +1130,7 @@ namespace AxVisioViewer
             {
                 throw new AxHost.InvalidActiveXStateException("Load", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool pLoaded = ocx.Load(urlOrFilename);
-            return pLoaded;
+            return ocx.Load(urlOrFilename);
         }
 
         public new virtual void Paint(int hDC, int x, int y, int width, int height, int srcX, int srcY)
