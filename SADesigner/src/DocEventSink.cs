@@ -61,7 +61,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                 if (item.ShapeSAId == lOldMajorId)
                                 {
                                     name = item.ShapeName;
-                                    if (item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM)    //	MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL
+                                    if (item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM)
                                     {
                                         PinX = item.NewLocationX;
                                     }
@@ -70,7 +70,7 @@ using Visio = Microsoft.Office.Interop.Visio;
                                         PinX = item.NewLocationX + item.LocXPosition;
                                     }
 
-                                    if (item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM) //	MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL
+                                    if (item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM)
                                     {
                                         PinY = item.NewLocationY;
                                     }
@@ -662,11 +662,11 @@ using Visio = Microsoft.Office.Interop.Visio;
                         parentshapeid = shape.get_Cells("User.ParentShapeId").get_ResultStr("");
                     }
 
-                    if (minorid == Utilities.SA_POOL_MINORTYPENUM)  //	MINOR_TYPE_SWIMLANE_HORIZONTAL)
+                    if (minorid == Utilities.SA_POOL_MINORTYPENUM)
                     {
                         ypos = PinY - height;
                     }
-                    else if (minorid == Utilities.SA_LANE_MINORTYPENUM && parentshapeid == "")    //	MINOR_TYPE_SWIMLANE_VERTICAL)
+                    else if (minorid == Utilities.SA_LANE_MINORTYPENUM && parentshapeid == "")
                     {
                         ypos = PinY - height;
                     }
@@ -690,7 +690,7 @@ using Visio = Microsoft.Office.Interop.Visio;
             {
                 double lowerypos = 0, upperypos = 0;
 
-                if (item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM)    //	MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL)
+                if (item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM)
                 {
                     lowerypos = item.NewLocationY - item.ShapeHeight;
                     upperypos = item.NewLocationY;
@@ -719,7 +719,6 @@ using Visio = Microsoft.Office.Interop.Visio;
                 //find the new calculated x and y for each item PinX
                 shapeXPos = item.NewLocationX;
 
-                //MINOR_TYPE_SWIMLANE_HORIZONTAL or MINOR_TYPE_SWIMLANE_VERTICAL)
                 //calculating lower y and upper y position for each item
                 if (item.ShapeMinorType == Utilities.SA_POOL_MINORTYPENUM || item.ShapeMinorType == Utilities.SA_LANE_MINORTYPENUM)
                 {
