@@ -255,6 +255,20 @@ namespace Tests
                 window.Paste();
                 var copy = sink.SASymbols.Values.Cast<SASymbol>().Single(s => s.Id < 0 && s.MinorTypeNumber == 777);
                 Assert.Equal(("Process_2", 9.25, 2.0, 6.25), (copy.Name, Cell(copy.Shape, "PinX"), Cell(copy.Shape, "PinY"), Cell(b.Shape, "PinX")));
+
+                // A data store copied beside the other symbols and pasted in the lane is pasted whole, with its parent cell.
+                var store = addIn.Drop(doc, "Data Store", 7, 2);
+                window.DeselectAll();
+                window.Select(store, 2);
+                window.Copy();
+                window.MouseUp(2, 0, 7, 5);
+                using (var dialogs = new Dialogs(Press("OK")))
+                {
+                    window.Paste();
+                    Assert.Empty(dialogs.Seen);
+                }
+                var pasted = sink.SASymbols.Values.Cast<SASymbol>().Single(s => s.MinorTypeNumber == Utilities.SA_DATASTORE_MINORTYPENUM && s.Guid != Sym(sink, store).Guid);
+                Assert.Equal((Sym(sink, lane).Guid, Sym(sink, lane).Guid), (pasted.ParentGuid, pasted.Shape.get_Cells("User.ParentShapeId").get_ResultStr("")));
             }
         }
 

@@ -306,7 +306,8 @@ namespace Microsoft.Office.Interop.Visio
 
         // Copies and files.
         /// <summary>A copy of this shape and its sub-shapes for a page (or a master when page is null). Formulas
-        /// naming a copied shape name its copy; on a page a name already taken gets ".ID" appended.</summary>
+        /// naming a copied shape name its copy; on a page a name already taken by another shape of the page's shapes
+        /// or of the same group gets ".ID" appended, as Visio keeps a name unique within the collection holding it.</summary>
         internal Shape Copy(Document doc, Page onPage, string baseName)
         {
             var map = new Dictionary<string, string>();
@@ -329,7 +330,7 @@ namespace Microsoft.Office.Interop.Visio
             copy.ID = onPage != null ? onPage.NextId++ : ID;
             if (onPage != null) onPage.Sheets[copy.ID] = copy;
             copy.name = baseName ?? name;
-            if (onPage != null && copy.name != null && onPage.AllShapes().Any(s => s.name == copy.name)) copy.name += "." + copy.ID;
+            if (onPage != null && copy.name != null && (parentCopy?.SubShapes ?? onPage.ShapeList).Any(s => s.name == copy.name)) copy.name += "." + copy.ID;
             map[NameID] = copy.NameID;
             if (name != null) map[name] = copy.NameID;
             pairs.Add(new KeyValuePair<Shape, Shape>(this, copy));
